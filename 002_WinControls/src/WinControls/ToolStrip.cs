@@ -1,0 +1,166 @@
+namespace WinControls
+{
+    using System;
+    using System.Drawing;
+    using System.Runtime.CompilerServices;
+    using System.Windows.Forms;
+    using Microsoft.VisualC;
+    using CppRuntime;
+    using MixerFront;
+    
+    internal partial class ToolStrip : BaseStrip
+    {
+        public unsafe ToolStrip()
+        {
+            this.m_pBuilder = null;
+        }
+        
+        public unsafe void SetBuilder(MixerFront.CommonFormBuilder* pBuilder)
+        {
+            this.m_pBuilder = pBuilder;
+        }
+        
+        /// <summary>
+        /// Bits 0–4 of the form flags map to the staff, group, VST instrument, VST bus and master
+        /// toggles. Only the low byte is read.
+        /// </summary>
+        public unsafe void SetButtonStates()
+        {
+            MixerFront.CommonFormBuilder* pBuilder = this.m_pBuilder;
+            if ((pBuilder != null))
+            {
+                int nStates = Module1.GetFormFlags(pBuilder);
+                this.toggleStaffStrips.Checked = (((byte)((byte)(((byte)(nStates)) & 1))) != ((byte)(0)));
+                this.toggleGroupStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 1) & 1)) != ((byte)(0)));
+                this.toggleVSTInstrumentStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 2) & 1)) != ((byte)(0)));
+                this.toggleVSTBusStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 3) & 1)) != ((byte)(0)));
+                this.toggleMasterStrip.Checked = (((byte)((uint)(((byte)(nStates)) >> 4) & 1)) != ((byte)(0)));
+            }
+        }
+        
+        public void AddCPUSample(double dSample)
+        {
+            CPUMeter meter = this.m_pCPUMeter;
+            if ((meter != null))
+            {
+                meter.AddSample(dSample);
+            }
+        }
+        
+        protected override void SackControls()
+        {
+        }
+        
+        /// <summary>
+        /// Makes the control transparent and moves the designer background image into m_pBmpBack,
+        /// so OnPaint draws it once itself. Each toggle and the meter attach to the backer with its
+        /// own colour.
+        /// </summary>
+        protected override void AttachControls(ActiveBacker pBacker)
+        {
+            this.SetStyle(ControlStyles.Opaque, false);
+            this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            Color transArgb = Color.FromArgb(0);
+            this.BackColor = transArgb;
+            this.m_pBmpBack = this.BackgroundImage;
+            this.BackgroundImage = null;
+            // The ARGB values are opaque red, blue, cyan, white, magenta and green.
+            Color staffColor = Color.FromArgb(-65536);
+            pBacker.AttachControl(this.toggleStaffStrips, staffColor);
+            Color groupColor = Color.FromArgb(-16776961);
+            pBacker.AttachControl(this.toggleGroupStrips, groupColor);
+            Color vstInstColor = Color.FromArgb(-16711681);
+            pBacker.AttachControl(this.toggleVSTInstrumentStrips, vstInstColor);
+            Color vstBusColor = Color.FromArgb(-1);
+            pBacker.AttachControl(this.toggleVSTBusStrips, vstBusColor);
+            Color masterColor = Color.FromArgb(-65281);
+            pBacker.AttachControl(this.toggleMasterStrip, masterColor);
+            Color cpuColor = Color.FromArgb(-16711936);
+            pBacker.AttachControl(this.m_pCPUMeter, cpuColor);
+        }
+        
+        protected override ActiveBacker CreateBacker()
+        {
+            ActiveBacker pBacker = new ActiveBacker();
+            string onImage;
+            onImage = "ToolbarStrip_On";
+            pBacker.Create(onImage, "ToolbarStrip_Off", "ToolbarStrip_Mask", "ToolbarStrip_Disabled", "ToolbarStrip_Down", ((string)(null)), onImage, ((string)(null)));
+            return pBacker;
+        }
+        
+        /// <summary>
+        /// Draws only the stored background. The base selection image is not painted for this
+        /// strip.
+        /// </summary>
+        protected override void OnPaint(System.Windows.Forms.PaintEventArgs pe)
+        {
+            Point p = new Point(0, 0);
+            pe.Graphics.DrawImage(this.m_pBmpBack, p);
+        }
+        
+        /// <summary>
+        /// Packs the toggles back into the same bit layout SetButtonStates reads. Example: only
+        /// group and master checked gives 2 + 16 = 18.
+        /// </summary>
+        private unsafe void HandleToolPress(object pSender, System.EventArgs e)
+        {
+            MixerFront.CommonFormBuilder* pBuilder = this.m_pBuilder;
+            if ((pBuilder != null))
+            {
+                Module1.brk(pBuilder, ((((this.toggleMasterStrip.Checked ? 1 : 0) * 2 + (this.toggleVSTBusStrips.Checked ? 1 : 0)) * 2 + (this.toggleVSTInstrumentStrips.Checked ? 1 : 0)) * 2 + (this.toggleGroupStrips.Checked ? 1 : 0)) * 2 + (this.toggleStaffStrips.Checked ? 1 : 0));
+            }
+        }
+        
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.dhk();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    this.dhl();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+        
+        private ActiveBackerToolbarButton toggleStaffStrips;
+        
+        private ActiveBackerToolbarButton toggleGroupStrips;
+        
+        private ActiveBackerToolbarButton toggleVSTInstrumentStrips;
+        
+        private ActiveBackerToolbarButton toggleVSTBusStrips;
+        
+        private ActiveBackerToolbarButton toggleMasterStrip;
+        
+        private CPUMeter m_pCPUMeter;
+        
+        private Image m_pBmpBack;
+        
+        private unsafe MixerFront.CommonFormBuilder* m_pBuilder;
+        
+        private unsafe MixerFront.Enabler* m_pEnStaff;
+        
+        private unsafe MixerFront.Enabler* m_pEnGroup;
+        
+        private unsafe MixerFront.Enabler* m_pEnVSTInst;
+        
+        private unsafe MixerFront.Enabler* m_pEnVSTBus;
+        
+        private ToolTip m_tooltip;
+    }
+}
