@@ -181,6 +181,34 @@ namespace QuickStart_Win
         }
 
         /// <summary>
+        /// The host sees each link first; one it takes itself is not followed here, and the dialog
+        /// closes with OK, so that ShowModal tells the host the user chose something.
+        /// </summary>
+        unsafe void webBrowser_Navigating(object sender, WebBrowserNavigatingEventArgs e)
+        {
+            fixed (char* url = e.Url.AbsoluteUri)
+            {
+                if (((delegate*<QuickStartCallback*, char*, bool>)(*(nint*)(*(nint*)m_Callback)))(m_Callback, url))
+                {
+                    e.Cancel = true;
+                    DialogResult = System.Windows.Forms.DialogResult.OK;
+                }
+            }
+        }
+
+        unsafe void webBrowser_Navigated(object sender, WebBrowserNavigatedEventArgs e)
+        {
+            fixed (char* url = e.Url.AbsoluteUri)
+                ((delegate*<QuickStartCallback*, char*, void>)(*(nint*)(*(nint*)m_Callback + sizeof(nint))))(m_Callback, url);
+        }
+
+        unsafe void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+        {
+            fixed (char* url = e.Url.AbsoluteUri)
+                ((delegate*<QuickStartCallback*, char*, void>)(*(nint*)(*(nint*)m_Callback + 2 * sizeof(nint))))(m_Callback, url);
+        }
+
+        /// <summary>
         /// Exposes a raw native window handle as an IWin32Window without taking ownership; the
         /// window is never destroyed from here.
         /// </summary>
