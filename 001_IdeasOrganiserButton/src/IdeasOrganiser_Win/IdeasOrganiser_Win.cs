@@ -557,9 +557,11 @@ namespace IdeasOrganiser_Win {
       
       if ( gridRowIndex != -1 )
       {
+        ++m_Setting;
         // The current cell is placed in the first visible column because a hidden column's cell
         // cannot be made current.
         ideasDataGridView.CurrentCell   = ideasDataGridView[ FirstVisibleColumnIndex, gridRowIndex ];
+        --m_Setting;
       }
     }
     
@@ -573,8 +575,35 @@ namespace IdeasOrganiser_Win {
       
       if ( gridRowIndex != -1 )
       {
+        ++m_Setting;
         ideasDataGridView.Rows[ gridRowIndex ].Selected   = true;
+        --m_Setting;
       }
+    }
+
+    public void ClearIdeas()
+    {
+      ++m_Setting;
+      ideasDataGridView.Rows.Clear();
+      --m_Setting;
+    }
+
+    /// <summary>
+    /// Adds an idea at the end of the list. Its data row index is the number of ideas added before
+    /// it since ClearIdeas, and texts[i] is the text of the column whose ideasOrganiserColumnID is
+    /// 500 + i, name to location.
+    /// </summary>
+    public unsafe void AddIdea( char ** texts )
+    {
+      ++m_Setting;
+      DataGridViewRow   row   = ideasDataGridView.Rows[ ideasDataGridView.Rows.Add() ];
+
+      row.Cells[ IdeasGridIdColumnIndex ].Value   = ideasDataGridView.Rows.Count - 1;
+      for ( int i = FirstVisibleColumnIndex ; i < row.Cells.Count ; ++i )
+      {
+        row.Cells[ i ].Value    = new String( texts[ GetExternalColumnID( ideasDataGridView.Columns[ i ] ) - IdeasOrganiserCallback.ideasOrganiserColumnID.IDEAS_ORGANISER_COLUMN_NAME ] );
+      }
+      --m_Setting;
     }
 
     /// <summary> 
@@ -1548,6 +1577,8 @@ namespace IdeasOrganiser_Win {
             m_IgnoreNextTextChangedEvent  = true;
             
             filtercomboBox.Text           = filtercomboBox.Items[index].ToString();
+            // Where the item's text was already in the box, no TextChanged came to take the flag.
+            m_IgnoreNextTextChangedEvent  = false;
           }
         }
       }
@@ -1571,6 +1602,118 @@ namespace IdeasOrganiser_Win {
 
     private void ideasDataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
     {
+    }
+
+    //**********************************************************************
+    //CALLS TO THE HOST (the vtable slots are listed in IdeasOrganiserCallback.cs)
+    //**********************************************************************
+    private unsafe nint Slot( int k )
+    {
+      return *(nint *) ( *(nint *) callback + k * sizeof(nint) );
+    }
+
+    private unsafe void CallHost( int k )
+    {
+      ((delegate*<IdeasOrganiserCallback*, void>) Slot( k ))( callback );
+    }
+
+    private void captureButton_Click( object sender, EventArgs e )      { CallHost( 0 ); }
+    private void copyButton_Click( object sender, EventArgs e )         { CallHost( 1 ); }
+    private void pasteButton_Click( object sender, EventArgs e )        { CallHost( 2 ); }
+    private void editButton_Click( object sender, EventArgs e )         { CallHost( 3 ); }
+    private void editInfoButton_Click( object sender, EventArgs e )     { CallHost( 4 ); }
+    private void addToScoreButton_Click( object sender, EventArgs e )   { CallHost( 5 ); }
+    private void addToLibraryButton_Click( object sender, EventArgs e ) { CallHost( 6 ); }
+    private void deleteButton_Click( object sender, EventArgs e )       { CallHost( 7 ); }
+    private void importButton_Click( object sender, EventArgs e )       { CallHost( 8 ); }
+    private void exportButton_Click( object sender, EventArgs e )       { CallHost( 9 ); }
+    private void compactViewButton_Click( object sender, EventArgs e )  { CallHost( 10 ); }
+
+    private unsafe void contextMenuStrip_ItemClicked( object sender, ToolStripItemClickedEventArgs e )
+    {
+      ((delegate*<IdeasOrganiserCallback*, int, void>) Slot( 11 ))( callback, System.Convert.ToInt32( e.ClickedItem.Tag ) );
+    }
+
+    /// <summary>
+    /// The host says which ideas are listed: 0 score, 1 library, 2 both. The add-to menu item
+    /// offers the place the listed ideas are not in, the score when only the library is listed.
+    /// </summary>
+    private unsafe void UpdateRadioButtonStates()
+    {
+      int     source    = ((delegate*<IdeasOrganiserCallback*, int>) Slot( 12 ))( callback );
+
+      ++m_Setting;
+      scoreRadioButton.Checked              = source == 0;
+      libraryRadioButton.Checked            = source == 1;
+      scoreAndLibraryRadioButton.Checked    = source == 2;
+      --m_Setting;
+      addToToolStripMenuItem.Text           = source == 1 ? AddToScoreMenuString : AddToLibraryMenuString;
+    }
+
+    private unsafe void scoreOrLibraryRadioButton_CheckedChanged( object sender, EventArgs e )
+    {
+      // Unchecking the previous button raises this too, so only the checked one is passed on; the
+      // radio buttons then show the state the host keeps.
+      if ( m_Setting == 0 && ((RadioButton) sender).Checked )
+      {
+        int   source  = sender == scoreRadioButton ? 0 : sender == libraryRadioButton ? 1 : 2;
+
+        ((delegate*<IdeasOrganiserCallback*, int, void>) Slot( 13 ))( callback, source );
+        UpdateRadioButtonStates();
+      }
+    }
+
+    private unsafe void OnIdeasGridSelectionChanged()
+    {
+      DataGridViewSelectedRowCollection   rows      = ideasDataGridView.SelectedRows;
+      int[]                               dataRows  = new int[ rows.Count ];
+
+      for ( int i = 0 ; i < dataRows.Length ; ++i )
+      {
+        dataRows[i]   = GetDataRowIndexForGridRowIndex( rows[i].Index );
+      }
+      fixed ( int * p = dataRows )
+      {
+        ((delegate*<IdeasOrganiserCallback*, int*, int, void>) Slot( 14 ))( callback, p, dataRows.Length );
+      }
+    }
+
+    private unsafe void ideasDataGridView_CellValueChanged( object sender, DataGridViewCellEventArgs e )
+    {
+      // The user's edits of a name or keywords, the editable columns, reach the host; header text
+      // changes come with row -1.
+      if ( m_Setting == 0 && e.RowIndex >= 0 )
+      {
+        fixed ( char * text = System.Convert.ToString( ideasDataGridView[ e.ColumnIndex, e.RowIndex ].Value ) )
+        {
+          ((delegate*<IdeasOrganiserCallback*, int, IdeasOrganiserCallback.ideasOrganiserColumnID, char*, void>) Slot( 15 ))( callback, GetDataRowIndexForGridRowIndex( e.RowIndex ), GetExternalColumnID( ideasDataGridView.Columns[ e.ColumnIndex ] ), text );
+        }
+      }
+    }
+
+    private unsafe void ideasDataGridView_SortCompare( object sender, DataGridViewSortCompareEventArgs e )
+    {
+      // The host holds the ideas' values behind the texts (numbers, dates), so it orders the rows.
+      e.SortResult  = ((delegate*<IdeasOrganiserCallback*, IdeasOrganiserCallback.ideasOrganiserColumnID, int, int, int>) Slot( 16 ))( callback, GetExternalColumnID( e.Column ), GetDataRowIndexForGridRowIndex( e.RowIndex1 ), GetDataRowIndexForGridRowIndex( e.RowIndex2 ) );
+      e.Handled     = true;
+    }
+
+    private unsafe void OnComboTextChanged()
+    {
+      fixed ( char * text = filtercomboBox.Text )
+      {
+        ((delegate*<IdeasOrganiserCallback*, char*, void>) Slot( 17 ))( callback, text );
+      }
+    }
+
+    private unsafe void filtercomboBox_KeyDown( object sender, KeyEventArgs e )
+    {
+      ((delegate*<IdeasOrganiserCallback*, char, void>) Slot( 18 ))( callback, ConvertKeyEvent( e ) );
+    }
+
+    private void IdeasOrganiser_Win_FormClosing( object sender, FormClosingEventArgs e )
+    {
+      CallHost( 19 );
     }
 
     /// <summary>
