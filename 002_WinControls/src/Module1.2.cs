@@ -30,9 +30,6 @@ internal partial class Module1
 
     #region Memory Manipulation
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void delete(void* block);
-
     internal static unsafe void delete(void* block, void* place)
     {
     }

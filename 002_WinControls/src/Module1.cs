@@ -6,50 +6,6 @@ using System.Security;
 internal partial class Module1
 {
     /// <summary>
-    /// These statics use FixedAddressValueType, so each keeps a single fixed address and native
-    /// code can hold pointers to them.
-    /// </summary>
-    [FixedAddressValueType]
-    internal static int ExitGuard;
-
-    [FixedAddressValueType]
-    internal static Core.Progress.State ActiveState;
-
-    [FixedAddressValueType]
-    internal static bool ExitHandled;
-
-    [FixedAddressValueType]
-    internal static Core.Progress.State PreviousState;
-
-    [FixedAddressValueType]
-    internal static int ExitRegistered;
-
-    [FixedAddressValueType]
-    internal static Core.Progress.State LoadProgress;
-
-    [FixedAddressValueType]
-    internal static Core.Progress.State FallbackState;
-
-    [FixedAddressValueType]
-    internal static uint __exit_list_size_app_domain;
-
-    /// <summary>
-    /// Together with the end pointer below and the size, this marks out the list of exit callbacks
-    /// for the app domain.
-    /// </summary>
-    [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitbegin_app_domain;
-
-    [FixedAddressValueType]
-    internal static unsafe void* ScratchBuffer;
-
-    [FixedAddressValueType]
-    internal static int ScratchLength;
-
-    [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitend_app_domain;
-
-    /// <summary>
     /// The return value is the region type and 0 means failure; because SetLastError is set,
     /// Marshal.GetLastWin32Error can read the error code afterwards.
     /// </summary>
@@ -97,243 +53,25 @@ internal partial class Module1
     [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "UnhookWindowsHookEx")]
     public static extern bool UnhookWindowsHookEx([In][MarshalAs(UnmanagedType.I4)] int idHook);
 
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void delete([In] void* p0);
+    public static unsafe void delete([In] void* p0)
+    {
+        Stubs.Crt.delete(p0);
+    }
 
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.ErrorInfo* AssignString([In] CppRuntime.ErrorInfo* p0, [In] CppRuntime.ErrorInfo* p1);
+    public static unsafe void* @new([In] uint p0)
+    {
+        return Stubs.Crt.@new(p0);
+    }
 
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void DisposeString([In] CppRuntime.ErrorInfo* p0);
+    public static unsafe int memmove_s([In] void* p0, [In] uint p1, [In] void* p2, [In] uint p3)
+    {
+        return Stubs.Crt.memmove_s(p0, p1, p2, p3);
+    }
 
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe sbyte* GetStringData([In] CppRuntime.ErrorInfo* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.ErrorInfo* AssignCString([In] CppRuntime.ErrorInfo* p0, [In] sbyte* p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void __CxxUnregisterExceptionObject([In] void* p0, [In] int p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern int __CxxQueryExceptionSize();
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe int __CxxDetectRethrow([In] void* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe int __CxxRegisterExceptionObject([In] void* p0, [In] void* p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe int __CxxExceptionFilter([In] void* p0, [In] void* p1, [In] int p2, [In] void* p3);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.exception* AssignException([In] CppRuntime.exception* p0, [In] CppRuntime.exception* p1);
-
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void _CxxThrowException([In] void* p0, [In] _s__ThrowInfo* p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void* @new([In] uint p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.exception* ConstructException([In] CppRuntime.exception* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void DestroyException([In] CppRuntime.exception* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.exception* ConstructExceptionWithMessage([In] CppRuntime.exception* p0, [In] sbyte** p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void ReleaseBlock([In] void* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe int memmove_s([In] void* p0, [In] uint p1, [In] void* p2, [In] uint p3);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.SlotCopier* ConstructBuffer([In] CppRuntime.SlotCopier* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe CppRuntime.SlotCopier* AssignBuffer([In] CppRuntime.SlotCopier* p0, [In] CppRuntime.SlotCopier* p1);
-
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void AssignBufferChars([In] CppRuntime.SlotCopier* p0, [In] char* p1, [In] uint p2);
-
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe char* GetBufferChars([In] CppRuntime.SlotCopier* p0, [In] uint p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    public static extern unsafe uint GetBufferSize([In] CppRuntime.SlotCopier* p0);
-
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int DeleteObject([In] void* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
-    public static extern unsafe HRGN__* ExtCreateRegion([In] tagXFORM* p0, [In] uint p1, [In] _RGNDATA* p2);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void* AllocateBlock([In] uint p0);
-
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int LockWindowUpdate([In] HWND__* p0);
-
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void* __RTDynamicCast([In] void* p0, [In] int p1, [In] void* p2, [In] void* p3, [In] int p4);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void* _getFiberPtrId();
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern unsafe int wcscpy_s([In] char* p0, [In] uint p1, [In] char* p2);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void _amsg_exit([In] int p0);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void __security_init_cookie();
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
-    public static extern void Sleep([In] uint p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void LogError([In][MarshalAs(UnmanagedType.LPStr)] string p0, [In] Exception p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void LogMessage([In][MarshalAs(UnmanagedType.LPStr)] string p0);
-
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void InitializeRuntime();
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void ChainException([In] Exception p0, [In] Exception p1);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern void RegisterExitHandler([In] EventHandler p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern void _cexit();
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void terminate();
-
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern unsafe int __FrameUnwindFilter([In] _EXCEPTION_POINTERS* p0);
-
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe CppRuntime.locale.facet* CloneLocaleFacet([In] CppRuntime.locale.facet* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern void SetExitCode([In] int p0);
-
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void TerminateWithCode([In] int p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern void abort();
-
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public static extern unsafe void* _encode_pointer([In] void* p0);
-
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void* _decode_pointer([In] void* p0);
-
-    [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    public static extern unsafe void* _encoded_null();
+    public static unsafe int LockWindowUpdate([In] HWND__* p0)
+    {
+        return Stubs.User32.LockWindowUpdate((IntPtr)p0);
+    }
 
     internal static unsafe MixerFront.ButtonHandlerImp* ReadButtonHandlerImp([In] MixerFront.IButtonHandler* b)
     {
@@ -390,13 +128,6 @@ internal partial class Module1
     internal static unsafe void* @new([In] uint __unnamed000, [In] void* _Where)
     {
         return _Where;
-    }
-
-    internal static unsafe sbyte* GetLogicErrorMessage([In] CppRuntime.logic_error* b)
-    {
-        // The message string object sits 12 bytes into the logic_error, and the result points into
-        // that object's own storage.
-        return GetStringData((CppRuntime.ErrorInfo*)((nint)b + 12));
     }
 
     internal static unsafe MixerFront.ITooltipTruck* ReadStripTooltipTruck([In] MixerFront.StripTipSession* b)

@@ -32,6 +32,15 @@ namespace WinControls
                 handler(sender, e);
         }
 
+        private enum State
+        {
+            osqNotHovered,
+            osqHoverDormant,
+            osqClicked,
+            osqHoverClicking,
+            osqClickingHoverHidden
+        }
+
         private State m_state;
 		
 		private bool m_bOpen;

@@ -18,6 +18,17 @@ namespace WinControls
         }
         
         private unsafe MixerFront.IWindowHandleCourier* m_pHandle;
+
+        /// <summary>
+        /// The host's window, which the courier gives from the first slot of its vtable.
+        /// </summary>
+        public unsafe System.IntPtr Handle
+        {
+            get
+            {
+                return new System.IntPtr(((delegate*<MixerFront.IWindowHandleCourier*, HWND__*>)(*(nint*)(*(int*)m_pHandle)))(m_pHandle));
+            }
+        }
     }
     
     internal partial class MixerWindow : System.Windows.Forms.Form

@@ -1,0 +1,256 @@
+// The native types that the C++ half uses and that are not in the code (DESIGN.md, Conventions 3). Each
+// is used through pointers and fixed byte offsets only, so each is an empty struct; the enums hold the
+// values the code names.
+
+public struct _EXCEPTION_POINTERS { }
+public struct _RGNDATA { }
+public struct _s__ThrowInfo { }
+public struct HandleBox { }
+public struct HRGN__ { }
+public struct HWND__ { }
+public struct tagXFORM { }
+
+/// <summary>A strip's enable states: laid out as a vector of State, one per Control.</summary>
+public struct EnableState
+{
+    public enum Control
+    {
+        fader_control,
+        pan_control,
+        trim_control,
+        name_text,
+        soundID_text,
+        soundID_but,
+        but_UI1,
+        but_UI2,
+        but_UI3,
+        but_UI4,
+        device_text,
+        device_but,
+        channel_text,
+        channel_up,
+        channel_down,
+        but_Solo,
+        but_Mute,
+        but_Close
+    }
+
+    public enum State
+    {
+    }
+}
+
+public static class NativeMethods
+{
+    public struct GUITHREADINFO { }
+}
+
+namespace Core
+{
+}
+
+namespace CppRuntime
+{
+    public struct _Container_base { }
+    public struct _Container_base_aux { }
+    public struct _Nonscalar_ptr_iterator_tag { }
+    public struct _Range_checked_iterator_tag { }
+    public struct _Scalar_ptr_iterator_tag { }
+    public struct _Undefined_move_tag { }
+    public struct AllocatorBase2 { }
+    public struct AllocatorRebind { }
+    public struct AllocatorTag { }
+    public struct BroadcasterIteratorA { }
+    public struct BroadcasterIteratorB { }
+    public struct BroadcasterPointer { }
+    public struct BufferStorage { }
+    public struct BufferStorage2 { }
+    public struct ControlFlagBlock { }
+    public struct DataReference { }
+    public struct DoubleVector { }
+    public struct ElementCursor { }
+    public struct ElementIterator { }
+    public struct ElementVector { }
+    public struct forward_iterator_tag { }
+    public struct ha { }
+    public struct HandleConstIterator2 { }
+    public struct HandleIterator2 { }
+    public struct HandleTable { }
+    public struct HandleVector { }
+    public struct HandleVector2 { }
+    public struct hd { }
+    public struct he { }
+    public struct ie { }
+    public struct ig { }
+    public struct ii { }
+    public struct ij { }
+    public struct ik { }
+    public struct im { }
+    public struct IteratorSentinel { }
+    public struct iw { }
+    public struct ix { }
+    public struct iz { }
+    public struct NativeValue { }
+    public struct NativeValue2 { }
+    public struct ObserverListIterators { }
+    public struct ObserverPointer { }
+    public struct random_access_iterator_tag { }
+    public struct SlotAssigner { }
+    public struct SlotDuplicator { }
+    public struct SlotReferencer { }
+    public struct SlotSwapper { }
+    public struct SlotTransfer { }
+    public struct StateIterator { }
+    public struct StdVectorBase { }
+    public struct StorageBase { }
+    public struct StringTokenVector { }
+    public struct TooltipFormatterAllocatorRef { }
+    public struct TooltipFormatterBase { }
+    public struct TooltipFormatterPointer { }
+    public struct ValueIterator { }
+    public struct VectorConstIterator { }
+    public struct VectorIterator { }
+    public struct VectorProxy { }
+
+    public struct ia
+    {
+        public struct iterator { }
+        public struct const_iterator { }
+    }
+
+    public struct il
+    {
+        public struct _Node { }
+    }
+}
+
+namespace MixerFront
+{
+    public struct ButtonHandlerImp { }
+    public struct CallbackLink { }
+    public struct CommonDataObject { }
+    public struct CommonFormBuilder { }
+    public struct CommonMixerInternalStrip { }
+    public struct CommonMixerStrip { }
+    public struct CommonMixerStripNamedWithFader { }
+    public struct CommonTooltipTruck { }
+    public struct CommonUIDataSources { }
+    public struct Enabler { }
+    public struct FormImp { }
+    public struct FormStringsSession { }
+    public struct FormTipSession { }
+    public struct GroupStrip { }
+    public struct HandleSlot { }
+    public struct hn { }
+    public struct IBuilderFactory { }
+    public struct IButtonHandler { }
+    public struct IComboSource { }
+    public struct IFormBuilder { }
+    public struct IKeyMessage { }
+    public struct IMixerStrip { }
+    public struct IMixerUICallbacks { }
+    public struct IStripData { }
+    public struct IStripUIDataSources { }
+    public struct ITooltipFormatter { }
+    public struct ITooltipTruck { }
+    public struct IWindowHandleCourier { }
+    public struct LanguageSupport { }
+    public struct MacStringManagerImp { }
+    public struct NativeContext { }
+    public struct SackHandleHolder { }
+    public struct StringManager { }
+    public struct StringManagerImp { }
+    public struct StripCollectionSession { }
+    public struct StripDataSession { }
+    public struct StripDataSessionReadOnly { }
+    public struct StripEditSession { }
+    public struct StripHandleHolder { }
+    public struct StripImp { }
+    public struct StripTipSession { }
+    public struct UIDataSourcesSession { }
+    public struct UISettings { }
+    public struct VectorWrapper { }
+    public struct WinFormImp { }
+    public struct WinStringManagerImp { }
+    public struct WinStripImp { }
+
+    public enum MixerStripExpansionOperation
+    {
+        TrackExpand,
+        ExpandAllTracks,
+        ExpandDemarcTracksByCategory,
+        MasterChannelDemarcExpansion,
+        MasterExpandAllGroups,
+        MasterGroupExpansionForSelectedTracks,
+        MasterTrackExpansionForSelectedTracks
+    }
+
+    public struct IStripCommand
+    {
+        public enum CommandType { }
+        public enum ButtonType { }
+    }
+}
+
+namespace MixerFront.MixerStripType
+{
+    public enum MixerStripType
+    {
+        MST_Staff,
+        MST_Click,
+        MST_Group,
+        MST_VSTInstrument,
+        MST_JalvoRaVSTInstrument,
+        MST_VSTBus,
+        MST_MainOut,
+        MST_SmartKnob1,
+        MST_SmartKnob2,
+        MST_SmartKnob3,
+        MST_SmartKnob4,
+        MST_SmartKnob5,
+        MST_SmartKnob6,
+        MST_Spacer
+    }
+}
+
+namespace MixerFront.MuteState
+{
+    public enum MuteState
+    {
+        Muted,
+        MutedByOthers,
+        NotMuted
+    }
+}
+
+namespace MixerFront.SoloState
+{
+    public enum SoloState
+    {
+        InAudibleSolo,
+        NotInAudibleSolo
+    }
+}
+
+namespace MixerFront.MixerMessaging
+{
+    public struct Broadcaster { }
+    public struct Form_MessageData { }
+    public struct Form_StripAdded_Data { }
+    public struct HubSwimmer { }
+    public struct MessageData { }
+    public struct MessageHub { }
+    public struct Observer { }
+
+    public enum MessageType
+    {
+        StripChanged,
+        MessageType_MixerClosed
+    }
+}
+
+namespace WinControls
+{
+    public struct ActiveBackerRepository { }
+    public struct WinControlBridge { }
+}
