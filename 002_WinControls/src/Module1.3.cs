@@ -464,7 +464,7 @@ internal partial class Module1
 
     internal static unsafe void NotifyHub(CommonMixerStrip* strip)
     {
-        cle((MixerFront.MixerMessaging.HubSwimmer*)((nint)strip + 4), MixerFront.MixerMessaging.MessageType.StripChanged, 0);
+        ForwardSwimmerMessage((MixerFront.MixerMessaging.HubSwimmer*)((nint)strip + 4), MixerFront.MixerMessaging.MessageType.StripChanged, null);
     }
 
     internal static unsafe void ApplyUISettings(CommonMixerStripNamedWithFader* strip, UISettings* pUI)

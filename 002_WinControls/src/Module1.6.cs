@@ -29,7 +29,7 @@ internal partial class Module1 {
 			CommonFormBuilder* builder = *(CommonFormBuilder**)((byte*)form + 4);
 			if (builder != null) {
 				brk(builder, strips);
-				if (cuz(form)) {
+				if (HasWindow(form)) {
 					GCHandle window = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)form + 8)));
 					((MixerWindow)window.Target).SetButtonStates();
 				}
@@ -116,7 +116,7 @@ internal partial class Module1 {
 				pStrip2 = new ClickStrip_Extended();
 				break;
 			case MixerStripType.MixerStripType.MST_Group:
-				pStrip1 = new GroupStrip();
+				pStrip1 = new WinControls.GroupStrip();
 				break;
 			case MixerStripType.MixerStripType.MST_VSTInstrument:
 				pStrip1 = new VSTInstrumentStrip();

@@ -49,27 +49,27 @@ internal partial class Module1
 
 	internal unsafe static void ApplySoloState(WinStripImp* pWinStrip, SoloState.SoloState state)
 	{
-		GetNonNullMixerStrip(pWinStrip).SetSoloState(state);
+		GetControlSack(pWinStrip).SetSoloState(state);
 	}
 
 	internal unsafe static void ApplyMuteState(WinStripImp* pWinStrip, MuteState.MuteState state)
 	{
-		GetNonNullMixerStrip(pWinStrip).SetMuteState(state);
+		GetControlSack(pWinStrip).SetMuteState(state);
 	}
 
 	internal unsafe static double GetContinuousValue(WinStripImp* pWinStrip, int nRot)
 	{
-		return GetNonNullMixerStrip(pWinStrip).GetUserContinuousValue(nRot);
+		return GetControlSack(pWinStrip).GetUserContinuousValue(nRot);
 	}
 
 	internal unsafe static void SetContinuousValue(WinStripImp* pWinStrip, int nRot, double dVal)
 	{
-		GetNonNullMixerStrip(pWinStrip).SetUserContinuousValue(nRot, dVal);
+		GetControlSack(pWinStrip).SetUserContinuousValue(nRot, dVal);
 	}
 
 	internal unsafe static void SetContinuousStickyPoint(WinStripImp* pWinStrip, int nRot, double dVal)
 	{
-		GetNonNullMixerStrip(pWinStrip).SetUserContinuousControlStickyPoint(nRot, dVal);
+		GetControlSack(pWinStrip).SetUserContinuousControlStickyPoint(nRot, dVal);
 	}
 
 	internal unsafe static void SetDiscExpanded(WinStripImp* pWinStrip, [MarshalAs(UnmanagedType.U1)] bool bExpanded)
@@ -338,12 +338,12 @@ internal partial class Module1
 				EnableState.Control control = (EnableState.Control)((int)type + 5);
 				// The handles are read here without a null check on the target, so these helpers
 				// must only report true when the corresponding strip exists.
-				if (IsMixerStripAllocated(pWinStrip))
+				if (HasPrimaryStrip(pWinStrip))
 				{
 					GCHandle collapsedStrip = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)pWinStrip + 24)));
 					((BaseStrip)collapsedStrip.Target).Sack().SetUIButtonHandler(pHandler, control);
 				}
-				if (IsStripAllocatedAndExpanded(pWinStrip))
+				if (HasExtendedStrip(pWinStrip))
 				{
 					GCHandle expandedStrip = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)pWinStrip + 28)));
 					((BaseStrip)expandedStrip.Target).Sack().SetUIButtonHandler(pHandler, control);

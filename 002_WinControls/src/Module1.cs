@@ -6,29 +6,36 @@ using System.Security;
 internal partial class Module1
 {
     /// <summary>
-    /// The return value is the region type and 0 means failure; because SetLastError is set,
-    /// Marshal.GetLastWin32Error can read the error code afterwards.
+    /// The return value is the region type and 0 means failure.
     /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "ScrollWindowEx")]
-    public static extern int ScrollWindowEx([In] IntPtr hWnd, [In][MarshalAs(UnmanagedType.I4)] int dx, [In][MarshalAs(UnmanagedType.I4)] int dy, [In] IntPtr prcScroll, [In] IntPtr prcClip, [In] IntPtr hrgnUpdate, [In] IntPtr prcUpdate, [In][MarshalAs(UnmanagedType.U4)] uint flags);
+    public static int ScrollWindowEx([In] IntPtr hWnd, [In][MarshalAs(UnmanagedType.I4)] int dx, [In][MarshalAs(UnmanagedType.I4)] int dy, [In] IntPtr prcScroll, [In] IntPtr prcClip, [In] IntPtr hrgnUpdate, [In] IntPtr prcUpdate, [In][MarshalAs(UnmanagedType.U4)] uint flags)
+    {
+        return Stubs.User32.ScrollWindowEx(hWnd, dx, dy, flags);
+    }
 
-    [DllImport("gdi32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetDeviceCaps")]
-    public static extern int GetDeviceCaps([In] IntPtr hdc, [In][MarshalAs(UnmanagedType.I4)] int capindex);
+    public static int GetDeviceCaps([In] IntPtr hdc, [In][MarshalAs(UnmanagedType.I4)] int capindex)
+    {
+        return Stubs.Gdi32.GetDeviceCaps(hdc, capindex);
+    }
 
     /// <summary>
     /// The hook handle is returned as an int, and 0 means the call failed. Keep the HookProc
     /// delegate referenced for as long as the hook is installed, or the GC may collect it while
     /// Windows still calls it.
     /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "SetWindowsHookExW")]
-    public static extern int SetWindowsHookExW([In][MarshalAs(UnmanagedType.I4)] int idHook, [In] HookProc lpfn, [In] IntPtr hInstance, [In][MarshalAs(UnmanagedType.I4)] int threadId);
+    public static int SetWindowsHookExW([In][MarshalAs(UnmanagedType.I4)] int idHook, [In] HookProc lpfn, [In] IntPtr hInstance, [In][MarshalAs(UnmanagedType.I4)] int threadId)
+    {
+        return Stubs.User32.SetWindowsHookEx(idHook, (nCode, wParam, lParam) => lpfn(nCode, wParam, lParam), hInstance, threadId);
+    }
 
     /// <summary>
     /// Takes the handle returned by SetWindowsHookExW; a hook procedure should pass its arguments
     /// through here so that later hooks in the chain still run.
     /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "CallNextHookEx")]
-    public static extern int CallNextHookEx([In][MarshalAs(UnmanagedType.I4)] int idHook, [In][MarshalAs(UnmanagedType.I4)] int nCode, [In] IntPtr wParam, [In] IntPtr lParam);
+    public static int CallNextHookEx([In][MarshalAs(UnmanagedType.I4)] int idHook, [In][MarshalAs(UnmanagedType.I4)] int nCode, [In] IntPtr wParam, [In] IntPtr lParam)
+    {
+        return Stubs.User32.CallNextHookEx(idHook, nCode, wParam, lParam);
+    }
 
     /// <summary>
     /// The high-order bit of the result is set while the key is down, so the short is negative; the
@@ -43,15 +50,19 @@ internal partial class Module1
     [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetGUIThreadInfo")]
     public static extern unsafe bool GetGUIThreadInfo([In][MarshalAs(UnmanagedType.U4)] uint idThread, [In][Out] NativeMethods.GUITHREADINFO* lpgui);
 
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "RedrawWindow")]
-    public static extern bool RedrawWindow([In] IntPtr hWnd, [In] IntPtr prcUpdate, [In] IntPtr hrgnUpdate, [In][MarshalAs(UnmanagedType.U4)] uint flags);
+    public static bool RedrawWindow([In] IntPtr hWnd, [In] IntPtr prcUpdate, [In] IntPtr hrgnUpdate, [In][MarshalAs(UnmanagedType.U4)] uint flags)
+    {
+        return Stubs.User32.RedrawWindow(hWnd, flags);
+    }
 
     /// <summary>
     /// Takes the same int handle that SetWindowsHookExW returned; call it once for each installed
     /// hook.
     /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "UnhookWindowsHookEx")]
-    public static extern bool UnhookWindowsHookEx([In][MarshalAs(UnmanagedType.I4)] int idHook);
+    public static bool UnhookWindowsHookEx([In][MarshalAs(UnmanagedType.I4)] int idHook)
+    {
+        return Stubs.User32.UnhookWindowsHookEx(idHook);
+    }
 
     public static unsafe void delete([In] void* p0)
     {

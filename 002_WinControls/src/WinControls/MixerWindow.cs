@@ -111,7 +111,7 @@ namespace WinControls
             if ((this.m_nSuspendCount == 0))
             {
                 this.SuspendLayout();
-                Module1.LockWindowUpdate(this.Handle.ToInt32());
+                Module1.LockWindowUpdate((HWND__*)this.Handle.ToInt32());
             }
             ++this.m_nSuspendCount;
         }
@@ -125,7 +125,7 @@ namespace WinControls
             if ((n == 0))
             {
                 this.ResumeLayout();
-                Module1.LockWindowUpdate(0);
+                Module1.LockWindowUpdate(null);
                 this.FullyInvalidate();
             }
         }
@@ -275,7 +275,7 @@ namespace WinControls
         {
             // The keyboard hook is installed only while the mixer is active, and only one at a
             // time, shared through Module1.sb.
-            if ((Module1.sb == null))
+            if ((Module1.sb == 0))
             {
                 IntPtr gi = IntPtr.Zero;
                 Module1.sb = Module1.SetWindowsHookExW(2, this.m_pKeyboardHookProcedure, gi, AppDomain.GetCurrentThreadId());
@@ -284,10 +284,10 @@ namespace WinControls
         
         private unsafe void MixerWindow_Deactivated(object @object, EventArgs e)
         {
-            if ((Module1.sb != null))
+            if ((Module1.sb != 0))
             {
                 Module1.UnhookWindowsHookEx(Module1.sb);
-                Module1.sb = null;
+                Module1.sb = 0;
             }
         }
         
@@ -335,7 +335,7 @@ namespace WinControls
             this.Hide();
             fce.Cancel = true;
             MixerFront.MixerMessaging.HubSwimmer* pBroadcast = WinControls.MixerWindow.GetBroadcaster();
-            Module1.cle(pBroadcast, MixerFront.MixerMessaging.MessageType.MessageType_MixerClosed, 0);
+            Module1.ForwardSwimmerMessage(pBroadcast, MixerFront.MixerMessaging.MessageType.MessageType_MixerClosed, null);
         }
         
         /// <summary>
@@ -420,6 +420,106 @@ namespace WinControls
             }
         }
         
+        /// <summary>
+        /// The window over the host's window (the courier gives its handle): the toolbar on top unless
+        /// suppressed, the view of strips below it and the scroll bar on its right.
+        /// </summary>
+        public unsafe MixerWindow(MixerFront.IWindowHandleCourier* pHandle, bool suppressToolbar)
+        {
+            this.m_pParent = pHandle;
+            this.m_pBuilder = null;
+            this.m_nMaxAutoHeight = Module1.rx;
+            WinControls.MixerWindow.CalcWindowsResolution();
+            this.InitializeComponent();
+            this.SuspendLayout();
+            if (!suppressToolbar)
+            {
+                this.m_pTools = new ToolStrip();
+                this.m_pTools.Initialise();
+                this.Controls.Add(this.m_pTools);
+                this.m_pView.Top = this.m_pTools.Height;
+            }
+            this.m_scrollbar = new VScrollBar();
+            this.m_scrollbar.Scroll += new ScrollEventHandler(this.HandleScroll);
+            this.Controls.Add(this.m_scrollbar);
+            this.m_pKeyboardHookProcedure = new HookProc(this.KeyboardHookProcedure);
+            this.Activated += new EventHandler(this.MixerWindow_Activated);
+            this.Deactivate += new EventHandler(this.MixerWindow_Deactivated);
+            this.HandleDestroyed += new EventHandler(this.MixerWindow_HandleDestroyed);
+            this.FormClosing += new FormClosingEventHandler(this.HandleFormClosing);
+            this.ResumeLayout(false);
+        }
+
+        public unsafe void SetBuilder(MixerFront.CommonFormBuilder* pBuilder)
+        {
+            this.m_pBuilder = pBuilder;
+            if ((this.m_pTools != null))
+            {
+                this.m_pTools.SetBuilder(pBuilder);
+            }
+            this.SetButtonStates();
+        }
+
+        /// <summary>
+        /// The form's one string, its caption, is the token of the truck's third block.
+        /// </summary>
+        public unsafe void SetFormStrings(MixerFront.ITooltipTruck* pTips)
+        {
+            this.Text = Module1.GetTokenText((MixerFront.StringToken*)(*(int*)((byte*)pTips + 56)));
+        }
+
+        /// <summary>
+        /// A key going down (bit 31 of lParam clear) reaches the host's NotifyKeyPressed (slot 25 of its
+        /// IMixerUICallbacks) as an IKeyMessage laid out as +4 the virtual key, +8 the key flags; then
+        /// the next hook runs.
+        /// </summary>
+        private unsafe int KeyboardHookProcedure(int nCode, IntPtr wParam, IntPtr lParam)
+        {
+            MixerFront.CommonFormBuilder* pBuilder = this.m_pBuilder;
+            if (((nCode >= 0) && ((lParam.ToInt64() & 0x80000000L) == 0) && (pBuilder != null)))
+            {
+                MixerFront.IMixerUICallbacks* pReceiver = ((MixerFront.IMixerUICallbacks*)(*(int*)((byte*)pBuilder + 4)));
+                int* pMessage = stackalloc int[3];
+                pMessage[0] = 0;
+                pMessage[1] = wParam.ToInt32();
+                pMessage[2] = (int)lParam.ToInt64();
+                ((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IKeyMessage*, void>)(*(nint*)(*(int*)pReceiver + 25 * sizeof(nint))))(pReceiver, (MixerFront.IKeyMessage*)pMessage);
+            }
+            return Module1.CallNextHookEx(Module1.sb, nCode, wParam, lParam);
+        }
+
+        /// <summary>
+        /// ~MixerWindow: the keyboard hook goes with the window, then the toolbar, scroll bar and view.
+        /// </summary>
+        private void dhm()
+        {
+            this.dhn();
+            if ((this.m_pTools != null))
+            {
+                this.m_pTools.Dispose();
+            }
+            if ((this.m_scrollbar != null))
+            {
+                this.m_scrollbar.Dispose();
+            }
+            if ((this.m_pView != null))
+            {
+                this.m_pView.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// !MixerWindow: only the keyboard hook is not managed.
+        /// </summary>
+        private void dhn()
+        {
+            if ((Module1.sb != 0))
+            {
+                Module1.UnhookWindowsHookEx(Module1.sb);
+                Module1.sb = 0;
+            }
+        }
+
         private int m_nSuspendCount;
         
         private static unsafe MixerFront.MixerMessaging.HubSwimmer* m_pBroadcaster;

@@ -50,6 +50,71 @@ namespace WinControls
         protected override void SackControls()
         {
         }
+
+        /// <summary>
+        /// The five strip-type toggles and the CPU meter. A toggle flips when pressed, and then tells
+        /// the builder which strip types are shown.
+        /// </summary>
+        protected override void CreateControls()
+        {
+            this.toggleStaffStrips = new ActiveBackerToolbarButton();
+            this.toggleGroupStrips = new ActiveBackerToolbarButton();
+            this.toggleVSTInstrumentStrips = new ActiveBackerToolbarButton();
+            this.toggleVSTBusStrips = new ActiveBackerToolbarButton();
+            this.toggleMasterStrip = new ActiveBackerToolbarButton();
+            this.m_pCPUMeter = new CPUMeter();
+            this.m_tooltip = new ToolTip();
+            this.SuspendLayout();
+            foreach (ActiveBackerToolbarButton toggle in new ActiveBackerToolbarButton[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip })
+            {
+                toggle.OnABClick += new System.EventHandler<System.EventArgs>(this.HandleToolToggle);
+                this.Controls.Add(toggle);
+            }
+            this.Controls.Add(this.m_pCPUMeter);
+            this.Name = "ToolStrip";
+            this.ResumeLayout(false);
+        }
+
+        private void HandleToolToggle(object pSender, System.EventArgs e)
+        {
+            ActiveBackerToolbarButton toggle = ((ActiveBackerToolbarButton)(pSender));
+            toggle.Checked = !toggle.Checked;
+            this.HandleToolPress(pSender, e);
+        }
+
+        /// <summary>
+        /// The toggles' tips are the tokens of the truck's second block, in the toggles' order.
+        /// </summary>
+        public unsafe void SetTips(MixerFront.ITooltipTruck* pTips)
+        {
+            int pBlock = *(int*)((byte*)pTips + 40);
+            ActiveBackerToolbarButton[] toggles = new ActiveBackerToolbarButton[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip };
+            for (int n = 0; n < toggles.Length; ++n)
+            {
+                this.m_tooltip.SetToolTip(toggles[n], Module1.GetTokenText((MixerFront.StringToken*)(pBlock + n * 4)));
+            }
+        }
+
+        /// <summary>
+        /// ~ToolStrip: the toggles, the meter, the stored background and the tooltip.
+        /// </summary>
+        private void dhk()
+        {
+            foreach (System.IDisposable member in new System.IDisposable[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip, this.m_pCPUMeter, this.m_pBmpBack, this.m_tooltip })
+            {
+                if ((member != null))
+                {
+                    member.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// !ToolStrip: nothing unmanaged is held (the Enabler pointers are never set).
+        /// </summary>
+        private void dhl()
+        {
+        }
         
         /// <summary>
         /// Makes the control transparent and moves the designer background image into m_pBmpBack,

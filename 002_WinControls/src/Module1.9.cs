@@ -1,0 +1,292 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using MixerFront;
+using MixerFront.MixerMessaging;
+using WinControls;
+
+// The constructors and members of the C++ half's own classes that the code calls and does not hold.
+//
+// CommonFormBuilder (120 bytes) as this code lays it out: +0 vtable (the builder is called directly),
+// +4 the host's IMixerUICallbacks*, +8 its FormImp*, +12 the strip-type flags (bit 0 staff, 1 group,
+// 2 VST instrument, 3 VST bus, 4 master).
+// HubSwimmer (40 bytes): an Observer at +0 (+0 vtable, +4/+8/+12 its broadcasters) and a Broadcaster at
+// +20 (+20 vtable, +24/+28/+32 first, last and end of its vector<Observer*>). An observer that the host
+// implements is called through its vtable: slot 0 is bool OnMessage(Observer*, MessageType,
+// Broadcaster*, MessageData*), as HandleHubMessage is for the swimmer.
+internal partial class Module1
+{
+	/// <summary>
+	/// The one keyboard hook (WH_KEYBOARD), installed while a mixer window is active.
+	/// </summary>
+	internal static int sb;
+
+	/// <summary>
+	/// The automatic height a window dragged to its full height keeps growing to: the screen's working
+	/// area.
+	/// </summary>
+	internal static int rx = Screen.PrimaryScreen.WorkingArea.Height;
+
+	static unsafe ActiveBackerRepository* s_pRepository;
+
+	/// <summary>
+	/// The text of a string token, read through the string manager; empty when it has none.
+	/// </summary>
+	internal unsafe static string GetTokenText(StringToken* token)
+	{
+		char* buffer = stackalloc char[1024];
+		uint length = 1024u;
+		if (!cpi(cpd(), token, buffer, &length))
+		{
+			return string.Empty;
+		}
+		return new string(buffer, 0, (int)length);
+	}
+
+	/// <summary>
+	/// The WinFormImp constructor: the window is made here; the builder writes itself in at +4.
+	/// </summary>
+	internal unsafe static WinFormImp* cve(WinFormImp* _this, IWindowHandleCourier* pHandle, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
+	{
+		*(int*)_this = 0;
+		InitFormImp((FormImp*)_this);
+		*(int*)((byte*)_this + 4) = 0;
+		InitMixerHandle((hn*)((byte*)_this + 8), new MixerWindow(pHandle, suppressToolbar));
+		return _this;
+	}
+
+	/// <summary>
+	/// The CommonFormBuilder constructor: keeps the host's receiver and the form, starts with the
+	/// default strips, becomes the form's owner and hands itself to the window.
+	/// </summary>
+	internal unsafe static CommonFormBuilder* bqk(CommonFormBuilder* _this, IMixerUICallbacks* pReceiver, FormImp* form, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
+	{
+		*(int*)_this = 0;
+		*(int*)((byte*)_this + 4) = (int)pReceiver;
+		*(int*)((byte*)_this + 8) = (int)form;
+		*(int*)((byte*)_this + 12) = 17;
+		if (form != null)
+		{
+			*(int*)((byte*)form + 4) = (int)_this;
+			SetBuilder((WinFormImp*)form);
+		}
+		return _this;
+	}
+
+	internal unsafe static void brk(CommonFormBuilder* _this, int nFlags)
+	{
+		*(int*)((byte*)_this + 12) = nFlags;
+	}
+
+	internal unsafe static int GetFormFlags(CommonFormBuilder* _this)
+	{
+		return *(int*)((byte*)_this + 12);
+	}
+
+	/// <summary>
+	/// The WinStripImp constructor: handles on both views and an empty one for the spare sack, the
+	/// receiver at +20 handed to both views, the open flag at +36.
+	/// </summary>
+	internal unsafe static WinStripImp* dbo(WinStripImp* _this, IMixerUICallbacks* pReceiver, BaseStrip primary, BaseStrip extended, [MarshalAs(UnmanagedType.U1)] bool bCreateOpen)
+	{
+		for (int offset = 0; offset < 20; offset += 4)
+		{
+			*(int*)((byte*)_this + offset) = 0;
+		}
+		*(int*)((byte*)_this + 20) = (int)pReceiver;
+		AllocStripHandle((StripHandleHolder*)((byte*)_this + 24), primary);
+		AllocStripHandle((StripHandleHolder*)((byte*)_this + 28), extended);
+		AllocSackHandle((SackHandleHolder*)((byte*)_this + 32));
+		*(bool*)((byte*)_this + 36) = bCreateOpen;
+		SetReceivers(_this);
+		return _this;
+	}
+
+	/// <summary>
+	/// The CommonDataObject constructor: no value present, empty tokens and slot vectors, then the
+	/// defaults.
+	/// </summary>
+	internal unsafe static CommonDataObject* atn(CommonDataObject* _this)
+	{
+		for (int offset = 0; offset < 96; offset += 4)
+		{
+			*(int*)((byte*)_this + offset) = 0;
+		}
+		InitializeDefaults(_this);
+		return _this;
+	}
+
+	/// <summary>
+	/// The CommonTooltipTruck constructor: its three blocks of empty tokens (136, 20 and 4 bytes, the
+	/// furthest fields its setters reach).
+	/// </summary>
+	internal unsafe static CommonTooltipTruck* chd(CommonTooltipTruck* _this)
+	{
+		for (int offset = 0; offset < 68; offset += 4)
+		{
+			*(int*)((byte*)_this + offset) = 0;
+		}
+		*(int*)((byte*)_this + 8) = (int)NewZeroed(136u);
+		*(int*)((byte*)_this + 40) = (int)NewZeroed(20u);
+		*(int*)((byte*)_this + 56) = (int)NewZeroed(4u);
+		return _this;
+	}
+
+	static unsafe void* NewZeroed(uint size)
+	{
+		byte* block = (byte*)@new(size);
+		for (uint i = 0; i < size; i++)
+		{
+			block[i] = 0;
+		}
+		return block;
+	}
+
+	/// <summary>
+	/// The HubSwimmer constructor: no broadcasters observed and no observers yet.
+	/// </summary>
+	internal unsafe static HubSwimmer* clb(HubSwimmer* _this)
+	{
+		for (int offset = 0; offset < 40; offset += 4)
+		{
+			*(int*)((byte*)_this + offset) = 0;
+		}
+		return _this;
+	}
+
+	/// <summary>
+	/// Broadcaster::Broadcast: every observer hears the message, in the order they were added; true
+	/// when every one of them handled it.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool cku(Broadcaster* _this, MessageType type, MessageData* pData)
+	{
+		bool handled = true;
+		uint count = ObserverBufferSize((CppRuntime.BufferStorage2*)_this);
+		for (uint n = 0; n < count; n++)
+		{
+			Observer* observer = (Observer*)(*(int*)(*(int*)((byte*)_this + 4) + n * 4));
+			handled &= ((delegate*<Observer*, MessageType, Broadcaster*, MessageData*, bool>)(*(nint*)(*(int*)observer)))(observer, type, _this, pData);
+		}
+		return handled;
+	}
+
+	/// <summary>
+	/// Adds an observer to the broadcaster's vector, which grows by doubling.
+	/// </summary>
+	internal unsafe static void AddObserver(Broadcaster* _this, Observer* observer)
+	{
+		CppRuntime.BufferStorage2* buffer = (CppRuntime.BufferStorage2*)_this;
+		uint count = ObserverBufferSize(buffer);
+		if (count == ObserverBufferCapacity(buffer))
+		{
+			uint capacity = count == 0 ? 4u : count * 2;
+			int* storage = (int*)@new(capacity * 4);
+			memmove_s(storage, capacity * 4, (void*)(*(int*)((byte*)_this + 4)), count * 4);
+			delete((void*)(*(int*)((byte*)_this + 4)));
+			*(int*)((byte*)_this + 4) = (int)storage;
+			*(int*)((byte*)_this + 8) = (int)(storage + count);
+			*(int*)((byte*)_this + 12) = (int)(storage + capacity);
+		}
+		*(int*)(*(int*)((byte*)_this + 8)) = (int)observer;
+		*(int*)((byte*)_this + 8) += 4;
+	}
+
+	/// <summary>
+	/// The process's one ActiveBackerRepository: a Hashtable of backers by strip Name.
+	/// </summary>
+	internal unsafe static ActiveBackerRepository* arw()
+	{
+		if (s_pRepository == null)
+		{
+			HandleBox* box = (HandleBox*)@new(4u);
+			AllocHandleBox(box);
+			SetHandleBoxTarget(box, new Hashtable());
+			s_pRepository = (ActiveBackerRepository*)box;
+		}
+		return s_pRepository;
+	}
+
+	// The builder's members that the host calls, each handing on to its form's.
+
+	static unsafe WinFormImp* Form(CommonFormBuilder* _this)
+	{
+		return (WinFormImp*)(*(int*)((byte*)_this + 8));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ShowMixer(CommonFormBuilder* _this)
+	{
+		return ShowMixer(Form(_this));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HideMixer(CommonFormBuilder* _this)
+	{
+		return HideMixer(Form(_this));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IsVisible(CommonFormBuilder* _this)
+	{
+		return IsVisible(Form(_this));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool GetBounds(CommonFormBuilder* _this, int* nLeft, int* nTop, int* nRight, int* nBottom)
+	{
+		return GetBounds(Form(_this), nLeft, nTop, nRight, nBottom);
+	}
+
+	internal unsafe static void SetAlpha(CommonFormBuilder* _this, int nAlpha)
+	{
+		SetAlpha(Form(_this), nAlpha);
+	}
+
+	internal unsafe static void InvalidateWindow(CommonFormBuilder* _this)
+	{
+		InvalidateWindow(Form(_this));
+	}
+
+	internal unsafe static void SuspendAllLayout(CommonFormBuilder* _this)
+	{
+		SuspendAllLayout(Form(_this));
+	}
+
+	internal unsafe static void ResumeAllLayout(CommonFormBuilder* _this)
+	{
+		ResumeAllLayout(Form(_this));
+	}
+
+	internal unsafe static void SetButtonStates(CommonFormBuilder* _this)
+	{
+		SetButtonStates(Form(_this));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ApplyStripsSetting(CommonFormBuilder* _this, string str)
+	{
+		return ApplyStripsSetting(Form(_this), str);
+	}
+
+	internal unsafe static void ApplyDefaultStrips(CommonFormBuilder* _this)
+	{
+		ApplyDefaultStrips(Form(_this));
+	}
+
+	internal unsafe static string GetStripsSetting(CommonFormBuilder* _this)
+	{
+		return GetStripsSetting(Form(_this));
+	}
+
+	internal unsafe static string GetLocationSetting(CommonFormBuilder* _this)
+	{
+		return GetLocationSetting(Form(_this));
+	}
+
+	internal unsafe static void AddCpuSample(CommonFormBuilder* _this, double dSample)
+	{
+		AddCpuSample(Form(_this), dSample);
+	}
+}
