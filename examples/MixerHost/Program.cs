@@ -1,0 +1,199 @@
+// The example host for part 002: a main window standing for the native host program. It constructs the
+// builder factory, builds the mixer window over itself with its own IMixerUICallbacks (each notification
+// it receives prints) and an IWindowHandleCourier giving its own window, observes the mixer's message hub,
+// sends the CPU meter a sample of its own process's CPU use every 200 ms, and drives the mixer from its
+// buttons, printing what the builder reports.
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Windows.Forms;
+using MixerFront;
+using MixerFront.MixerMessaging;
+
+namespace MixerHost
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new HostWindow());
+        }
+    }
+
+    unsafe class HostWindow : Form
+    {
+        CommonFormBuilder* builder;
+        readonly Timer cpuTimer = new Timer { Interval = 200 };
+        TimeSpan lastCpu;
+        DateTime lastSample;
+
+        public HostWindow()
+        {
+            Text = "MixerHost";
+            ClientSize = new Size(900, 600);
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
+            foreach (var (text, action) in new (string, Action)[]
+            {
+                ("Show", () => Print("ShowMixer", Module1.ShowMixer(builder))),
+                ("Hide", () => Print("HideMixer", Module1.HideMixer(builder))),
+                ("Alpha 128", () => Module1.SetAlpha(builder, 128)),
+                ("Alpha 255", () => Module1.SetAlpha(builder, 255)),
+                ("Invalidate", () => Module1.InvalidateWindow(builder)),
+                ("Suspend", () => Module1.SuspendAllLayout(builder)),
+                ("Resume", () => Module1.ResumeAllLayout(builder)),
+                ("Strips 3", () => Print("ApplyStripsSetting(3)", Module1.ApplyStripsSetting(builder, "3"))),
+                ("Default strips", () => Module1.ApplyDefaultStrips(builder)),
+                ("Report", Report),
+            })
+            {
+                var button = new Button { Text = text, AutoSize = true };
+                button.Click += delegate { action(); };
+                buttons.Controls.Add(button);
+            }
+            Controls.Add(buttons);
+            Shown += delegate { Start(); };
+            FormClosing += delegate { Report(); };
+            cpuTimer.Tick += delegate { SendCpuSample(); };
+        }
+
+        void Start()
+        {
+            HostCourier.Window = Handle;
+            IBuilderFactory* factory = Module1.ReturnBuilderFactory((IBuilderFactory*)Module1.@new(4));
+            builder = (CommonFormBuilder*)Module1.CreateFormBuilder(factory, HostCallbacks.Create(), HostCourier.Create(), false);
+            Module1.AddObserver((Broadcaster*)((byte*)WinControls.MixerWindow.GetBroadcaster() + 20), HostObserver.Create());
+            Print("ShowMixer", Module1.ShowMixer(builder));
+            Report();
+            lastCpu = Process.GetCurrentProcess().TotalProcessorTime;
+            lastSample = DateTime.Now;
+            cpuTimer.Start();
+        }
+
+        void SendCpuSample()
+        {
+            TimeSpan cpu = Process.GetCurrentProcess().TotalProcessorTime;
+            DateTime now = DateTime.Now;
+            double sample = (cpu - lastCpu).TotalMilliseconds / (now - lastSample).TotalMilliseconds / Environment.ProcessorCount;
+            lastCpu = cpu;
+            lastSample = now;
+            Module1.AddCpuSample(builder, Math.Min(1.0, sample));
+        }
+
+        void Report()
+        {
+            int left, top, right, bottom;
+            Module1.GetBounds(builder, &left, &top, &right, &bottom);
+            Print("IsVisible", Module1.IsVisible(builder));
+            Console.WriteLine("GetBounds = " + left + ", " + top + ", " + right + ", " + bottom);
+            Console.WriteLine("GetStripsSetting = " + Module1.GetStripsSetting(builder));
+            Console.WriteLine("GetLocationSetting = " + Module1.GetLocationSetting(builder));
+        }
+
+        static void Print(string call, bool result) => Console.WriteLine(call + " = " + result);
+    }
+
+    /// <summary>The host's IWindowHandleCourier: slot 0 gives the host's main window.</summary>
+    static unsafe class HostCourier
+    {
+        public static IntPtr Window;
+
+        public static IWindowHandleCourier* Create()
+        {
+            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
+            vtable[0] = (nint)(delegate*<IWindowHandleCourier*, HWND__*>)&GetWindowHandle;
+            int* courier = (int*)Module1.@new(4);
+            *courier = (int)vtable;
+            return (IWindowHandleCourier*)courier;
+        }
+
+        static HWND__* GetWindowHandle(IWindowHandleCourier* self) => (HWND__*)Window;
+    }
+
+    /// <summary>The host's observer of the mixer's message hub: slot 0 hears each message.</summary>
+    static unsafe class HostObserver
+    {
+        public static Observer* Create()
+        {
+            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
+            vtable[0] = (nint)(delegate*<Observer*, MessageType, Broadcaster*, MessageData*, bool>)&OnMessage;
+            int* observer = (int*)Module1.@new(4);
+            *observer = (int)vtable;
+            return (Observer*)observer;
+        }
+
+        static bool OnMessage(Observer* self, MessageType type, Broadcaster* source, MessageData* data)
+        {
+            Console.WriteLine("Observer.OnMessage(" + type + ")");
+            return true;
+        }
+    }
+
+    /// <summary>The host's IMixerUICallbacks: its slots, in the order of Module1.2.cs's defaults, print each
+    /// notification.</summary>
+    static unsafe class HostCallbacks
+    {
+        public static IMixerUICallbacks* Create()
+        {
+            nint* vtable = (nint*)Module1.@new(26 * (uint)sizeof(nint));
+            vtable[0] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyPanChanged;
+            vtable[1] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyVolumeChanged;
+            vtable[2] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyLevelChanged;
+            vtable[3] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyTrimChanged;
+            vtable[4] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifySendChanged;
+            vtable[5] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyBalanceChanged;
+            vtable[6] = (nint)(delegate*<IMixerUICallbacks*, int, double, IMixerStrip*, void>)&NotifyChannelValueChanged;
+            vtable[7] = (nint)(delegate*<IMixerUICallbacks*, int, double, IMixerStrip*, void>)&NotifyChannelLevelChanged;
+            vtable[8] = (nint)(delegate*<IMixerUICallbacks*, int, double, IMixerStrip*, void>)&NotifyChannelSendChanged;
+            vtable[9] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyGainChanged;
+            vtable[10] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyWidthChanged;
+            vtable[11] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyFaderChanged;
+            vtable[12] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, int, void>)&NotifyStripHint;
+            vtable[13] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripSelected;
+            vtable[14] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, MixerStripType.MixerStripType, bool, void>)&NotifyStripTypeOpenState;
+            vtable[15] = (nint)(delegate*<IMixerUICallbacks*, void>)&NotifyRefresh;
+            vtable[16] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, bool, void>)&NotifyMuteToggled;
+            vtable[17] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, bool, void>)&NotifySoloToggled;
+            vtable[18] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, int, void>)&NotifyStripDelta;
+            vtable[19] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripArmed;
+            vtable[20] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripBypassed;
+            vtable[21] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripFocused;
+            vtable[22] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripRemoved;
+            vtable[23] = (nint)(delegate*<IMixerUICallbacks*, void>)&NotifyBatchBegin;
+            vtable[24] = (nint)(delegate*<IMixerUICallbacks*, void>)&NotifyBatchEnd;
+            vtable[25] = (nint)(delegate*<IMixerUICallbacks*, IKeyMessage*, void>)&NotifyKeyPressed;
+            int* callbacks = (int*)Module1.@new(4);
+            *callbacks = (int)vtable;
+            return (IMixerUICallbacks*)callbacks;
+        }
+
+        static void Print(string call) => Console.WriteLine("IMixerUICallbacks." + call);
+
+        static void NotifyPanChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyPanChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyVolumeChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyVolumeChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyLevelChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyLevelChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyTrimChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyTrimChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifySendChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifySendChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyBalanceChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyBalanceChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyChannelValueChanged(IMixerUICallbacks* self, int nChannel, double dVal, IMixerStrip* pStrip) => Print("NotifyChannelValueChanged(" + nChannel + ", " + dVal + ")");
+        static void NotifyChannelLevelChanged(IMixerUICallbacks* self, int nChannel, double dVal, IMixerStrip* pStrip) => Print("NotifyChannelLevelChanged(" + nChannel + ", " + dVal + ")");
+        static void NotifyChannelSendChanged(IMixerUICallbacks* self, int nChannel, double dVal, IMixerStrip* pStrip) => Print("NotifyChannelSendChanged(" + nChannel + ", " + dVal + ")");
+        static void NotifyGainChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyGainChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyWidthChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyWidthChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyFaderChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyFaderChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyStripHint(IMixerUICallbacks* self, IMixerStrip* pStrip, int n) => Print("NotifyStripHint(" + n + ")");
+        static void NotifyStripSelected(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripSelected(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyStripTypeOpenState(IMixerUICallbacks* self, IMixerStrip* pStrip, MixerStripType.MixerStripType type, bool bIsOpen) => Print("NotifyStripTypeOpenState(" + type + ", " + bIsOpen + ")");
+        static void NotifyRefresh(IMixerUICallbacks* self) => Print("NotifyRefresh()");
+        static void NotifyMuteToggled(IMixerUICallbacks* self, IMixerStrip* pStrip, bool bShiftPressed) => Print("NotifyMuteToggled(" + "shift " + bShiftPressed + ")");
+        static void NotifySoloToggled(IMixerUICallbacks* self, IMixerStrip* pStrip, bool bShiftPressed) => Print("NotifySoloToggled(" + "shift " + bShiftPressed + ")");
+        static void NotifyStripDelta(IMixerUICallbacks* self, IMixerStrip* pStrip, int n) => Print("NotifyStripDelta(" + n + ")");
+        static void NotifyStripArmed(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripArmed(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyStripBypassed(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripBypassed(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyStripFocused(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripFocused(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyStripRemoved(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripRemoved(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
+        static void NotifyBatchBegin(IMixerUICallbacks* self) => Print("NotifyBatchBegin()");
+        static void NotifyBatchEnd(IMixerUICallbacks* self) => Print("NotifyBatchEnd()");
+        static void NotifyKeyPressed(IMixerUICallbacks* self, IKeyMessage* pEvent) => Print("NotifyKeyPressed(" + "key " + (Keys)((int*)pEvent)[1] + ")");
+    }
+}
