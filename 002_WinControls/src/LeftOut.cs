@@ -457,4 +457,95 @@ internal partial class Module1
 			ChainException(innerException, ex);
 		}
 	}
+
+    // Host-side helper sessions (tip, read-only data, UI data sources): nothing calls them, and aon/amu/amv/cie/cij/AllocateFactory/ConstructFactory are missing.
+    /// <summary>
+    /// Runs the cleanup first and only then, if bit 0 of d is set, frees the memory. A caller that
+    /// passes 0 cleans up an object it owns elsewhere without freeing it. The pointer comes back in
+    /// both cases, and after a free it must not be used.
+    /// </summary>
+    internal static unsafe void* DisposeStripTipSession([In] MixerFront.StripTipSession* b, [In] uint d)
+    {
+        aon(b);
+        if ((d & 1) != 0)
+        {
+            delete((void*)b);
+        }
+        return (void*)b;
+    }
+
+    internal static unsafe void ResetStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* b)
+    {
+        amu(b, 0, 67108799);
+    }
+
+    /// <summary>
+    /// Follows the same pattern as DisposeStripTipSession: cleanup always runs, and the block is
+    /// deleted only when bit 0 of d is set.
+    /// </summary>
+    internal static unsafe void* DisposeStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* b, [In] uint d)
+    {
+        amv(b);
+        if ((d & 1) != 0)
+        {
+            delete((void*)b);
+        }
+        return (void*)b;
+    }
+
+    /// <summary>
+    /// Both ints are zeroed before the first slot is set from the call, so the second slot stays 0
+    /// and nothing is left uninitialized if the call fails.
+    /// </summary>
+    internal static unsafe void InitializeUIDataSessions([In] MixerFront.UIDataSourcesSession* b)
+    {
+        *(int*)b = 0;
+        *(int*)((nint)b + 4) = 0;
+        *(int*)b = cij(cie());
+    }
+
+    internal static unsafe MixerFront.UIDataSourcesSession* InitDataSourcesSession(MixerFront.UIDataSourcesSession* session, MixerFront.IMixerStrip* pStrip)
+    {
+        // Set the factory slot to 0 and store the strip before building the factory, so the
+        // session is never left holding a stale value while ConstructFactory runs.
+        int* fields = (int*)session;
+        fields[0] = 0;
+        fields[1] = (int)pStrip;
+        fields[0] = (int)ConstructFactory(AllocateFactory());
+        return session;
+    }
+
+    // The native MixerFront.GroupStrip's flag setters and value handlers: nothing calls them, and cfy/cfp are missing.
+    internal static unsafe void SetGroupFlagOn(MixerFront.GroupStrip* group)
+    {
+        cfy(group, true);
+    }
+
+    internal static unsafe void SetGroupFlagOff(MixerFront.GroupStrip* group)
+    {
+        cfy(group, false);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HandleStripValue1(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
+    {
+        // group points 200 bytes into the enclosing object; cfp gets the enclosing object's start.
+        // All three handlers do the same and return false for any dVal or pStrip.
+        cfp((MixerFront.GroupStrip*)((nint)group - 200));
+        return false;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HandleStripValue2(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
+    {
+        cfp((MixerFront.GroupStrip*)((nint)group - 200));
+        return false;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HandleStripValue3(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
+    {
+        cfp((MixerFront.GroupStrip*)((nint)group - 200));
+        return false;
+    }
 }

@@ -192,17 +192,6 @@ internal partial class Module1
 
     #region Sessions
 
-    internal static unsafe MixerFront.UIDataSourcesSession* InitDataSourcesSession(MixerFront.UIDataSourcesSession* session, MixerFront.IMixerStrip* pStrip)
-    {
-        // Set the factory slot to 0 and store the strip before building the factory, so the
-        // session is never left holding a stale value while ConstructFactory runs.
-        int* fields = (int*)session;
-        fields[0] = 0;
-        fields[1] = (int)pStrip;
-        fields[0] = (int)ConstructFactory(AllocateFactory());
-        return session;
-    }
-
     internal static unsafe int GetStripCount(MixerFront.StripCollectionSession* session)
     {
         // The session's second field points to a structure whose begin and last-used fields sit at
@@ -647,7 +636,7 @@ internal partial class Module1
     [SpecialName]
     internal static unsafe EnableState* CopyEnableState(EnableState* state, EnableState* rhs)
     {
-        CopyControlFlagBlock((CppRuntime.ControlFlagBlock*)state, (CppRuntime.ControlFlagBlock*)rhs);
+        AssignStateVector((CppRuntime.ControlFlagBlock*)state, (CppRuntime.ControlFlagBlock*)rhs);
         return state;
     }
 
@@ -868,28 +857,28 @@ internal partial class Module1
     {
         // The name, label, color and icon tokens sit at offsets 8, 12, 16 and 20; the token is
         // copied whether or not its flag is set.
-        CopyStringToken(token, (MixerFront.StringToken*)((byte*)data + 8));
+        coy(token, (MixerFront.StringToken*)((byte*)data + 8));
         return (*(int*)((byte*)data + 4) & HasNameToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetLabelToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        CopyStringToken(token, (MixerFront.StringToken*)((byte*)data + 12));
+        coy(token, (MixerFront.StringToken*)((byte*)data + 12));
         return (*(int*)((byte*)data + 4) & HasLabelToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetColorToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        CopyStringToken(token, (MixerFront.StringToken*)((byte*)data + 16));
+        coy(token, (MixerFront.StringToken*)((byte*)data + 16));
         return (*(int*)((byte*)data + 4) & HasColorToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetIconToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        CopyStringToken(token, (MixerFront.StringToken*)((byte*)data + 20));
+        coy(token, (MixerFront.StringToken*)((byte*)data + 20));
         return (*(int*)((byte*)data + 4) & HasIconToken) > 0;
     }
 

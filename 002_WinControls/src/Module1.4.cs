@@ -128,39 +128,6 @@ internal partial class Module1
         return (MixerFront.IMixerUICallbacks*)(*(int*)((nint)link + 4));
     }
 
-    internal static unsafe void SetGroupFlagOn(MixerFront.GroupStrip* group)
-    {
-        cfy(group, true);
-    }
-
-    internal static unsafe void SetGroupFlagOff(MixerFront.GroupStrip* group)
-    {
-        cfy(group, false);
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HandleStripValue1(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
-    {
-        // group points 200 bytes into the enclosing object; cfp gets the enclosing object's start.
-        // All three handlers do the same and return false for any dVal or pStrip.
-        cfp((MixerFront.GroupStrip*)((nint)group - 200));
-        return false;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HandleStripValue2(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
-    {
-        cfp((MixerFront.GroupStrip*)((nint)group - 200));
-        return false;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HandleStripValue3(MixerFront.GroupStrip* group, double dVal, MixerFront.IMixerStrip* pStrip)
-    {
-        cfp((MixerFront.GroupStrip*)((nint)group - 200));
-        return false;
-    }
-
     internal static unsafe CppRuntime.ControlFlagBlock* FillStateVector(CppRuntime.ControlFlagBlock* block, uint _Count, EnableState.State* _Val)
     {
         cgq(block, _Count, _Val);
@@ -433,7 +400,7 @@ internal partial class Module1
     internal static unsafe void ResizeHandleTable(CppRuntime.HandleTable* table, uint _Newsize)
     {
         // The third argument 0 is passed to cin as the value for any new slots.
-        cin(table, _Newsize, 0);
+        cin(table, _Newsize, null);
     }
 
     internal static unsafe uint HandleTableSize(CppRuntime.HandleTable* table)

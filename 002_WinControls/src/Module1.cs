@@ -147,21 +147,6 @@ internal partial class Module1
         return b;
     }
 
-    /// <summary>
-    /// Runs the cleanup first and only then, if bit 0 of d is set, frees the memory. A caller that
-    /// passes 0 cleans up an object it owns elsewhere without freeing it. The pointer comes back in
-    /// both cases, and after a free it must not be used.
-    /// </summary>
-    internal static unsafe void* DisposeStripTipSession([In] MixerFront.StripTipSession* b, [In] uint d)
-    {
-        aon(b);
-        if ((d & 1) != 0)
-        {
-            delete((void*)b);
-        }
-        return (void*)b;
-    }
-
     internal static unsafe MixerFront.ITooltipTruck* ReadFormTooltipTruck([In] MixerFront.FormTipSession* b)
     {
         return *(MixerFront.ITooltipTruck**)((nint)b + 4);
@@ -238,25 +223,6 @@ internal partial class Module1
         return b;
     }
 
-    internal static unsafe void ResetStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* b)
-    {
-        amu(b, 0, 67108799);
-    }
-
-    /// <summary>
-    /// Follows the same pattern as DisposeStripTipSession: cleanup always runs, and the block is
-    /// deleted only when bit 0 of d is set.
-    /// </summary>
-    internal static unsafe void* DisposeStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* b, [In] uint d)
-    {
-        amv(b);
-        if ((d & 1) != 0)
-        {
-            delete((void*)b);
-        }
-        return (void*)b;
-    }
-
     internal static unsafe MixerFront.IStripUIDataSources* ReadUIDataSources([In] MixerFront.UIDataSourcesSession* b)
     {
         // The data sources pointer is the first field, at offset 0.
@@ -267,17 +233,6 @@ internal partial class Module1
     internal static unsafe MixerFront.UIDataSourcesSession* AssignUIDataSessionRef([In] MixerFront.UIDataSourcesSession* b, [In] MixerFront.UIDataSourcesSession* rhs)
     {
         return b;
-    }
-
-    /// <summary>
-    /// Both ints are zeroed before the first slot is set from the call, so the second slot stays 0
-    /// and nothing is left uninitialized if the call fails.
-    /// </summary>
-    internal static unsafe void InitializeUIDataSessions([In] MixerFront.UIDataSourcesSession* b)
-    {
-        *(int*)b = 0;
-        *(int*)((nint)b + 4) = 0;
-        *(int*)b = cij(cie());
     }
 
     [SpecialName]

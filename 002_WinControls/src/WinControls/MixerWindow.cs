@@ -472,7 +472,7 @@ namespace MixerFront
         [SpecialName()]
         public unsafe static void AssignFrom(StringToken* target, StringToken* source)
         {
-            Module1.cow(target, source);
+            Module1.coy(target, source);
         }
         
         [SpecialName()]

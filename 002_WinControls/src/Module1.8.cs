@@ -1,0 +1,882 @@
+using System;
+using System.Runtime.InteropServices;
+using CppRuntime;
+using MixerFront;
+
+internal partial class Module1
+{
+    // Module statics that their atexit resets clear (ClearFirstRoot, ClearSecondRoot, ResetNativeHandle,
+    // ClearRootHandle).
+    internal static IntPtr ado;
+
+    internal static IntPtr aei;
+
+    internal static IntPtr afz;
+
+    internal static IntPtr rootHandle;
+
+    #region Length errors and allocators
+
+    /// <summary>
+    /// vector::_Xlen, the length error of every vector here: the requested count passes max_size.
+    /// </summary>
+    internal static void ThrowLengthError()
+    {
+        throw new InvalidOperationException("vector<T> too long");
+    }
+
+    // vector<EnableState>::_Xlen
+    internal static void ccz()
+    {
+        ThrowLengthError();
+    }
+
+    // vector<ITooltipFormatter*>::_Xlen
+    internal static void cja()
+    {
+        ThrowLengthError();
+    }
+
+    // vector<uint>::_Xlen
+    internal static void cqc()
+    {
+        ThrowLengthError();
+    }
+
+    // vector<gcroot<ActiveBackerToolbarButton^>>::_Xlen
+    internal static void cse()
+    {
+        ThrowLengthError();
+    }
+
+    /// <summary>
+    /// allocator::allocate: operator new for count elements of elementSize bytes; a byte count past 32
+    /// bits is bad_alloc.
+    /// </summary>
+    private static unsafe void* AllocateArray(uint count, uint elementSize)
+    {
+        if (count != 0u && uint.MaxValue / count < elementSize)
+        {
+            throw new OutOfMemoryException();
+        }
+        return @new(count * elementSize);
+    }
+
+    internal static unsafe IMixerStrip** AllocateElements(NativeValue* allocator, uint count)
+    {
+        return (IMixerStrip**)AllocateArray(count, 4u);
+    }
+
+    internal static unsafe EnableState* cdc(SlotReferencer* allocator, uint count)
+    {
+        return (EnableState*)AllocateArray(count, 16u);
+    }
+
+    internal static unsafe ITooltipFormatter** cjd(SlotTransfer* allocator, uint count)
+    {
+        return (ITooltipFormatter**)AllocateArray(count, 4u);
+    }
+
+    internal static unsafe uint* cqe(SlotDuplicator* allocator, uint count)
+    {
+        return (uint*)AllocateArray(count, 4u);
+    }
+
+    internal static unsafe HandleSlot* csh(DataBlock* allocator, uint count)
+    {
+        return (HandleSlot*)AllocateArray(count, 4u);
+    }
+
+    #endregion
+
+    #region Vectors
+
+    /// <summary>
+    /// vector&lt;double&gt;::resize(n, val): first +4, last +8, end of storage +12. Growing past the
+    /// capacity moves the values to a block half as large again (or n, if that is more).
+    /// </summary>
+    internal static unsafe void caa(DoubleVector* vector, uint _Newsize, double _Val)
+    {
+        int first = *(int*)((nint)vector + 4);
+        int last = *(int*)((nint)vector + 8);
+        uint size = (uint)(last - first >> 3);
+        if (size < _Newsize)
+        {
+            uint count = _Newsize - size;
+            if (536870911u - size < count)
+            {
+                ThrowLengthError();
+            }
+            uint capacity = first == 0 ? 0u : (uint)(*(int*)((nint)vector + 12) - first >> 3);
+            if (capacity < _Newsize)
+            {
+                capacity = 536870911u - capacity / 2 < capacity ? 0u : capacity + capacity / 2;
+                if (capacity < _Newsize)
+                {
+                    capacity = _Newsize;
+                }
+                double* block = (double*)AllocateArray(capacity, 8u);
+                if (size > 0u)
+                {
+                    memmove_s((void*)block, size * 8u, (void*)first, size * 8u);
+                }
+                for (uint i = size; i < _Newsize; i++)
+                {
+                    block[i] = _Val;
+                }
+                if (first != 0)
+                {
+                    delete((void*)first);
+                }
+                *(int*)((nint)vector + 4) = (int)block;
+                *(int*)((nint)vector + 8) = (int)block + (int)(_Newsize * 8u);
+                *(int*)((nint)vector + 12) = (int)block + (int)(capacity * 8u);
+            }
+            else
+            {
+                double* slot = (double*)last;
+                for (uint i = 0u; i < count; i++)
+                {
+                    slot[i] = _Val;
+                }
+                *(int*)((nint)vector + 8) = last + (int)(count * 8u);
+            }
+        }
+        else if (_Newsize < size)
+        {
+            *(int*)((nint)vector + 8) = first + (int)(_Newsize * 8u);
+        }
+    }
+
+    /// <summary>
+    /// vector&lt;State&gt;::clear(): states need no destruction, so last goes back to first and the storage
+    /// stays.
+    /// </summary>
+    internal static unsafe void ccg(ControlFlagBlock* vector)
+    {
+        *(int*)((nint)vector + 8) = *(int*)((nint)vector + 4);
+    }
+
+    /// <summary>
+    /// vector&lt;State&gt;::_Buy(n): an empty vector with room for n 4-byte states; false for 0.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool axc(ControlFlagBlock* vector, uint _Capacity)
+    {
+        *(int*)((nint)vector + 4) = 0;
+        *(int*)((nint)vector + 8) = 0;
+        *(int*)((nint)vector + 12) = 0;
+        if (_Capacity == 0u)
+        {
+            return false;
+        }
+        if (1073741823u < _Capacity)
+        {
+            ThrowLengthError();
+        }
+        EnableState.State* block = (EnableState.State*)AllocateArray(_Capacity, 4u);
+        *(int*)((nint)vector + 4) = (int)block;
+        *(int*)((nint)vector + 8) = (int)block;
+        *(int*)((nint)vector + 12) = (int)_Capacity * 4 + (int)block;
+        return true;
+    }
+
+    /// <summary>
+    /// vector&lt;State&gt;::_Ucopy: copies [_First, _Last) into the raw storage at _Ptr and returns the new
+    /// end.
+    /// </summary>
+    internal static unsafe EnableState.State* cdp(ControlFlagBlock* vector, EnableState.State* _First, EnableState.State* _Last, EnableState.State* _Ptr)
+    {
+        return CopyStates(_First, _Last, _Ptr);
+    }
+
+    /// <summary>
+    /// Copy-constructs the vector&lt;State&gt; (an EnableState record) at vector from _Right.
+    /// </summary>
+    internal static unsafe ControlFlagBlock* avi(ControlFlagBlock* vector, ControlFlagBlock* _Right)
+    {
+        int rightFirst = *(int*)((nint)_Right + 4);
+        int rightLast = *(int*)((nint)_Right + 8);
+        if (axc(vector, (uint)(rightLast - rightFirst >> 2)))
+        {
+            *(int*)((nint)vector + 8) = (int)cdp(vector, (EnableState.State*)rightFirst, (EnableState.State*)rightLast, (EnableState.State*)(*(int*)((nint)vector + 4)));
+        }
+        return vector;
+    }
+
+    /// <summary>
+    /// vector&lt;State&gt;::_Construct_n(n, val): n copies of *_Val.
+    /// </summary>
+    internal static unsafe void cgq(ControlFlagBlock* vector, uint _Count, EnableState.State* _Val)
+    {
+        if (axc(vector, _Count))
+        {
+            int first = *(int*)((nint)vector + 4);
+            FillInts((int*)first, _Count, (int*)_Val);
+            *(int*)((nint)vector + 8) = first + (int)(_Count * 4u);
+        }
+    }
+
+    /// <summary>
+    /// vector&lt;ITooltipFormatter*&gt;::resize(n, val): new slots take _Val; growing past the capacity moves
+    /// the slots to a block half as large again (or n, if that is more).
+    /// </summary>
+    internal static unsafe void cin(HandleTable* table, uint _Newsize, ITooltipFormatter* _Val)
+    {
+        uint size = HandleTableSize(table);
+        ITooltipFormatter** first = (ITooltipFormatter**)(*(int*)((nint)table + 4));
+        ITooltipFormatter** last = (ITooltipFormatter**)(*(int*)((nint)table + 8));
+        if (size < _Newsize)
+        {
+            uint count = _Newsize - size;
+            if (HandleTableMaxSize(table) - size < count)
+            {
+                cja();
+            }
+            uint capacity = HandleTableCapacity(table);
+            if (capacity < _Newsize)
+            {
+                uint oldCapacity = capacity;
+                capacity = HandleTableMaxSize(table) - capacity / 2 < capacity ? 0u : capacity + capacity / 2;
+                if (capacity < _Newsize)
+                {
+                    capacity = _Newsize;
+                }
+                ITooltipFormatter** block = cjd((SlotTransfer*)table, capacity);
+                ITooltipFormatter** end = FillFormatters(table, MoveFormatters(table, first, last, block), count, &_Val);
+                if (first != null)
+                {
+                    DestroyFormatterRange(table, first, last);
+                    DeallocateFormatters((SlotTransfer*)table, first, oldCapacity);
+                }
+                *(int*)((nint)table + 4) = (int)block;
+                *(int*)((nint)table + 8) = (int)end;
+                *(int*)((nint)table + 12) = (int)block + (int)(capacity * 4u);
+            }
+            else
+            {
+                *(int*)((nint)table + 8) = (int)FillFormatters(table, last, count, &_Val);
+            }
+        }
+        else if (_Newsize < size)
+        {
+            ITooltipFormatter** newLast = GetFormatterAt(table, _Newsize);
+            DestroyFormatterRange(table, newLast, last);
+            *(int*)((nint)table + 8) = (int)newLast;
+        }
+    }
+
+    /// <summary>
+    /// vector&lt;IMixerStrip*&gt;::_Insert of the forward range [_First, _Last) before _Where. Each iterator
+    /// is the element address in its first 4 bytes.
+    /// </summary>
+    internal static unsafe void InsertRangeWithTag(StdVectorBase* vector, VectorConstIterator _Where, VectorIterator _First, VectorIterator _Last, forward_iterator_tag tag)
+    {
+        int* fields = (int*)vector;
+        IMixerStrip** position = (IMixerStrip**)(*(int*)&_Where);
+        IMixerStrip** first = (IMixerStrip**)(*(int*)&_First);
+        IMixerStrip** last = (IMixerStrip**)(*(int*)&_Last);
+        uint count = (uint)(((int)last - (int)first) >> 2);
+        uint size = GetVectorSize(vector);
+        // Despite its name, GetVectorFreeCapacity gives the whole capacity.
+        uint capacity = GetVectorFreeCapacity(vector);
+        NativeValue* allocator = (NativeValue*)vector;
+
+        if (count == 0u)
+        {
+            return;
+        }
+        if (GetVectorMaxSize(vector) - size < count)
+        {
+            ThrowLengthError();
+        }
+        if (capacity < size + count)
+        {
+            // Not enough room: build prefix, new range and suffix in a block half as large again.
+            uint oldCapacity = capacity;
+            capacity = GetVectorMaxSize(vector) - capacity / 2 < capacity ? 0u : capacity + capacity / 2;
+            if (capacity < size + count)
+            {
+                capacity = size + count;
+            }
+            IMixerStrip** block = AllocateElements(allocator, capacity);
+            IMixerStrip** oldFirst = (IMixerStrip**)fields[1];
+            IMixerStrip** oldLast = (IMixerStrip**)fields[2];
+            IMixerStrip** next = CopyElements(oldFirst, position, block, allocator);
+            next = CopyElements(first, last, next, allocator);
+            CopyElements(position, oldLast, next, allocator);
+            if (oldFirst != null)
+            {
+                DestroyRange(vector, oldFirst, oldLast);
+                DeallocateElements(allocator, oldFirst, oldCapacity);
+            }
+            fields[3] = (int)block + (int)(capacity * 4u);
+            fields[2] = (int)block + (int)((size + count) * 4u);
+            fields[1] = (int)block;
+        }
+        else
+        {
+            // The range fits: it is set aside (it may lie in this vector), the tail moves up by count and
+            // the range fills the gap. (ReverseElements would move pointer-sized elements, not 4-byte slots.)
+            IMixerStrip** saved = AllocateElements(allocator, count);
+            CopyElements(first, last, saved, allocator);
+            IMixerStrip** oldLast = (IMixerStrip**)fields[2];
+            IMixerStrip** newLast = CopyElements(position, oldLast, (IMixerStrip**)((int)position + (int)(count * 4u)), allocator);
+            CopyElements(saved, (IMixerStrip**)((int)saved + (int)(count * 4u)), position, allocator);
+            DeallocateElements(allocator, saved, count);
+            fields[2] = (int)newLast;
+        }
+    }
+
+    #endregion
+
+    #region map<uint, gcroot<String^>>
+
+    // Tree links are 4-byte slots in the node: left +0, parent +4, right +8 (NodeLeft, NodeParent,
+    // NodeRight); the head node's left, parent and right are the leftmost node, the root and the
+    // rightmost node. Colour +20 is 0 red, 1 black. The key compare lives at +0 of the tree.
+    private static unsafe il._Node* ReadNodeSlot(il._Node** slot)
+    {
+        return (il._Node*)(*(int*)slot);
+    }
+
+    private static unsafe void WriteNodeSlot(il._Node** slot, il._Node* node)
+    {
+        *(int*)slot = (int)node;
+    }
+
+    /// <summary>
+    /// ~map / _Tidy: erases every node (freeing its string handle), then frees the head node.
+    /// </summary>
+    internal static unsafe void cyu(ia* map)
+    {
+        il._Node* head = (il._Node*)(*(int*)((byte*)map + 4));
+        if (head != null)
+        {
+            EraseSubtree(map, ReadNodeSlot(MapRoot(map)));
+            DeallocateNode((ix*)map, head, 1u);
+        }
+        *(int*)((byte*)map + 4) = 0;
+        *(int*)((byte*)map + 8) = 0;
+    }
+
+    /// <summary>
+    /// _Tree::_Lbound: the first node whose key is not less than *_Keyval, or the head node.
+    /// </summary>
+    internal static unsafe il._Node* czl(ia* map, uint* _Keyval)
+    {
+        il._Node* bound = (il._Node*)(*(int*)((byte*)map + 4));
+        il._Node* node = ReadNodeSlot(MapRoot(map));
+        while (*NodeIsNil(node) == 0)
+        {
+            if (KeyLess((ie*)map, NodeKey(node), _Keyval))
+            {
+                node = ReadNodeSlot(NodeRight(node));
+            }
+            else
+            {
+                bound = node;
+                node = ReadNodeSlot(NodeLeft(node));
+            }
+        }
+        return bound;
+    }
+
+    /// <summary>
+    /// const_iterator::_Inc: the in-order successor; end() stays end().
+    /// </summary>
+    internal static unsafe void czs(ia.const_iterator* iterator)
+    {
+        il._Node* node = (il._Node*)(*(int*)iterator);
+        if (*NodeIsNil(node) != 0)
+        {
+            return;
+        }
+        il._Node* right = ReadNodeSlot(NodeRight(node));
+        if (*NodeIsNil(right) == 0)
+        {
+            node = right;
+            while (*NodeIsNil(ReadNodeSlot(NodeLeft(node))) == 0)
+            {
+                node = ReadNodeSlot(NodeLeft(node));
+            }
+        }
+        else
+        {
+            il._Node* parent;
+            while (*NodeIsNil(parent = ReadNodeSlot(NodeParent(node))) == 0 && node == ReadNodeSlot(NodeRight(parent)))
+            {
+                node = parent;
+            }
+            node = parent;
+        }
+        *(int*)iterator = (int)node;
+    }
+
+    /// <summary>
+    /// const_iterator::_Dec: the in-order predecessor; end() steps back to the rightmost node.
+    /// </summary>
+    internal static unsafe void czz(ia.const_iterator* iterator)
+    {
+        il._Node* node = (il._Node*)(*(int*)iterator);
+        if (*NodeIsNil(node) != 0)
+        {
+            node = ReadNodeSlot(NodeRight(node));
+        }
+        else if (*NodeIsNil(ReadNodeSlot(NodeLeft(node))) == 0)
+        {
+            node = ReadNodeSlot(NodeLeft(node));
+            while (*NodeIsNil(ReadNodeSlot(NodeRight(node))) == 0)
+            {
+                node = ReadNodeSlot(NodeRight(node));
+            }
+        }
+        else
+        {
+            il._Node* parent;
+            while (*NodeIsNil(parent = ReadNodeSlot(NodeParent(node))) == 0 && node == ReadNodeSlot(NodeLeft(parent)))
+            {
+                node = parent;
+            }
+            node = parent;
+        }
+        *(int*)iterator = (int)node;
+    }
+
+    /// <summary>
+    /// An empty tree: a head node (black, isnil) whose left, parent and right point at itself.
+    /// </summary>
+    private static unsafe void ConstructStringMap(ia* map)
+    {
+        il._Node* head = (il._Node*)@new(24u);
+        WriteNodeSlot(NodeLeft(head), head);
+        WriteNodeSlot(NodeParent(head), head);
+        WriteNodeSlot(NodeRight(head), head);
+        *NodeColor(head) = 1;
+        *NodeIsNil(head) = 1;
+        *(int*)((byte*)map + 4) = (int)head;
+        *(int*)((byte*)map + 8) = 0;
+    }
+
+    private static unsafe NativeContext* NodeString(il._Node* node)
+    {
+        return (NativeContext*)((byte*)NodeValue(node) + 4);
+    }
+
+    /// <summary>
+    /// Adds a red node for a key not yet in the tree, then restores the red-black rules.
+    /// </summary>
+    private static unsafe il._Node* InsertStringNode(ia* map, uint key, string text)
+    {
+        il._Node* head = (il._Node*)(*(int*)((byte*)map + 4));
+        il._Node* parent = head;
+        bool addLeft = true;
+        for (il._Node* node = ReadNodeSlot(MapRoot(map)); *NodeIsNil(node) == 0;)
+        {
+            parent = node;
+            addLeft = KeyLess((ie*)map, &key, NodeKey(node));
+            node = ReadNodeSlot(addLeft ? NodeLeft(node) : NodeRight(node));
+        }
+
+        il._Node* added = (il._Node*)@new(24u);
+        WriteNodeSlot(NodeLeft(added), head);
+        WriteNodeSlot(NodeParent(added), parent);
+        WriteNodeSlot(NodeRight(added), head);
+        *NodeKey(added) = key;
+        InitStringHandle(NodeString(added), text);
+        *NodeColor(added) = 0;
+        *NodeIsNil(added) = 0;
+        *(int*)((byte*)map + 8) = *(int*)((byte*)map + 8) + 1;
+
+        if (parent == head)
+        {
+            WriteNodeSlot(MapRoot(map), added);
+            WriteNodeSlot(MapLeftmost(map), added);
+            WriteNodeSlot(MapRightmost(map), added);
+        }
+        else if (addLeft)
+        {
+            WriteNodeSlot(NodeLeft(parent), added);
+            if (parent == ReadNodeSlot(MapLeftmost(map)))
+            {
+                WriteNodeSlot(MapLeftmost(map), added);
+            }
+        }
+        else
+        {
+            WriteNodeSlot(NodeRight(parent), added);
+            if (parent == ReadNodeSlot(MapRightmost(map)))
+            {
+                WriteNodeSlot(MapRightmost(map), added);
+            }
+        }
+
+        il._Node* current = added;
+        while (*NodeColor(ReadNodeSlot(NodeParent(current))) == 0)
+        {
+            il._Node* up = ReadNodeSlot(NodeParent(current));
+            il._Node* grand = ReadNodeSlot(NodeParent(up));
+            if (up == ReadNodeSlot(NodeLeft(grand)))
+            {
+                il._Node* uncle = ReadNodeSlot(NodeRight(grand));
+                if (*NodeColor(uncle) == 0)
+                {
+                    *NodeColor(up) = 1;
+                    *NodeColor(uncle) = 1;
+                    *NodeColor(grand) = 0;
+                    current = grand;
+                }
+                else
+                {
+                    if (current == ReadNodeSlot(NodeRight(up)))
+                    {
+                        current = up;
+                        RotateStringTreeLeft(map, current);
+                    }
+                    up = ReadNodeSlot(NodeParent(current));
+                    grand = ReadNodeSlot(NodeParent(up));
+                    *NodeColor(up) = 1;
+                    *NodeColor(grand) = 0;
+                    RotateStringTreeRight(map, grand);
+                }
+            }
+            else
+            {
+                il._Node* uncle = ReadNodeSlot(NodeLeft(grand));
+                if (*NodeColor(uncle) == 0)
+                {
+                    *NodeColor(up) = 1;
+                    *NodeColor(uncle) = 1;
+                    *NodeColor(grand) = 0;
+                    current = grand;
+                }
+                else
+                {
+                    if (current == ReadNodeSlot(NodeLeft(up)))
+                    {
+                        current = up;
+                        RotateStringTreeRight(map, current);
+                    }
+                    up = ReadNodeSlot(NodeParent(current));
+                    grand = ReadNodeSlot(NodeParent(up));
+                    *NodeColor(up) = 1;
+                    *NodeColor(grand) = 0;
+                    RotateStringTreeLeft(map, grand);
+                }
+            }
+        }
+        *NodeColor(ReadNodeSlot(MapRoot(map))) = 1;
+        return added;
+    }
+
+    private static unsafe void RotateStringTreeLeft(ia* map, il._Node* node)
+    {
+        il._Node* pivot = ReadNodeSlot(NodeRight(node));
+        il._Node* inner = ReadNodeSlot(NodeLeft(pivot));
+        WriteNodeSlot(NodeRight(node), inner);
+        if (*NodeIsNil(inner) == 0)
+        {
+            WriteNodeSlot(NodeParent(inner), node);
+        }
+        il._Node* parent = ReadNodeSlot(NodeParent(node));
+        WriteNodeSlot(NodeParent(pivot), parent);
+        if (node == ReadNodeSlot(MapRoot(map)))
+        {
+            WriteNodeSlot(MapRoot(map), pivot);
+        }
+        else if (node == ReadNodeSlot(NodeLeft(parent)))
+        {
+            WriteNodeSlot(NodeLeft(parent), pivot);
+        }
+        else
+        {
+            WriteNodeSlot(NodeRight(parent), pivot);
+        }
+        WriteNodeSlot(NodeLeft(pivot), node);
+        WriteNodeSlot(NodeParent(node), pivot);
+    }
+
+    private static unsafe void RotateStringTreeRight(ia* map, il._Node* node)
+    {
+        il._Node* pivot = ReadNodeSlot(NodeLeft(node));
+        il._Node* inner = ReadNodeSlot(NodeRight(pivot));
+        WriteNodeSlot(NodeLeft(node), inner);
+        if (*NodeIsNil(inner) == 0)
+        {
+            WriteNodeSlot(NodeParent(inner), node);
+        }
+        il._Node* parent = ReadNodeSlot(NodeParent(node));
+        WriteNodeSlot(NodeParent(pivot), parent);
+        if (node == ReadNodeSlot(MapRoot(map)))
+        {
+            WriteNodeSlot(MapRoot(map), pivot);
+        }
+        else if (node == ReadNodeSlot(NodeRight(parent)))
+        {
+            WriteNodeSlot(NodeRight(parent), pivot);
+        }
+        else
+        {
+            WriteNodeSlot(NodeLeft(parent), pivot);
+        }
+        WriteNodeSlot(NodeRight(pivot), node);
+        WriteNodeSlot(NodeParent(node), pivot);
+    }
+
+    #endregion
+
+    #region String manager
+
+    // The process's string manager: a StringManager whose +0 holds its WinStringManagerImp
+    // (GetStringManagerImp). WinStringManagerImp, 36 bytes: +0 vtable slot (unused: its members are called
+    // directly), +4 the map<uint, gcroot<String^>> of texts by token id (ig; the tree's head node at +8,
+    // size at +12), +16 the vector<uint> of released ids (ha; first +20, last +24, end +28), +32 the last
+    // id handed out. A StringToken is the 4-byte id of its own text; 0 is the empty token. A released id
+    // keeps its node, with a null string, until a new text takes it.
+    private static unsafe StringManager* theStringManager;
+
+    internal static unsafe StringManager* cpd()
+    {
+        if (theStringManager == null)
+        {
+            WinStringManagerImp* imp = (WinStringManagerImp*)@new(36u);
+            *(int*)imp = 0;
+            ConstructStringMap((ia*)((byte*)imp + 4));
+            ConstructVector((ha*)((byte*)imp + 16));
+            *(uint*)((byte*)imp + 32) = 0u;
+            StringManager* manager = (StringManager*)@new(4u);
+            *(int*)manager = (int)imp;
+            theStringManager = manager;
+        }
+        return theStringManager;
+    }
+
+    private static unsafe WinStringManagerImp* StringManagerImpOf(StringManager* manager)
+    {
+        return AsWinStringManager((WinStringManagerImp*)GetStringManagerImp(manager));
+    }
+
+    private static unsafe ia* StringMapOf(WinStringManagerImp* imp)
+    {
+        return (ia*)((byte*)imp + 4);
+    }
+
+    /// <summary>
+    /// The node holding the text of token id, or null for the empty token, an unknown id or a released
+    /// one.
+    /// </summary>
+    private static unsafe il._Node* FindStringNode(WinStringManagerImp* imp, uint id)
+    {
+        if (id == 0u)
+        {
+            return null;
+        }
+        ia* map = StringMapOf(imp);
+        il._Node* node = czl(map, &id);
+        if (*NodeIsNil(node) != 0 || KeyLess((ie*)map, &id, NodeKey(node)))
+        {
+            return null;
+        }
+        return GetStringHandle(NodeString(node)) == null ? null : node;
+    }
+
+    /// <summary>
+    /// A new token id for text: a released id if there is one, else the next id.
+    /// </summary>
+    private static unsafe uint AddString(WinStringManagerImp* imp, string text)
+    {
+        ia* map = StringMapOf(imp);
+        ha* released = (ha*)((byte*)imp + 16);
+        int last = *(int*)((byte*)released + 8);
+        if (last != *(int*)((byte*)released + 4))
+        {
+            last -= 4;
+            *(int*)((byte*)released + 8) = last;
+            uint reused = *(uint*)last;
+            SetStringHandle(NodeString(czl(map, &reused)), text);
+            return reused;
+        }
+        uint id = *(uint*)((byte*)imp + 32) + 1u;
+        *(uint*)((byte*)imp + 32) = id;
+        InsertStringNode(map, id, text);
+        return id;
+    }
+
+    private static unsafe void ReleaseStringId(WinStringManagerImp* imp, uint id)
+    {
+        ha* released = (ha*)((byte*)imp + 16);
+        int first = *(int*)((byte*)released + 4);
+        int last = *(int*)((byte*)released + 8);
+        if (last == *(int*)((byte*)released + 12))
+        {
+            uint size = (uint)(last - first >> 2);
+            AllocateVector(released, size + size / 2 + 1u);
+            last = (int)UninitializedCopy((uint*)first, (uint*)last, (uint*)(*(int*)((byte*)released + 4)), (SlotDuplicator*)released);
+            if (first != 0)
+            {
+                delete((void*)first);
+            }
+        }
+        *(uint*)last = id;
+        *(int*)((byte*)released + 8) = last + 4;
+    }
+
+    /// <summary>
+    /// Stores str[0..len) as the text of *tok, giving the token an id if it has none.
+    /// </summary>
+    internal static unsafe void cph(StringManager* manager, StringToken* tok, char* str, uint len)
+    {
+        string text = str != null ? new string(str, 0, (int)len) : string.Empty;
+        WinStringManagerImp* imp = StringManagerImpOf(manager);
+        il._Node* node = FindStringNode(imp, *(uint*)tok);
+        if (node != null)
+        {
+            SetStringHandle(NodeString(node), text);
+        }
+        else
+        {
+            *(uint*)tok = AddString(imp, text);
+        }
+    }
+
+    /// <summary>
+    /// Copies the text of *tok into buf, whose size in characters *len gives, with a terminating 0 (as
+    /// wcscpy_s does), and sets *len to the text's length. False, with buf emptied, when the token has no
+    /// text or buf cannot hold it; *len then gives the length needed (0 for no text).
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool cpi(StringManager* manager, StringToken* tok, char* buf, uint* len)
+    {
+        il._Node* node = FindStringNode(StringManagerImpOf(manager), *(uint*)tok);
+        string text = node != null ? GetStringHandle(NodeString(node)) : null;
+        uint capacity = *len;
+        if (text == null || buf == null || capacity <= (uint)text.Length)
+        {
+            if (buf != null && capacity != 0u)
+            {
+                buf[0] = '\0';
+            }
+            *len = text == null ? 0u : (uint)text.Length;
+            return false;
+        }
+        for (int i = 0; i < text.Length; i++)
+        {
+            buf[i] = text[i];
+        }
+        buf[text.Length] = '\0';
+        *len = (uint)text.Length;
+        return true;
+    }
+
+    /// <summary>
+    /// StringToken::operator=: *dst gets its own copy of *src's text; an empty source empties *dst.
+    /// </summary>
+    internal static unsafe void coy(StringToken* dst, StringToken* src)
+    {
+        if (dst == src)
+        {
+            return;
+        }
+        WinStringManagerImp* imp = StringManagerImpOf(cpd());
+        il._Node* source = FindStringNode(imp, *(uint*)src);
+        if (source == null)
+        {
+            cox(dst);
+            return;
+        }
+        il._Node* target = FindStringNode(imp, *(uint*)dst);
+        if (target == source)
+        {
+            return;
+        }
+        if (target != null)
+        {
+            SetStringHandle(NodeString(target), NodeString(source));
+        }
+        else
+        {
+            *(uint*)dst = AddString(imp, GetStringHandle(NodeString(source)));
+        }
+    }
+
+    /// <summary>
+    /// ~StringToken: drops the token's text, frees its id for reuse and leaves the token empty.
+    /// </summary>
+    internal static unsafe void cox(StringToken* tok)
+    {
+        WinStringManagerImp* imp = StringManagerImpOf(cpd());
+        uint id = *(uint*)tok;
+        il._Node* node = FindStringNode(imp, id);
+        if (node != null)
+        {
+            SetStringHandle(NodeString(node), (string)null);
+            ReleaseStringId(imp, id);
+        }
+        *(uint*)tok = 0u;
+    }
+
+    /// <summary>
+    /// Reference to slot string nSlot: grows the vector&lt;StringToken&gt; at +72 (first +76, last +80, end
+    /// +84) with empty tokens so the slot exists, as GetSlotValueRef does for the values at +56. A
+    /// negative slot is slot 0.
+    /// </summary>
+    internal static unsafe StringToken* bzy(CommonDataObject* data, int nSlot)
+    {
+        StringTokenVector* tokens = (StringTokenVector*)((nint)data + 72);
+        int index = nSlot < 0 ? 0 : nSlot;
+        if ((*(int*)((nint)tokens + 8) - *(int*)((nint)tokens + 4) >> 2) <= index)
+        {
+            GrowStringTokens(tokens, (uint)(index + 1));
+        }
+        return GetStringTokenAt(tokens, (uint)index);
+    }
+
+    /// <summary>
+    /// Grows a vector&lt;StringToken&gt; to _Newsize with empty tokens. A token is just its id, so moving
+    /// the tokens to a larger block is a plain copy.
+    /// </summary>
+    private static unsafe void GrowStringTokens(StringTokenVector* vector, uint _Newsize)
+    {
+        int first = *(int*)((nint)vector + 4);
+        int last = *(int*)((nint)vector + 8);
+        uint size = (uint)(last - first >> 2);
+        if (_Newsize <= size)
+        {
+            return;
+        }
+        if (1073741823u < _Newsize)
+        {
+            ThrowLengthError();
+        }
+        uint capacity = first == 0 ? 0u : (uint)(*(int*)((nint)vector + 12) - first >> 2);
+        if (capacity < _Newsize)
+        {
+            capacity = 1073741823u - capacity / 2 < capacity ? 0u : capacity + capacity / 2;
+            if (capacity < _Newsize)
+            {
+                capacity = _Newsize;
+            }
+            int block = (int)AllocateArray(capacity, 4u);
+            if (size > 0u)
+            {
+                memmove_s((void*)block, size * 4u, (void*)first, size * 4u);
+            }
+            if (first != 0)
+            {
+                delete((void*)first);
+            }
+            first = block;
+            last = block + (int)(size * 4u);
+            *(int*)((nint)vector + 4) = block;
+            *(int*)((nint)vector + 12) = block + (int)(capacity * 4u);
+        }
+        int newLast = first + (int)(_Newsize * 4u);
+        for (int slot = last; slot != newLast; slot += 4)
+        {
+            *(int*)slot = 0;
+        }
+        *(int*)((nint)vector + 8) = newLast;
+    }
+
+    #endregion
+}
