@@ -75,7 +75,13 @@ namespace Stubs
                     ((byte*)dest)[i] = 0;
                 return src == null ? EINVAL : ERANGE;
             }
-            Buffer.MemoryCopy(src, dest, destSize, count);
+            byte* to = (byte*)dest, from = (byte*)src;
+            if (to > from && to < from + count)
+                for (uint i = count; i-- > 0;)
+                    to[i] = from[i];
+            else
+                for (uint i = 0; i < count; i++)
+                    to[i] = from[i];
             return 0;
         }
     }

@@ -108,7 +108,9 @@ namespace CppRuntime
     public struct TooltipFormatterBase { }
     public struct TooltipFormatterPointer { }
     public struct ValueIterator { }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 4)]
     public struct VectorConstIterator { }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 4)]
     public struct VectorIterator { }
     public struct VectorProxy { }
 
