@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Resources;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace WinControls
@@ -181,6 +184,183 @@ namespace WinControls
 				client.Size = sz;
 				client.Anchor = AnchorStyles.Left | AnchorStyles.Top;
 			}
+		}
+
+        // Summary:
+        //     Gives a control its place in the strip: the rectangle of its colour in the mask
+        //     becomes its bounds and, moved to the control's own coordinates, its region, and an
+        //     ActiveBackerButton gets the parts of the hot, disabled, selected, on and half-on
+        //     images under that rectangle to draw in its states. A colour the mask does not hold
+        //     leaves the control as it is.
+        //
+        // Parameters:
+        //   pControl:
+        //     The control, a child of the strip this backer is attached to
+        //
+        //   col:
+        //     Its colour in the mask
+		public void AttachControl(Control pControl, Color col)
+		{
+			if (pControl == null || m_buttons == null)
+				return;
+
+			for (int i = 0; i < m_buttons.Length; i = i + 1)
+			{
+				ActiveBacker.Button button = m_buttons[i];
+				// Colours are compared by their ARGB value, so a colour made with FromArgb matches
+				// the pixel colour read from the mask.
+				if (button != null && button.col != null && ((Color)button.col).ToArgb() == col.ToArgb())
+				{
+					Rectangle r = button.rButton;
+					pControl.Bounds = r;
+					// Each control gets its own copy of the region: a control's Region is in its
+					// client coordinates, and every strip sharing this backer attaches its own
+					// controls.
+					Region region = button.region.Clone();
+					region.Translate(-r.Left, -r.Top);
+					pControl.Region = region;
+
+					ActiveBackerButton pButton = pControl as ActiveBackerButton;
+					if (pButton != null)
+					{
+						// The bitmaps stay owned by the backer; the button only draws them.
+						pButton.SetHotBitmap(button.bmpHot);
+						pButton.SetDisabledBitmap(button.bmpDisabled);
+						pButton.SetSelectedBitmap(button.bmpSelected);
+						pButton.SetOnBitmap(button.bmpOn);
+						pButton.SetHalfOnBitmap(button.bmpHalfOn);
+					}
+					return;
+				}
+			}
+		}
+
+        // Summary:
+        //     Reads the mask: every colour in it (transparent pixels aside) becomes one button
+        //     with the region its pixels cover, their bounding rectangle and the parts of the
+        //     other images under that rectangle. A missing mask leaves the backer without
+        //     buttons.
+        //
+        // Parameters:
+        //   strResHot, strResDisabled, strResSelected, strResOn, strResHalfOn:
+        //     The images cut up for the buttons' states; any of them may be null
+        //
+        //   strResMask:
+        //     The mask image
+		private void CreateRegions(string strResHot, string strResMask, string strResDisabled, string strResSelected, string strResOn, string strResHalfOn)
+		{
+			// The mask is scaled without interpolation, so its colours stay exactly as drawn.
+			Bitmap bmpMask = ActiveBacker.CreateResBitmap(strResMask, false) as Bitmap;
+			if (bmpMask == null)
+				return;
+
+			List<ActiveBacker.Button> buttons = new List<ActiveBacker.Button>();
+			Dictionary<int, ActiveBacker.Button> byColour = new Dictionary<int, ActiveBacker.Button>();
+			Dictionary<int, List<Rectangle>> runs = new Dictionary<int, List<Rectangle>>();
+
+			int nWidth = bmpMask.Width;
+			int nHeight = bmpMask.Height;
+			int[] row = new int[nWidth];
+			BitmapData data = bmpMask.LockBits(new Rectangle(0, 0, nWidth, nHeight), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			try
+			{
+				for (int y = 0; y < nHeight; y = y + 1)
+				{
+					Marshal.Copy(new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride), row, 0, nWidth);
+					int x = 0;
+					while (x < nWidth)
+					{
+						int argb = row[x];
+						int xStart = x;
+						while (x < nWidth && row[x] == argb)
+							x = x + 1;
+						// Fully transparent pixels are the mask's background.
+						if (((argb >> 24) & 0xFF) == 0)
+							continue;
+
+						ActiveBacker.Button button;
+						List<Rectangle> list;
+						Rectangle run = new Rectangle(xStart, y, x - xStart, 1);
+						if (!byColour.TryGetValue(argb, out button))
+						{
+							button = new ActiveBacker.Button();
+							button.col = Color.FromArgb(argb);
+							button.rButton = run;
+							byColour.Add(argb, button);
+							buttons.Add(button);
+							list = new List<Rectangle>();
+							runs.Add(argb, list);
+						}
+						else
+						{
+							button.rButton = Rectangle.Union(button.rButton, run);
+							list = runs[argb];
+						}
+						// A run right under the same run of the row above extends it, so a filled
+						// rectangle ends as one rectangle.
+						int last = list.Count - 1;
+						if (last >= 0 && list[last].Left == run.Left && list[last].Width == run.Width && list[last].Bottom == y)
+						{
+							Rectangle grown = list[last];
+							grown.Height = grown.Height + 1;
+							list[last] = grown;
+						}
+						else
+							list.Add(run);
+					}
+				}
+			}
+			finally
+			{
+				bmpMask.UnlockBits(data);
+				bmpMask.Dispose();
+			}
+
+			Image bmpHot = ActiveBacker.CreateResBitmap(strResHot, true);
+			Image bmpDisabled = ActiveBacker.CreateResBitmap(strResDisabled, true);
+			Image bmpSelected = ActiveBacker.CreateResBitmap(strResSelected, true);
+			Image bmpOn = ActiveBacker.CreateResBitmap(strResOn, true);
+			Image bmpHalfOn = ActiveBacker.CreateResBitmap(strResHalfOn, true);
+			try
+			{
+				foreach (ActiveBacker.Button button in buttons)
+				{
+					Region region = new Region();
+					region.MakeEmpty();
+					foreach (Rectangle r in runs[((Color)button.col).ToArgb()])
+						region.Union(r);
+					button.region = region;
+					button.bmpHot = ActiveBacker.CutBitmap(bmpHot, button.rButton);
+					button.bmpDisabled = ActiveBacker.CutBitmap(bmpDisabled, button.rButton);
+					button.bmpSelected = ActiveBacker.CutBitmap(bmpSelected, button.rButton);
+					button.bmpOn = ActiveBacker.CutBitmap(bmpOn, button.rButton);
+					button.bmpHalfOn = ActiveBacker.CutBitmap(bmpHalfOn, button.rButton);
+				}
+			}
+			finally
+			{
+				// Only the cut parts are kept; the whole images are freed here.
+				if (bmpHot != null) bmpHot.Dispose();
+				if (bmpDisabled != null) bmpDisabled.Dispose();
+				if (bmpSelected != null) bmpSelected.Dispose();
+				if (bmpOn != null) bmpOn.Dispose();
+				if (bmpHalfOn != null) bmpHalfOn.Dispose();
+			}
+			m_buttons = buttons.ToArray();
+		}
+
+		// The part of an image under a rectangle, as a bitmap of the rectangle's size; null
+		// when there is no image.
+		private static Bitmap CutBitmap(Image image, Rectangle r)
+		{
+			if (image == null)
+				return null;
+			Bitmap part = new Bitmap(r.Width, r.Height, PixelFormat.Format32bppArgb);
+			using (Graphics graph = Graphics.FromImage(part))
+			{
+				graph.DrawImage(image, new Rectangle(0, 0, r.Width, r.Height), r, GraphicsUnit.Pixel);
+			}
+			return part;
 		}
 
         private ActiveBacker.Button[] m_buttons;

@@ -59,5 +59,29 @@ namespace WinControls
         {
 
         }
+
+        /// <summary>
+        /// The text of a value tooltip. The formatter is the host's (DESIGN.md, Conventions 2); its
+        /// vtable has one slot, slot 0:
+        ///     bool FormatTip(ITooltipFormatter* self, double dVal, char* buffer, uint* length)
+        /// On entry *length is the buffer's size in characters; the formatter writes the text and
+        /// sets *length to its length, or returns false when it has no text for the value. With no
+        /// formatter, or no text from it, the value is shown plainly.
+        /// </summary>
+        protected unsafe string GetFormattedTip(double dVal)
+        {
+            MixerFront.ITooltipFormatter* pFormatter = m_pFormatter;
+            if (pFormatter != null)
+            {
+                const uint capacity = 128;
+                char* buffer = stackalloc char[(int)capacity];
+                uint length = capacity;
+                if (((delegate*<MixerFront.ITooltipFormatter*, double, char*, uint*, bool>)(*(nint*)(*(int*)pFormatter)))(pFormatter, dVal, buffer, &length))
+                {
+                    return new string(buffer, 0, (int)System.Math.Min(length, capacity));
+                }
+            }
+            return dVal.ToString("0.00");
+        }
     }
 }

@@ -62,7 +62,7 @@ namespace WinControls
                 default:
                 // Any state not listed falls through to normal, and an unchecked normal button
                 // returns null so no bitmap is drawn.
-                case StateType.state_normal:
+                case StateType.state_dormant:
                     if (m_bChecked)
                     {
                         bmp = BmpOn();
@@ -76,6 +76,13 @@ namespace WinControls
             }
             return bmp;
         }// Bitmap BitmapForDrawing()
+
+        // The destructor's body. The handler belongs to the host, which frees it, so the button
+        // only lets go of it; the bitmaps belong to the backer.
+        unsafe private void Killer()
+        {
+            m_pHandler = null;
+        }// void Killer()
 
         protected override void Dispose(Boolean b)
         {

@@ -88,7 +88,7 @@ namespace WinControls
                 // Unlisted states fall through to normal, so they pick a bitmap by check state
                 // like normal does.
                 default:
-                case StateType.state_normal:
+                case StateType.state_dormant:
                     switch (m_checkState)
                     {
                         case checkState.check_off:

@@ -114,6 +114,36 @@ namespace WinControls
         }
         
         /// <summary>
+        /// Entering, when the strip or one of its controls takes the focus, sets the selection
+        /// flag and repaints, so OnPaint draws the selected image until OnLeave.
+        /// </summary>
+        protected void OnEnter(object sender, System.EventArgs e)
+        {
+            this.m_bSelected = true;
+            this.Invalidate();
+        }
+        
+        /// <summary>
+        /// A click on the strip or on any control HookControls found selects the strip and tells
+        /// the host through NotifyStripSelected, slot 13 of its IMixerUICallbacks (the Notify*
+        /// defaults in Module1.2.cs, in their order). A strip with no receiver yet, like the
+        /// toolbar, is only selected.
+        /// </summary>
+        protected unsafe void OnMouseUp(object sender, MouseEventArgs e)
+        {
+            this.Select();
+            MixerFront.CommonMixerStrip* pStrip = this.m_pStrip;
+            if ((pStrip != null))
+            {
+                MixerFront.IMixerUICallbacks* pCallbacks = Module1.GetUICallbacks(pStrip);
+                if ((pCallbacks != null))
+                {
+                    ((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, void>)(*(nint*)(*(int*)pCallbacks + 13 * sizeof(nint))))(pCallbacks, (MixerFront.IMixerStrip*)pStrip);
+                }
+            }
+        }
+        
+        /// <summary>
         /// Nothing is painted here unless a selected image is set and the strip is selected. The
         /// image is drawn unscaled at the top-left corner.
         /// </summary>

@@ -52,6 +52,36 @@ namespace WinControls
 		const int user_text_first = 18;
 		const int user_rotor_first = 26;
 		const int num_user_slots = 8;
+
+		// EnableState holds one State per EnableState.Control, fader_control to but_Close; a
+		// State is 0 for a disabled control and 1 for an enabled one.
+		const int num_states = 18;
+		const int state_disabled = 0;
+		const int state_enabled = 1;
+
+		// The longest tooltip text read from the truck, in characters
+		const int tip_capacity = 256;
+
+		// The host's IMixerUICallbacks vtable slots used here: the Notify* defaults of
+		// Module1.2.cs in their order (DESIGN.md, Conventions 2).
+		private enum CallbackSlot
+		{
+			PanChanged = 0,
+			VolumeChanged = 1,
+			TrimChanged = 3,
+			ChannelValueChanged = 6,
+			StripHint = 12,
+			StripTypeOpenState = 14,
+			MuteToggled = 16,
+			SoloToggled = 17,
+			StripDelta = 18,
+			BatchBegin = 23,
+			BatchEnd = 24
+		}
+
+		// The host's button handlers, by EnableState.Control (SetUIButtonHandler); null until one
+		// is set.
+		private unsafe MixerFront.IButtonHandler*[] m_handlers;
 		
 		public unsafe ControlSack()
 		{
@@ -447,6 +477,106 @@ namespace WinControls
 		}
 
         #endregion
+		#region Enable states, tooltips and button handlers
+		
+		/// <summary>
+		/// Writes each control's enabled state into the vector, growing it to one State per
+		/// EnableState.Control first. Entries of controls this strip does not have are left as
+		/// they are, so the other view of the same strip can fill them.
+		/// </summary>
+		public unsafe void GetEnableState(EnableState* state)
+		{
+			if (state == null || m_controls == null)
+				return;
+			
+			CppRuntime.ControlFlagBlock* block = (CppRuntime.ControlFlagBlock*)state;
+			int count = *(int*)((byte*)state + 8) - *(int*)((byte*)state + 4) >> 2;
+			if (count < num_states)
+			{
+				EnableState.State fill = (EnableState.State)state_enabled;
+				Module1.FillStateVector(block, num_states, &fill);
+			}
+			
+			for (int i = 0; i < num_states; ++i)
+			{
+				Control ctrl = m_controls[i];
+				if (ctrl != null)
+					*(int*)Module1.GetStateAt(block, (uint)i) = ctrl.Enabled ? state_enabled : state_disabled;
+			}
+		}
+		
+		/// <summary>
+		/// Enables or disables each control that has an entry in the vector; any State other than
+		/// 0 enables.
+		/// </summary>
+		public unsafe void SetEnableState(EnableState* state)
+		{
+			if (state == null || m_controls == null)
+				return;
+			
+			CppRuntime.ControlFlagBlock* block = (CppRuntime.ControlFlagBlock*)state;
+			int count = *(int*)((byte*)state + 8) - *(int*)((byte*)state + 4) >> 2;
+			for (int i = 0; i < num_states && i < count; ++i)
+			{
+				Control ctrl = m_controls[i];
+				if (ctrl != null)
+					ctrl.Enabled = *(int*)Module1.GetStateAt(block, (uint)i) != state_disabled;
+			}
+		}
+		
+		/// <summary>
+		/// Sets the tooltips of the strip's controls from the truck. Its strip texts are one
+		/// StringToken per m_controls slot, in the block whose address is at +8 (the truck's
+		/// SetTruckField and SetTruckSlotField setters in Module1.4.cs write them: fader at 0, UI
+		/// buttons from 24, user texts from 72, user controls from 104). Its value formatters
+		/// are a vector of ITooltipFormatter* at +20 (first at +24, last at +28), one per
+		/// m_controls slot as well; each ActiveBackerControl gets its own.
+		/// </summary>
+		public unsafe void SetTooltips(MixerFront.CommonTooltipTruck* pTruck, ToolTip pTip)
+		{
+			if (pTruck == null || pTip == null || m_controls == null)
+				return;
+			
+			MixerFront.StringToken* pTokens = (MixerFront.StringToken*)(*(int*)((byte*)pTruck + 8));
+			CppRuntime.HandleTable* pFormatters = (CppRuntime.HandleTable*)((byte*)pTruck + 20);
+			uint nFormatters = Module1.HandleTableSize(pFormatters);
+			char* buffer = stackalloc char[tip_capacity];
+			
+			for (int i = 0; i < num_controls; ++i)
+			{
+				Control ctrl = m_controls[i];
+				if (ctrl == null)
+					continue;
+				
+				if (pTokens != null)
+				{
+					uint length = tip_capacity;
+					if (Module1.cpi(Module1.cpd(), (MixerFront.StringToken*)((byte*)pTokens + i * 4), buffer, &length))
+						pTip.SetToolTip(ctrl, new string(buffer, 0, (int)Math.Min(length, (uint)tip_capacity)));
+				}
+				
+				ActiveBackerControl abc = ctrl as ActiveBackerControl;
+				if (abc != null && (uint)i < nFormatters)
+					abc.TooltipFormatter = *Module1.GetFormatterAt(pFormatters, (uint)i);
+			}
+		}
+		
+		/// <summary>
+		/// Keeps the host's handler for a button (the UI buttons, but_UI1 to but_UI4); HitButton
+		/// calls it in place of the host's callbacks. A null handler removes it.
+		/// </summary>
+		public unsafe void SetUIButtonHandler(MixerFront.IButtonHandler* pHandler, EnableState.Control control)
+		{
+			int index = (int)control;
+			if (index < 0 || index >= num_states)
+				return;
+			
+			if (m_handlers == null)
+				m_handlers = new MixerFront.IButtonHandler*[num_states];
+			m_handlers[index] = pHandler;
+		}
+		
+		#endregion
         #endregion
         #region Setters for controls
 
@@ -589,12 +719,157 @@ namespace WinControls
 		
 		#region DiscButton 
 		
+		/// <summary>
+		/// The user opened or closed the strip: the host hears the strip's new open state, with
+		/// its type, through NotifyStripTypeOpenState and does the expansion.
+		/// </summary>
+		private unsafe void DiscChanging(Object sender, DisclosureButtonEventArgs e)
+		{
+			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
+			Control pBut = sender as Control;
+			if (pCallbacks == null || pBut == null)
+				return;
+			
+			MixerFront.MixerStripType.MixerStripType type;
+			if (StripTypeOf(pBut.Parent, &type))
+				((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, MixerFront.MixerStripType.MixerStripType, bool, void>)HostSlot(pCallbacks, CallbackSlot.StripTypeOpenState))(pCallbacks, (MixerFront.IMixerStrip*)m_pReceiver, type, e.State);
+		}
+		
 		private void DiscChanged(Object sender, DisclosureButtonEventArgs e)
 		{
 			
 		}
 
         #endregion
+		#region Sliders
+		
+		// A drag is one batch for the host: the start opens it and the end closes it, and every
+		// step of the drag reports the value.
+		
+		private void FaderStart(Object sender, SliderEventArgs e)
+		{
+			NotifyBatch(CallbackSlot.BatchBegin);
+			NotifyValue(CallbackSlot.VolumeChanged, e.SliderValue);
+		}
+		
+		private void FaderContinue(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.VolumeChanged, e.SliderValue);
+		}
+		
+		private void FaderEnd(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.VolumeChanged, e.SliderValue);
+			NotifyBatch(CallbackSlot.BatchEnd);
+		}
+		
+		private void PanStart(Object sender, SliderEventArgs e)
+		{
+			NotifyBatch(CallbackSlot.BatchBegin);
+			NotifyValue(CallbackSlot.PanChanged, e.SliderValue);
+		}
+		
+		private void PanContinue(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.PanChanged, e.SliderValue);
+		}
+		
+		private void PanEnd(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.PanChanged, e.SliderValue);
+			NotifyBatch(CallbackSlot.BatchEnd);
+		}
+		
+		private void TrimStart(Object sender, SliderEventArgs e)
+		{
+			NotifyBatch(CallbackSlot.BatchBegin);
+			NotifyValue(CallbackSlot.TrimChanged, e.SliderValue);
+		}
+		
+		private void TrimContinue(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.TrimChanged, e.SliderValue);
+		}
+		
+		private void TrimEnd(Object sender, SliderEventArgs e)
+		{
+			NotifyValue(CallbackSlot.TrimChanged, e.SliderValue);
+			NotifyBatch(CallbackSlot.BatchEnd);
+		}
+		
+		// The user controls (rotaries, smart knobs) carry their slot as the event's ID, which the
+		// host hears as the channel of NotifyChannelValueChanged.
+		
+		private void ContinuousControlStart(Object sender, SliderEventArgs e)
+		{
+			NotifyBatch(CallbackSlot.BatchBegin);
+			NotifyChannelValue(e.ID, e.SliderValue);
+		}
+		
+		private void ContinuousControlContinue(Object sender, SliderEventArgs e)
+		{
+			NotifyChannelValue(e.ID, e.SliderValue);
+		}
+		
+		private void ContinuousControlEnd(Object sender, SliderEventArgs e)
+		{
+			NotifyChannelValue(e.ID, e.SliderValue);
+			NotifyBatch(CallbackSlot.BatchEnd);
+		}
+		
+		#endregion
+		#region Buttons
+		
+		/// <summary>
+		/// A button the host set a handler for calls the handler, slot 0 of its vtable:
+		///     void HandleButton(IButtonHandler* self, IMixerStrip* pStrip)
+		/// Otherwise the button's code picks the host's callback: solo and mute toggle (with the
+		/// Shift key's state), channel up and down step by +1 and -1, and the others, the sound
+		/// and device pickers and a UI button with no handler, send their ButtonCodes value as a
+		/// strip hint.
+		/// </summary>
+		private unsafe void HitButton(Object sender, EventArgs e)
+		{
+			ActiveBackerButton pBut = sender as ActiveBackerButton;
+			if (pBut == null || m_controls == null)
+				return;
+			
+			int index = Array.IndexOf(m_controls, pBut);
+			MixerFront.IButtonHandler* pHandler = (m_handlers != null && index >= 0 && index < num_states) ? m_handlers[index] : null;
+			if (pHandler != null)
+			{
+				((delegate*<MixerFront.IButtonHandler*, MixerFront.IMixerStrip*, void>)(*(nint*)(*(int*)pHandler)))(pHandler, (MixerFront.IMixerStrip*)m_pReceiver);
+				return;
+			}
+			
+			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
+			if (pCallbacks == null)
+				return;
+			
+			MixerFront.IMixerStrip* pStrip = (MixerFront.IMixerStrip*)m_pReceiver;
+			bool bShift = (Control.ModifierKeys & Keys.Shift) != Keys.None;
+			ButtonCodes code = (ButtonCodes)pBut.ControlID;
+			switch (code)
+			{
+				case ButtonCodes.but_solo:
+					((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, bool, void>)HostSlot(pCallbacks, CallbackSlot.SoloToggled))(pCallbacks, pStrip, bShift);
+					break;
+				case ButtonCodes.but_mute:
+					((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, bool, void>)HostSlot(pCallbacks, CallbackSlot.MuteToggled))(pCallbacks, pStrip, bShift);
+					break;
+				case ButtonCodes.but_channelUp:
+					((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, int, void>)HostSlot(pCallbacks, CallbackSlot.StripDelta))(pCallbacks, pStrip, 1);
+					break;
+				case ButtonCodes.but_channelDown:
+					((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, int, void>)HostSlot(pCallbacks, CallbackSlot.StripDelta))(pCallbacks, pStrip, -1);
+					break;
+				default:
+					((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IMixerStrip*, int, void>)HostSlot(pCallbacks, CallbackSlot.StripHint))(pCallbacks, pStrip, (int)code);
+					break;
+			}
+		}
+		
+		#endregion
         #region Hookup methods
 		
 		private void HookupFader()
@@ -693,6 +968,65 @@ namespace WinControls
 				abt = m_controls[offset] as ActiveBackerText;				
 
 			return abt;
+		}
+		
+		// The host's callbacks, reached through the strip; null while the strip has no receiver
+		private unsafe MixerFront.IMixerUICallbacks* Callbacks()
+		{
+			MixerFront.CommonMixerStrip* pStrip = m_pReceiver;
+			if (pStrip == null)
+				return null;
+			return Module1.GetUICallbacks(pStrip);
+		}
+		
+		// Slot k of the callbacks' vtable; its first field holds the vtable's address in 4 bytes
+		private static unsafe nint HostSlot(MixerFront.IMixerUICallbacks* pCallbacks, CallbackSlot k)
+		{
+			return *(nint*)(*(int*)pCallbacks + (int)k * sizeof(nint));
+		}
+		
+		// NotifyBatchBegin() or NotifyBatchEnd()
+		private unsafe void NotifyBatch(CallbackSlot k)
+		{
+			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
+			if (pCallbacks != null)
+				((delegate*<MixerFront.IMixerUICallbacks*, void>)HostSlot(pCallbacks, k))(pCallbacks);
+		}
+		
+		// One of the Notify*Changed(double, IMixerStrip*) slots
+		private unsafe void NotifyValue(CallbackSlot k, double dVal)
+		{
+			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
+			if (pCallbacks != null)
+				((delegate*<MixerFront.IMixerUICallbacks*, double, MixerFront.IMixerStrip*, void>)HostSlot(pCallbacks, k))(pCallbacks, dVal, (MixerFront.IMixerStrip*)m_pReceiver);
+		}
+		
+		private unsafe void NotifyChannelValue(int nChannel, double dVal)
+		{
+			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
+			if (pCallbacks != null)
+				((delegate*<MixerFront.IMixerUICallbacks*, int, double, MixerFront.IMixerStrip*, void>)HostSlot(pCallbacks, CallbackSlot.ChannelValueChanged))(pCallbacks, nChannel, dVal, (MixerFront.IMixerStrip*)m_pReceiver);
+		}
+		
+		// The type of the strip a view shows, as Module1.CreateStrip makes the views; false for a
+		// view without a disclosure button of its own (group, smart knobs, spacer).
+		private static unsafe bool StripTypeOf(Control pView, MixerFront.MixerStripType.MixerStripType* type)
+		{
+			if (pView is JalvoRaVSTInstrumentStrip || pView is JalvoRaVSTInstrumentStrip_Extended)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_JalvoRaVSTInstrument;
+			else if (pView is VSTInstrumentStrip)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_VSTInstrument;
+			else if (pView is StaffStrip)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_Staff;
+			else if (pView is ClickStrip)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_Click;
+			else if (pView is VSTBusStrip)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_VSTBus;
+			else if (pView is MasterStrip)
+				*type = MixerFront.MixerStripType.MixerStripType.MST_MainOut;
+			else
+				return false;
+			return true;
 		}
         #endregion
         #endregion

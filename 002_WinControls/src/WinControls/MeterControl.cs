@@ -20,6 +20,8 @@ namespace WinControls
 
 		private static Image g_pBmpOn;
 		private static unsafe CppRuntime.HandleVector* g_meters;
+		// The native HandleVector has no code behind it, so the meters the timer fades are kept here.
+		private static System.Collections.Generic.List<LevelMeter> g_meterList;
 		private static string g_pLockObject;
 		private static System.Threading.Timer g_pTimer;
 		
@@ -112,6 +114,30 @@ namespace WinControls
 			}
 		}
 
+		/// <summary>
+		/// Lights the owner's rectangle from the left up to the level, with the matching share of
+		/// the LED image, its alpha scaled by the fade so the LEDs dim as the level falls back.
+		/// </summary>
+		public void Paint (PaintEventArgs pe)
+		{
+			IMeterOwner pOwner = m_pOwner;
+			Image pBmp = OnBmp();
+			double dLevel = m_dLevel;
+			if ((pOwner == null) || (pBmp == null) || (dLevel <= 0))
+				return;
+			
+			Rectangle r = pOwner.GetRect();
+			int nLit = (int)Math.Round(r.Width * dLevel);
+			if (nLit <= 0)
+				return;
+			
+			m_pMatrix.Matrix33 = (float)m_dFade;
+			m_pImAtt.SetColorMatrix(m_pMatrix);
+			
+			Rectangle rLit = new Rectangle(r.Left, r.Top, nLit, r.Height);
+			pe.Graphics.DrawImage(pBmp, rLit, 0, 0, (float)(pBmp.Width * dLevel), pBmp.Height, GraphicsUnit.Pixel, m_pImAtt);
+		}
+
 		/* reference counted access to a shared, heavy weight object -------------------------- */
 		private bool FadeLEDs()
 		{
@@ -175,6 +201,56 @@ namespace WinControls
 			if (g_pTimer != null)
 				g_pTimer.Dispose();
 			g_pTimer = null;
+		}
+		
+		/// <summary>
+		/// The first meter added starts the shared timer; adding a meter twice keeps one entry.
+		/// </summary>
+		private static void AddMeter (LevelMeter pMeter)
+		{
+			lock (LockObject())
+			{
+				if (g_meterList == null)
+					g_meterList = new System.Collections.Generic.List<LevelMeter>();
+				if (!g_meterList.Contains(pMeter))
+					g_meterList.Add(pMeter);
+				StartTimer();
+			}
+		}
+		
+		/// <summary>
+		/// The last meter removed stops the shared timer.
+		/// </summary>
+		private static void RemoveMeter (LevelMeter pMeter)
+		{
+			lock (LockObject())
+			{
+				if (g_meterList != null)
+				{
+					g_meterList.Remove(pMeter);
+					if (g_meterList.Count == 0)
+						StopTimer();
+				}
+			}
+		}
+		
+		/// <summary>
+		/// The shared timer's tick, on a thread-pool thread: every registered meter takes one fade
+		/// step and asks its owner to repaint if anything changed. The meters are copied out under
+		/// the lock, so a meter added or removed meanwhile waits for the next tick.
+		/// </summary>
+		private static void PerformTimedFade (object state)
+		{
+			LevelMeter[] meters;
+			lock (LockObject())
+			{
+				if (g_meterList == null)
+					return;
+				meters = g_meterList.ToArray();
+			}
+			
+			for (int i = 0; i < meters.Length; ++i)
+				meters[i].Update(false);
 		}
 		
 		protected virtual void Dispose(bool b)

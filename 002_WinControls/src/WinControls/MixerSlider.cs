@@ -230,7 +230,7 @@ namespace WinControls
 				m_bDragging = true;
 				
 				BeginAdjust(e);
-				raise_slideStart(this, new SliderEventArgs(m_nID, Value));
+				RaiseSlideStart(this, new SliderEventArgs(m_nID, Value));
 				m_dValLastRaised = m_dVal;
 			}
 		}
@@ -249,7 +249,7 @@ namespace WinControls
 					// events entirely.
 					if ((double)Math.Abs(m_dValLastRaised - m_dVal) >= ((m_dMax - m_dMin) / m_nGranularity))
 					{
-						raise_slideContinue(this, new SliderEventArgs(m_nID, Value));
+						RaiseSlideContinue(this, new SliderEventArgs(m_nID, Value));
 						m_dValLastRaised = m_dVal;
 					}
 				}
@@ -263,7 +263,7 @@ namespace WinControls
 				m_bDragging = false;
 				
 				EndAdjust(e);
-				raise_slideEnd(this, new SliderEventArgs(m_nID, Value));
+				RaiseSlideEnd(this, new SliderEventArgs(m_nID, Value));
 				m_dValLastRaised = m_dVal;
 				m_szOffset = new Size(0, 0);
 			}
@@ -281,9 +281,9 @@ namespace WinControls
 			m_dValLastRaised = dval;
 			
 			// send "about to change" messages
-			raise_slideStart(this, new SliderEventArgs(m_nID, Value));
+			RaiseSlideStart(this, new SliderEventArgs(m_nID, Value));
 			// send "changed" messages
-			raise_slideEnd(this, new SliderEventArgs(m_nID, Value));
+			RaiseSlideEnd(this, new SliderEventArgs(m_nID, Value));
 			
 			RecalcThumb();
 		}
