@@ -26,7 +26,7 @@ internal partial class Module1 {
 		// Only a plain integer is applied. "default" and any text that does not parse return false
 		// and change nothing, so the caller can handle those cases.
 		if (str != "default" && int.TryParse(str, out strips)) {
-			CommonFormBuilder* builder = *(CommonFormBuilder**)((byte*)form + 4);
+			CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 			if (builder != null) {
 				brk(builder, strips);
 				if (HasWindow(form)) {
@@ -45,7 +45,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe void ApplyDefaultStrips(WinFormImp* form) {
-		CommonFormBuilder* builder = *(CommonFormBuilder**)((byte*)form + 4);
+		CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 		if (builder != null) {
 			brk(builder, 17);
 			GCHandle window = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)form + 8)));
@@ -59,7 +59,7 @@ internal partial class Module1 {
 		// With no builder the result is the literal default, so a later read goes down the
 		// "default" branch of ApplyStripsSetting.
 		string setting = "strips = default";
-		CommonFormBuilder* builder = *(CommonFormBuilder**)((byte*)form + 4);
+		CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 		if (builder != null) {
 			int strips = GetFormFlags(builder);
 			// The count is written as a plain decimal integer (for example "strips = 5") so
@@ -92,7 +92,7 @@ internal partial class Module1 {
 	internal static unsafe void SetBuilder(WinFormImp* form) {
 		GCHandle window = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)form + 8)));
 		if (window.Target != null) {
-			CommonFormBuilder* builder = *(CommonFormBuilder**)((byte*)form + 4);
+			CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 			((MixerWindow)window.Target).SetBuilder(builder);
 		}
 	}

@@ -150,7 +150,7 @@ namespace MixerHost
             vtable[11] = (nint)(delegate*<IMixerUICallbacks*, double, IMixerStrip*, void>)&NotifyFaderChanged;
             vtable[12] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, int, void>)&NotifyStripHint;
             vtable[13] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, void>)&NotifyStripSelected;
-            vtable[14] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, MixerStripType.MixerStripType, bool, void>)&NotifyStripTypeOpenState;
+            vtable[14] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, MixerFront.MixerStripType.MixerStripType, bool, void>)&NotifyStripTypeOpenState;
             vtable[15] = (nint)(delegate*<IMixerUICallbacks*, void>)&NotifyRefresh;
             vtable[16] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, bool, void>)&NotifyMuteToggled;
             vtable[17] = (nint)(delegate*<IMixerUICallbacks*, IMixerStrip*, bool, void>)&NotifySoloToggled;
@@ -183,7 +183,7 @@ namespace MixerHost
         static void NotifyFaderChanged(IMixerUICallbacks* self, double dVal, IMixerStrip* pStrip) => Print("NotifyFaderChanged(" + dVal + ", strip 0x" + ((long)pStrip).ToString("x") + ")");
         static void NotifyStripHint(IMixerUICallbacks* self, IMixerStrip* pStrip, int n) => Print("NotifyStripHint(" + n + ")");
         static void NotifyStripSelected(IMixerUICallbacks* self, IMixerStrip* pStrip) => Print("NotifyStripSelected(" + "strip 0x" + ((long)pStrip).ToString("x") + ")");
-        static void NotifyStripTypeOpenState(IMixerUICallbacks* self, IMixerStrip* pStrip, MixerStripType.MixerStripType type, bool bIsOpen) => Print("NotifyStripTypeOpenState(" + type + ", " + bIsOpen + ")");
+        static void NotifyStripTypeOpenState(IMixerUICallbacks* self, IMixerStrip* pStrip, MixerFront.MixerStripType.MixerStripType type, bool bIsOpen) => Print("NotifyStripTypeOpenState(" + type + ", " + bIsOpen + ")");
         static void NotifyRefresh(IMixerUICallbacks* self) => Print("NotifyRefresh()");
         static void NotifyMuteToggled(IMixerUICallbacks* self, IMixerStrip* pStrip, bool bShiftPressed) => Print("NotifyMuteToggled(" + "shift " + bShiftPressed + ")");
         static void NotifySoloToggled(IMixerUICallbacks* self, IMixerStrip* pStrip, bool bShiftPressed) => Print("NotifySoloToggled(" + "shift " + bShiftPressed + ")");
