@@ -96,11 +96,12 @@ namespace WinControls
         }
 
         /// <summary>
-        /// ~ToolStrip: the toggles, the meter, the stored background and the tooltip.
+        /// ~ToolStrip: the toggles, the meter and the tooltip. The background stays: the shared backer
+        /// owns it.
         /// </summary>
         private void dhk()
         {
-            foreach (System.IDisposable member in new System.IDisposable[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip, this.m_pCPUMeter, this.m_pBmpBack, this.m_tooltip })
+            foreach (System.IDisposable member in new System.IDisposable[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip, this.m_pCPUMeter, this.m_tooltip })
             {
                 if ((member != null))
                 {
