@@ -548,4 +548,18 @@ internal partial class Module1
         cfp((MixerFront.GroupStrip*)((nint)group - 200));
         return false;
     }
+
+    // The user32 imports that nothing calls (from Module1.cs).
+    /// <summary>
+    /// The high-order bit of the result is set while the key is down, so the short is negative; the
+    /// low bit shows toggle state, such as Caps Lock being on.
+    /// </summary>
+    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetKeyState")]
+    public static extern short GetKeyState([In][MarshalAs(UnmanagedType.I2)] short nVirtKey);
+
+    /// <summary>
+    /// The caller must set the cbSize field of the struct before the call, or it fails.
+    /// </summary>
+    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetGUIThreadInfo")]
+    public static extern unsafe bool GetGUIThreadInfo([In][MarshalAs(UnmanagedType.U4)] uint idThread, [In][Out] NativeMethods.GUITHREADINFO* lpgui);
 }

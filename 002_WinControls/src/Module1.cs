@@ -37,19 +37,6 @@ internal partial class Module1
         return Stubs.User32.CallNextHookEx(idHook, nCode, wParam, lParam);
     }
 
-    /// <summary>
-    /// The high-order bit of the result is set while the key is down, so the short is negative; the
-    /// low bit shows toggle state, such as Caps Lock being on.
-    /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetKeyState")]
-    public static extern short GetKeyState([In][MarshalAs(UnmanagedType.I2)] short nVirtKey);
-
-    /// <summary>
-    /// The caller must set the cbSize field of the struct before the call, or it fails.
-    /// </summary>
-    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "GetGUIThreadInfo")]
-    public static extern unsafe bool GetGUIThreadInfo([In][MarshalAs(UnmanagedType.U4)] uint idThread, [In][Out] NativeMethods.GUITHREADINFO* lpgui);
-
     public static bool RedrawWindow([In] IntPtr hWnd, [In] IntPtr prcUpdate, [In] IntPtr hrgnUpdate, [In][MarshalAs(UnmanagedType.U4)] uint flags)
     {
         return Stubs.User32.RedrawWindow(hWnd, flags);

@@ -2,13 +2,8 @@
 // is used through pointers and fixed byte offsets only, so each is an empty struct; the enums hold the
 // values the code names.
 
-public struct _EXCEPTION_POINTERS { }
-public struct _RGNDATA { }
-public struct _s__ThrowInfo { }
 public struct HandleBox { }
-public struct HRGN__ { }
 public struct HWND__ { }
-public struct tagXFORM { }
 
 /// <summary>A strip's enable states: laid out as a vector of State, one per Control.</summary>
 public struct EnableState
@@ -40,11 +35,8 @@ public struct EnableState
     }
 }
 
-public static class NativeMethods
-{
-    public struct GUITHREADINFO { }
-}
-
+// Module1.7.cs has `using Core;`: the namespace's one type, Core.Progress.State, went out of the build with
+// the start-up statics that used it.
 namespace Core
 {
 }
@@ -156,7 +148,6 @@ namespace MixerFront
     public struct ITooltipFormatter { }
     public struct ITooltipTruck { }
     public struct IWindowHandleCourier { }
-    public struct LanguageSupport { }
     public struct MacStringManagerImp { }
     public struct NativeContext { }
     public struct SackHandleHolder { }
