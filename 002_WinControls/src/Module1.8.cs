@@ -334,15 +334,10 @@ internal partial class Module1
 
     // Tree links are 4-byte slots in the node: left +0, parent +4, right +8 (NodeLeft, NodeParent,
     // NodeRight); the head node's left, parent and right are the leftmost node, the root and the
-    // rightmost node. Colour +20 is 0 red, 1 black. The key compare lives at +0 of the tree.
+    // rightmost node. The key compare lives at +0 of the tree.
     private static unsafe il._Node* ReadNodeSlot(il._Node** slot)
     {
         return (il._Node*)(*(int*)slot);
-    }
-
-    private static unsafe void WriteNodeSlot(il._Node** slot, il._Node* node)
-    {
-        *(int*)slot = (int)node;
     }
 
     /// <summary>
@@ -443,299 +438,37 @@ internal partial class Module1
         *(int*)iterator = (int)node;
     }
 
-    /// <summary>
-    /// An empty tree: a head node (black, isnil) whose left, parent and right point at itself.
-    /// </summary>
-    private static unsafe void ConstructStringMap(ia* map)
-    {
-        il._Node* head = (il._Node*)@new(24u);
-        WriteNodeSlot(NodeLeft(head), head);
-        WriteNodeSlot(NodeParent(head), head);
-        WriteNodeSlot(NodeRight(head), head);
-        *NodeColor(head) = 1;
-        *NodeIsNil(head) = 1;
-        *(int*)((byte*)map + 4) = (int)head;
-        *(int*)((byte*)map + 8) = 0;
-    }
-
-    private static unsafe NativeContext* NodeString(il._Node* node)
-    {
-        return (NativeContext*)((byte*)NodeValue(node) + 4);
-    }
-
-    /// <summary>
-    /// Adds a red node for a key not yet in the tree, then restores the red-black rules.
-    /// </summary>
-    private static unsafe il._Node* InsertStringNode(ia* map, uint key, string text)
-    {
-        il._Node* head = (il._Node*)(*(int*)((byte*)map + 4));
-        il._Node* parent = head;
-        bool addLeft = true;
-        for (il._Node* node = ReadNodeSlot(MapRoot(map)); *NodeIsNil(node) == 0;)
-        {
-            parent = node;
-            addLeft = KeyLess((ie*)map, &key, NodeKey(node));
-            node = ReadNodeSlot(addLeft ? NodeLeft(node) : NodeRight(node));
-        }
-
-        il._Node* added = (il._Node*)@new(24u);
-        WriteNodeSlot(NodeLeft(added), head);
-        WriteNodeSlot(NodeParent(added), parent);
-        WriteNodeSlot(NodeRight(added), head);
-        *NodeKey(added) = key;
-        InitStringHandle(NodeString(added), text);
-        *NodeColor(added) = 0;
-        *NodeIsNil(added) = 0;
-        *(int*)((byte*)map + 8) = *(int*)((byte*)map + 8) + 1;
-
-        if (parent == head)
-        {
-            WriteNodeSlot(MapRoot(map), added);
-            WriteNodeSlot(MapLeftmost(map), added);
-            WriteNodeSlot(MapRightmost(map), added);
-        }
-        else if (addLeft)
-        {
-            WriteNodeSlot(NodeLeft(parent), added);
-            if (parent == ReadNodeSlot(MapLeftmost(map)))
-            {
-                WriteNodeSlot(MapLeftmost(map), added);
-            }
-        }
-        else
-        {
-            WriteNodeSlot(NodeRight(parent), added);
-            if (parent == ReadNodeSlot(MapRightmost(map)))
-            {
-                WriteNodeSlot(MapRightmost(map), added);
-            }
-        }
-
-        il._Node* current = added;
-        while (*NodeColor(ReadNodeSlot(NodeParent(current))) == 0)
-        {
-            il._Node* up = ReadNodeSlot(NodeParent(current));
-            il._Node* grand = ReadNodeSlot(NodeParent(up));
-            if (up == ReadNodeSlot(NodeLeft(grand)))
-            {
-                il._Node* uncle = ReadNodeSlot(NodeRight(grand));
-                if (*NodeColor(uncle) == 0)
-                {
-                    *NodeColor(up) = 1;
-                    *NodeColor(uncle) = 1;
-                    *NodeColor(grand) = 0;
-                    current = grand;
-                }
-                else
-                {
-                    if (current == ReadNodeSlot(NodeRight(up)))
-                    {
-                        current = up;
-                        RotateStringTreeLeft(map, current);
-                    }
-                    up = ReadNodeSlot(NodeParent(current));
-                    grand = ReadNodeSlot(NodeParent(up));
-                    *NodeColor(up) = 1;
-                    *NodeColor(grand) = 0;
-                    RotateStringTreeRight(map, grand);
-                }
-            }
-            else
-            {
-                il._Node* uncle = ReadNodeSlot(NodeLeft(grand));
-                if (*NodeColor(uncle) == 0)
-                {
-                    *NodeColor(up) = 1;
-                    *NodeColor(uncle) = 1;
-                    *NodeColor(grand) = 0;
-                    current = grand;
-                }
-                else
-                {
-                    if (current == ReadNodeSlot(NodeLeft(up)))
-                    {
-                        current = up;
-                        RotateStringTreeRight(map, current);
-                    }
-                    up = ReadNodeSlot(NodeParent(current));
-                    grand = ReadNodeSlot(NodeParent(up));
-                    *NodeColor(up) = 1;
-                    *NodeColor(grand) = 0;
-                    RotateStringTreeLeft(map, grand);
-                }
-            }
-        }
-        *NodeColor(ReadNodeSlot(MapRoot(map))) = 1;
-        return added;
-    }
-
-    private static unsafe void RotateStringTreeLeft(ia* map, il._Node* node)
-    {
-        il._Node* pivot = ReadNodeSlot(NodeRight(node));
-        il._Node* inner = ReadNodeSlot(NodeLeft(pivot));
-        WriteNodeSlot(NodeRight(node), inner);
-        if (*NodeIsNil(inner) == 0)
-        {
-            WriteNodeSlot(NodeParent(inner), node);
-        }
-        il._Node* parent = ReadNodeSlot(NodeParent(node));
-        WriteNodeSlot(NodeParent(pivot), parent);
-        if (node == ReadNodeSlot(MapRoot(map)))
-        {
-            WriteNodeSlot(MapRoot(map), pivot);
-        }
-        else if (node == ReadNodeSlot(NodeLeft(parent)))
-        {
-            WriteNodeSlot(NodeLeft(parent), pivot);
-        }
-        else
-        {
-            WriteNodeSlot(NodeRight(parent), pivot);
-        }
-        WriteNodeSlot(NodeLeft(pivot), node);
-        WriteNodeSlot(NodeParent(node), pivot);
-    }
-
-    private static unsafe void RotateStringTreeRight(ia* map, il._Node* node)
-    {
-        il._Node* pivot = ReadNodeSlot(NodeLeft(node));
-        il._Node* inner = ReadNodeSlot(NodeRight(pivot));
-        WriteNodeSlot(NodeLeft(node), inner);
-        if (*NodeIsNil(inner) == 0)
-        {
-            WriteNodeSlot(NodeParent(inner), node);
-        }
-        il._Node* parent = ReadNodeSlot(NodeParent(node));
-        WriteNodeSlot(NodeParent(pivot), parent);
-        if (node == ReadNodeSlot(MapRoot(map)))
-        {
-            WriteNodeSlot(MapRoot(map), pivot);
-        }
-        else if (node == ReadNodeSlot(NodeRight(parent)))
-        {
-            WriteNodeSlot(NodeRight(parent), pivot);
-        }
-        else
-        {
-            WriteNodeSlot(NodeLeft(parent), pivot);
-        }
-        WriteNodeSlot(NodeRight(pivot), node);
-        WriteNodeSlot(NodeParent(node), pivot);
-    }
-
     #endregion
 
-    #region String manager
+    #region String tokens
 
-    // The process's string manager: a StringManager whose +0 holds its WinStringManagerImp
-    // (GetStringManagerImp). WinStringManagerImp, 36 bytes: +0 vtable slot (unused: its members are called
-    // directly), +4 the map<uint, gcroot<String^>> of texts by token id (ig; the tree's head node at +8,
-    // size at +12), +16 the vector<uint> of released ids (ha; first +20, last +24, end +28), +32 the last
-    // id handed out. A StringToken is the 4-byte id of its own text; 0 is the empty token. A released id
-    // keeps its node, with a null string, until a new text takes it.
+    // The process's string manager holds no state of its own here: a StringToken is a gcroot<String^>,
+    // the 4-byte cookie of a handle to its text (as NativeContext is), and 0 is the empty token.
     private static unsafe StringManager* theStringManager;
 
     internal static unsafe StringManager* cpd()
     {
         if (theStringManager == null)
         {
-            WinStringManagerImp* imp = (WinStringManagerImp*)@new(36u);
-            *(int*)imp = 0;
-            ConstructStringMap((ia*)((byte*)imp + 4));
-            ConstructVector((ha*)((byte*)imp + 16));
-            *(uint*)((byte*)imp + 32) = 0u;
-            StringManager* manager = (StringManager*)@new(4u);
-            *(int*)manager = (int)imp;
-            theStringManager = manager;
+            theStringManager = (StringManager*)@new(4u);
+            *(int*)theStringManager = 0;
         }
         return theStringManager;
     }
 
-    private static unsafe WinStringManagerImp* StringManagerImpOf(StringManager* manager)
-    {
-        return AsWinStringManager((WinStringManagerImp*)GetStringManagerImp(manager));
-    }
-
-    private static unsafe ia* StringMapOf(WinStringManagerImp* imp)
-    {
-        return (ia*)((byte*)imp + 4);
-    }
-
     /// <summary>
-    /// The node holding the text of token id, or null for the empty token, an unknown id or a released
-    /// one.
-    /// </summary>
-    private static unsafe il._Node* FindStringNode(WinStringManagerImp* imp, uint id)
-    {
-        if (id == 0u)
-        {
-            return null;
-        }
-        ia* map = StringMapOf(imp);
-        il._Node* node = czl(map, &id);
-        if (*NodeIsNil(node) != 0 || KeyLess((ie*)map, &id, NodeKey(node)))
-        {
-            return null;
-        }
-        return GetStringHandle(NodeString(node)) == null ? null : node;
-    }
-
-    /// <summary>
-    /// A new token id for text: a released id if there is one, else the next id.
-    /// </summary>
-    private static unsafe uint AddString(WinStringManagerImp* imp, string text)
-    {
-        ia* map = StringMapOf(imp);
-        ha* released = (ha*)((byte*)imp + 16);
-        int last = *(int*)((byte*)released + 8);
-        if (last != *(int*)((byte*)released + 4))
-        {
-            last -= 4;
-            *(int*)((byte*)released + 8) = last;
-            uint reused = *(uint*)last;
-            SetStringHandle(NodeString(czl(map, &reused)), text);
-            return reused;
-        }
-        uint id = *(uint*)((byte*)imp + 32) + 1u;
-        *(uint*)((byte*)imp + 32) = id;
-        InsertStringNode(map, id, text);
-        return id;
-    }
-
-    private static unsafe void ReleaseStringId(WinStringManagerImp* imp, uint id)
-    {
-        ha* released = (ha*)((byte*)imp + 16);
-        int first = *(int*)((byte*)released + 4);
-        int last = *(int*)((byte*)released + 8);
-        if (last == *(int*)((byte*)released + 12))
-        {
-            uint size = (uint)(last - first >> 2);
-            AllocateVector(released, size + size / 2 + 1u);
-            last = (int)UninitializedCopy((uint*)first, (uint*)last, (uint*)(*(int*)((byte*)released + 4)), (SlotDuplicator*)released);
-            if (first != 0)
-            {
-                delete((void*)first);
-            }
-        }
-        *(uint*)last = id;
-        *(int*)((byte*)released + 8) = last + 4;
-    }
-
-    /// <summary>
-    /// Stores str[0..len) as the text of *tok, giving the token an id if it has none.
+    /// Stores str[0..len) as the text of *tok.
     /// </summary>
     internal static unsafe void cph(StringManager* manager, StringToken* tok, char* str, uint len)
     {
         string text = str != null ? new string(str, 0, (int)len) : string.Empty;
-        WinStringManagerImp* imp = StringManagerImpOf(manager);
-        il._Node* node = FindStringNode(imp, *(uint*)tok);
-        if (node != null)
+        if (*(int*)tok == 0)
         {
-            SetStringHandle(NodeString(node), text);
+            InitStringHandle((NativeContext*)tok, text);
         }
         else
         {
-            *(uint*)tok = AddString(imp, text);
+            SetStringHandle((NativeContext*)tok, text);
         }
     }
 
@@ -747,8 +480,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool cpi(StringManager* manager, StringToken* tok, char* buf, uint* len)
     {
-        il._Node* node = FindStringNode(StringManagerImpOf(manager), *(uint*)tok);
-        string text = node != null ? GetStringHandle(NodeString(node)) : null;
+        string text = *(int*)tok != 0 ? GetStringHandle((NativeContext*)tok) : null;
         uint capacity = *len;
         if (text == null || buf == null || capacity <= (uint)text.Length)
         {
@@ -769,7 +501,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// StringToken::operator=: *dst gets its own copy of *src's text; an empty source empties *dst.
+    /// StringToken::operator=: *dst gets its own handle to *src's text; an empty source empties *dst.
     /// </summary>
     internal static unsafe void coy(StringToken* dst, StringToken* src)
     {
@@ -777,42 +509,29 @@ internal partial class Module1
         {
             return;
         }
-        WinStringManagerImp* imp = StringManagerImpOf(cpd());
-        il._Node* source = FindStringNode(imp, *(uint*)src);
-        if (source == null)
+        if (*(int*)src == 0)
         {
             cox(dst);
-            return;
         }
-        il._Node* target = FindStringNode(imp, *(uint*)dst);
-        if (target == source)
+        else if (*(int*)dst == 0)
         {
-            return;
-        }
-        if (target != null)
-        {
-            SetStringHandle(NodeString(target), NodeString(source));
+            InitStringHandle((NativeContext*)dst, GetStringHandle((NativeContext*)src));
         }
         else
         {
-            *(uint*)dst = AddString(imp, GetStringHandle(NodeString(source)));
+            SetStringHandle((NativeContext*)dst, (NativeContext*)src);
         }
     }
 
     /// <summary>
-    /// ~StringToken: drops the token's text, frees its id for reuse and leaves the token empty.
+    /// ~StringToken: frees the token's handle and leaves the token empty.
     /// </summary>
     internal static unsafe void cox(StringToken* tok)
     {
-        WinStringManagerImp* imp = StringManagerImpOf(cpd());
-        uint id = *(uint*)tok;
-        il._Node* node = FindStringNode(imp, id);
-        if (node != null)
+        if (*(int*)tok != 0)
         {
-            SetStringHandle(NodeString(node), (string)null);
-            ReleaseStringId(imp, id);
+            FreeStringHandle((NativeContext*)tok);
         }
-        *(uint*)tok = 0u;
     }
 
     /// <summary>
