@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using CppRuntime;
 using MixerFront;
 using MixerFront.MixerMessaging;
 using WinControls;
@@ -10,7 +13,11 @@ using WinControls;
 //
 // CommonFormBuilder (120 bytes) as this code lays it out: +0 vtable (the builder is called directly),
 // +4 the host's IMixerUICallbacks*, +8 its FormImp*, +12 the strip-type flags (bit 0 staff, 1 group,
-// 2 VST instrument, 3 VST bus, 4 master).
+// 2 VST instrument, 3 VST bus, 4 master), +16 its strips, a vector<IMixerStrip*> (+20 first, +24 last,
+// +28 end) of CommonMixerStrip*.
+// CommonMixerStrip (64 bytes): +0 vtable, +4 its HubSwimmer, +48 the host's IMixerUICallbacks*, +52 its
+// WinStripImp*, +56 its CommonFormBuilder*, +60 its MixerStripType. It is the IMixerStrip* that the
+// host's notifications carry and the receiver that its WinStripImp keeps at +20.
 // HubSwimmer (40 bytes): an Observer at +0 (+0 vtable, +4/+8/+12 its broadcasters) and a Broadcaster at
 // +20 (+20 vtable, +24/+28/+32 first, last and end of its vector<Observer*>). An observer that the host
 // implements is called through its vtable: slot 0 is bool OnMessage(Observer*, MessageType,
@@ -66,6 +73,10 @@ internal partial class Module1
 		*(int*)((byte*)_this + 4) = (int)pReceiver;
 		*(int*)((byte*)_this + 8) = (int)form;
 		*(int*)((byte*)_this + 12) = 17;
+		for (int offset = 16; offset < 32; offset += 4)
+		{
+			*(int*)((byte*)_this + offset) = 0;
+		}
 		if (form != null)
 		{
 			*(int*)((byte*)form + 4) = (int)_this;
@@ -74,9 +85,14 @@ internal partial class Module1
 		return _this;
 	}
 
+	/// <summary>
+	/// Sets the strip-type flags, then lays the strips out: a strip shows only while its type's flag is
+	/// set.
+	/// </summary>
 	internal unsafe static void brk(CommonFormBuilder* _this, int nFlags)
 	{
 		*(int*)((byte*)_this + 12) = nFlags;
+		LayoutStrips(_this);
 	}
 
 	internal unsafe static int GetFormFlags(CommonFormBuilder* _this)
@@ -288,5 +304,187 @@ internal partial class Module1
 	internal unsafe static void AddCpuSample(CommonFormBuilder* _this, double dSample)
 	{
 		AddCpuSample(Form(_this), dSample);
+	}
+	/// <summary>
+	/// The counterpart of ApplyStripsSetting for GetLocationSetting: the bounds it wrote, without
+	/// "location = ", become the window's startup position. "default" and text that does not parse
+	/// change nothing and return false.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ApplyLocationSetting(CommonFormBuilder* _this, string str)
+	{
+		MixerWindow window = GetMixer((hn*)((byte*)Form(_this) + 8));
+		if (str == "default" || window == null)
+		{
+			return false;
+		}
+		try
+		{
+			window.SetStartupPosition((Rectangle)TypeDescriptor.GetConverter(typeof(Rectangle)).ConvertFromInvariantString(str));
+			return true;
+		}
+		catch (Exception)
+		{
+			return false;
+		}
+	}
+
+	// The builder's strips: created, laid out, opened and closed, removed.
+
+	static unsafe StdVectorBase* Strips(CommonFormBuilder* _this)
+	{
+		return (StdVectorBase*)((byte*)_this + 16);
+	}
+
+	static unsafe CommonMixerStrip* StripAt(StdVectorBase* strips, uint n)
+	{
+		return (CommonMixerStrip*)(*(int*)GetVectorElementPtr(strips, n));
+	}
+
+	static unsafe MixerStripType.MixerStripType TypeOf(CommonMixerStrip* strip)
+	{
+		return *(MixerStripType.MixerStripType*)((byte*)strip + 60);
+	}
+
+	/// <summary>
+	/// The CommonMixerStrip constructor: its swimmer, the host's callbacks from the builder, the builder
+	/// and its type; CreateStrip gives it its WinStripImp.
+	/// </summary>
+	internal unsafe static CommonMixerStrip* InitCommonMixerStrip(CommonMixerStrip* _this, CommonFormBuilder* builder, MixerStripType.MixerStripType type)
+	{
+		*(int*)_this = 0;
+		clb((HubSwimmer*)((byte*)_this + 4));
+		SetUICallbacks(_this, (IMixerUICallbacks*)(*(int*)((byte*)builder + 4)));
+		*(int*)((byte*)_this + 52) = 0;
+		*(int*)((byte*)_this + 56) = (int)builder;
+		*(MixerStripType.MixerStripType*)((byte*)_this + 60) = type;
+		return _this;
+	}
+
+	internal unsafe static WinStripImp* GetStripImp(CommonMixerStrip* strip)
+	{
+		return (WinStripImp*)(*(int*)((byte*)strip + 52));
+	}
+
+	/// <summary>
+	/// The host creates a strip: a CommonMixerStrip that the views report to, its views on the form,
+	/// open or closed, at the end of the builder's strips, then the layout. The strip is the
+	/// IMixerStrip* of the host's notifications and addresses it later.
+	/// </summary>
+	internal unsafe static CommonMixerStrip* CreateStrip(CommonFormBuilder* _this, MixerStripType.MixerStripType type, [MarshalAs(UnmanagedType.U1)] bool bCreateOpen)
+	{
+		CommonMixerStrip* strip = InitCommonMixerStrip((CommonMixerStrip*)@new(64u), _this, type);
+		WinStripImp* imp = (WinStripImp*)CreateStrip(Form(_this), type, (IMixerUICallbacks*)strip, bCreateOpen);
+		*(int*)((byte*)strip + 52) = (int)imp;
+		SetDiscExpanded(imp, bCreateOpen);
+		int* element = (int*)@new(4u);
+		*element = (int)strip;
+		VectorConstIterator where;
+		VectorIterator first;
+		VectorIterator last;
+		*(int*)&where = ((int*)Strips(_this))[2];
+		*(int*)&first = (int)element;
+		*(int*)&last = (int)(element + 1);
+		InsertRange(Strips(_this), where, first, last);
+		delete(element);
+		LayoutStrips(_this);
+		return strip;
+	}
+
+	/// <summary>
+	/// The host removes a strip: its views leave the window and are disposed, its handles and memory
+	/// are freed, and the strips below it close up.
+	/// </summary>
+	internal unsafe static void RemoveStrip(CommonFormBuilder* _this, CommonMixerStrip* pStrip)
+	{
+		StdVectorBase* strips = Strips(_this);
+		for (uint n = 0; n < GetVectorSize(strips); n++)
+		{
+			if (StripAt(strips, n) == pStrip)
+			{
+				WinStripImp* imp = GetStripImp(pStrip);
+				RemoveStrips(imp, GetMixer((hn*)((byte*)Form(_this) + 8)));
+				GetStripTarget((StripHandleHolder*)((byte*)imp + 24))?.Dispose();
+				GetStripTarget((StripHandleHolder*)((byte*)imp + 28))?.Dispose();
+				FreeStripHandle((StripHandleHolder*)((byte*)imp + 24));
+				FreeStripHandle((StripHandleHolder*)((byte*)imp + 28));
+				FreeSackHandle((SackHandleHolder*)((byte*)imp + 32));
+				delete(imp);
+				delete(pStrip);
+				IMixerStrip** slot = GetVectorElementPtr(strips, n);
+				((int*)strips)[2] = (int)MoveElementsBackward(strips, slot + 1, GetVectorElementPtr(strips, GetVectorSize(strips)), slot);
+				LayoutStrips(_this);
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The strip-type flag a strip follows: group, VST instrument (with the JalvoRa one), VST bus and
+	/// master have their own; click, smart knobs and spacer are staff strips' kinds and follow staff.
+	/// </summary>
+	static int StripTypeFlag(MixerStripType.MixerStripType type)
+	{
+		switch (type)
+		{
+			case MixerStripType.MixerStripType.MST_Group:
+				return 2;
+			case MixerStripType.MixerStripType.MST_VSTInstrument:
+			case MixerStripType.MixerStripType.MST_JalvoRaVSTInstrument:
+				return 4;
+			case MixerStripType.MixerStripType.MST_VSTBus:
+				return 8;
+			case MixerStripType.MixerStripType.MST_MainOut:
+				return 16;
+			default:
+				return 1;
+		}
+	}
+
+	/// <summary>
+	/// Each strip whose type's flag is set shows its open or closed view below the one before; the
+	/// others are hidden; the window's strip space then fits them. A strip with no open view shows its
+	/// closed one.
+	/// </summary>
+	internal unsafe static void LayoutStrips(CommonFormBuilder* _this)
+	{
+		StdVectorBase* strips = Strips(_this);
+		double dY = 0.0;
+		for (uint n = 0; n < GetVectorSize(strips); n++)
+		{
+			CommonMixerStrip* strip = StripAt(strips, n);
+			WinStripImp* imp = GetStripImp(strip);
+			bool bExpanded = *((byte*)imp + 36) != 0 && HasExtendedStrip(imp);
+			if ((GetFormFlags(_this) & StripTypeFlag(TypeOf(strip))) != 0)
+			{
+				ShowStripsForExpansion(imp, bExpanded);
+				PositionStrip(imp, dY, bExpanded);
+				dY += GetStripHeight(imp, bExpanded);
+			}
+			else
+			{
+				HideStrips(imp);
+			}
+		}
+		SetStripSpaceHeight(Form(_this), dY);
+	}
+
+	/// <summary>
+	/// Opens or closes strips, then lays out: ExpandAllTracks every strip, ExpandDemarcTracksByCategory
+	/// every strip of pStrip's type, any other operation pStrip alone. The disclosure button and the
+	/// host (with TrackExpand) come here.
+	/// </summary>
+	internal unsafe static void ExpandStrips(CommonFormBuilder* _this, CommonMixerStrip* pStrip, MixerStripExpansionOperation operation, [MarshalAs(UnmanagedType.U1)] bool bExpanded)
+	{
+		StdVectorBase* strips = Strips(_this);
+		for (uint n = 0; n < GetVectorSize(strips); n++)
+		{
+			CommonMixerStrip* strip = StripAt(strips, n);
+			if (strip == pStrip || operation == MixerStripExpansionOperation.ExpandAllTracks || (operation == MixerStripExpansionOperation.ExpandDemarcTracksByCategory && TypeOf(strip) == TypeOf(pStrip)))
+			{
+				SetDiscExpanded(GetStripImp(strip), bExpanded);
+			}
+		}
+		LayoutStrips(_this);
 	}
 }

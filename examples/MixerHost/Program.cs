@@ -2,8 +2,11 @@
 // builder factory, builds the mixer window over itself with its own IMixerUICallbacks (each notification
 // it receives prints) and an IWindowHandleCourier giving its own window, observes the mixer's message hub,
 // sends the CPU meter a sample of its own process's CPU use every 200 ms, and drives the mixer from its
-// buttons, printing what the builder reports.
+// buttons, printing what the builder reports. It opens the mixer at a saved location and creates one strip
+// of every type, some open; its buttons open, close, select, disable, enable and remove strips. Run with
+// "notoolbar" it builds the mixer without its toolbar.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
@@ -15,9 +18,9 @@ namespace MixerHost
     static class Program
     {
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
-            Application.Run(new HostWindow());
+            Application.Run(new HostWindow(Array.IndexOf(args, "notoolbar") >= 0));
         }
     }
 
@@ -27,12 +30,18 @@ namespace MixerHost
         readonly Timer cpuTimer = new Timer { Interval = 200 };
         TimeSpan lastCpu;
         DateTime lastSample;
+        readonly bool suppressToolbar;
+        readonly List<IntPtr> strips = new List<IntPtr>();
+        int selected = -1;
+        // The location setting as the host saved it, without "location = "
+        string savedLocation = "60, 80, 440, 520";
 
-        public HostWindow()
+        public HostWindow(bool suppressToolbar)
         {
+            this.suppressToolbar = suppressToolbar;
             Text = "MixerHost";
             ClientSize = new Size(900, 600);
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 68 };
             foreach (var (text, action) in new (string, Action)[]
             {
                 ("Show", () => Print("ShowMixer", Module1.ShowMixer(builder))),
@@ -45,6 +54,13 @@ namespace MixerHost
                 ("Strips 3", () => Print("ApplyStripsSetting(3)", Module1.ApplyStripsSetting(builder, "3"))),
                 ("Default strips", () => Module1.ApplyDefaultStrips(builder)),
                 ("Report", Report),
+                ("Open first", () => Module1.ExpandStrips(builder, Strip(0), MixerStripExpansionOperation.TrackExpand, true)),
+                ("Close first", () => Module1.ExpandStrips(builder, Strip(0), MixerStripExpansionOperation.TrackExpand, false)),
+                ("Select next", SelectNext),
+                ("Disable first", () => SetEnabled(0)),
+                ("Enable first", () => SetEnabled(1)),
+                ("Remove last", RemoveLast),
+                ("Restore location", () => Print("ApplyLocationSetting(" + savedLocation + ")", Module1.ApplyLocationSetting(builder, savedLocation))),
             })
             {
                 var button = new Button { Text = text, AutoSize = true };
@@ -61,8 +77,14 @@ namespace MixerHost
         {
             HostCourier.Window = Handle;
             IBuilderFactory* factory = Module1.ReturnBuilderFactory((IBuilderFactory*)Module1.@new(4));
-            builder = (CommonFormBuilder*)Module1.CreateFormBuilder(factory, HostCallbacks.Create(), HostCourier.Create(), false);
+            builder = (CommonFormBuilder*)Module1.CreateFormBuilder(factory, HostCallbacks.Create(), HostCourier.Create(), suppressToolbar);
             Module1.AddObserver((Broadcaster*)((byte*)WinControls.MixerWindow.GetBroadcaster() + 20), HostObserver.Create());
+            Print("ApplyLocationSetting(" + savedLocation + ")", Module1.ApplyLocationSetting(builder, savedLocation));
+            for (var type = MixerFront.MixerStripType.MixerStripType.MST_Staff; type <= MixerFront.MixerStripType.MixerStripType.MST_Spacer; type++)
+            {
+                strips.Add((IntPtr)Module1.CreateStrip(builder, type, (int)type % 3 == 0));
+                Console.WriteLine("CreateStrip(" + type + ", open " + ((int)type % 3 == 0) + ") = strip 0x" + ((long)strips[strips.Count - 1]).ToString("x"));
+            }
             Print("ShowMixer", Module1.ShowMixer(builder));
             Report();
             lastCpu = Process.GetCurrentProcess().TotalProcessorTime;
@@ -80,6 +102,41 @@ namespace MixerHost
             Module1.AddCpuSample(builder, Math.Min(1.0, sample));
         }
 
+        CommonMixerStrip* Strip(int n) => (CommonMixerStrip*)strips[n];
+
+        void SelectNext()
+        {
+            selected = (selected + 1) % strips.Count;
+            Console.WriteLine("SelectStrip(strip 0x" + ((long)strips[selected]).ToString("x") + ")");
+            Module1.SelectStrip(Module1.GetStripImp(Strip(selected)));
+        }
+
+        // Every control of the first strip disabled (0) or enabled (1), then its states read back.
+        void SetEnabled(int state)
+        {
+            var enableState = (EnableState*)Module1.@new(16);
+            var readBack = (EnableState*)Module1.@new(16);
+            for (int i = 0; i < 4; i++)
+                ((int*)enableState)[i] = ((int*)readBack)[i] = 0;
+            Module1.FillStateVector((CppRuntime.ControlFlagBlock*)enableState, 18, (EnableState.State*)&state);
+            Module1.SetEnableStates(Module1.GetStripImp(Strip(0)), enableState);
+            Module1.GetEnableStates(Module1.GetStripImp(Strip(0)), readBack);
+            var states = new List<int>();
+            for (uint i = 0; i < 18; i++)
+                states.Add(*(int*)Module1.GetStateAt((CppRuntime.ControlFlagBlock*)readBack, i));
+            Console.WriteLine("GetEnableStates = " + string.Join(" ", states));
+        }
+
+        void RemoveLast()
+        {
+            if (strips.Count == 0)
+                return;
+            Console.WriteLine("RemoveStrip(strip 0x" + ((long)strips[strips.Count - 1]).ToString("x") + ")");
+            Module1.RemoveStrip(builder, Strip(strips.Count - 1));
+            strips.RemoveAt(strips.Count - 1);
+            selected = -1;
+        }
+
         void Report()
         {
             int left, top, right, bottom;
@@ -88,6 +145,7 @@ namespace MixerHost
             Console.WriteLine("GetBounds = " + left + ", " + top + ", " + right + ", " + bottom);
             Console.WriteLine("GetStripsSetting = " + Module1.GetStripsSetting(builder));
             Console.WriteLine("GetLocationSetting = " + Module1.GetLocationSetting(builder));
+            savedLocation = Module1.GetLocationSetting(builder).Substring("location = ".Length);
         }
 
         static void Print(string call, bool result) => Console.WriteLine(call + " = " + result);

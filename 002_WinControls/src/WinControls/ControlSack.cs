@@ -720,11 +720,14 @@ namespace WinControls
 		#region DiscButton 
 		
 		/// <summary>
-		/// The user opened or closed the strip: the host hears the strip's new open state, with
-		/// its type, through NotifyStripTypeOpenState and does the expansion.
+		/// The user opened or closed the strip: the strip's builder applies the operation that the
+		/// modifier keys give, then the host hears the strip's new open state, with its type,
+		/// through NotifyStripTypeOpenState.
 		/// </summary>
 		private unsafe void DiscChanging(Object sender, DisclosureButtonEventArgs e)
 		{
+			if (m_pReceiver != null && Module1.GetFormBuilder(m_pReceiver) != null)
+				Module1.ExpandStrips(Module1.GetFormBuilder(m_pReceiver), m_pReceiver, Module1.GetExpansionOperation(Module1.GetStripImp(m_pReceiver), e.State), e.State);
 			MixerFront.IMixerUICallbacks* pCallbacks = Callbacks();
 			Control pBut = sender as Control;
 			if (pCallbacks == null || pBut == null)

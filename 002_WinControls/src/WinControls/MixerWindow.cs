@@ -92,7 +92,7 @@ namespace WinControls
         {
             if (!this.m_bDestroyed)
             {
-                System.Drawing.Size ideal = new System.Drawing.Size(((this.m_scrollbar.Width + this.m_nMaxStripWidth)), ((int)(((this.m_pTools.Height + dY)))));
+                System.Drawing.Size ideal = new System.Drawing.Size(((this.m_scrollbar.Width + this.m_nMaxStripWidth)), ((int)((((this.m_pTools != null ? this.m_pTools.Height : 0) + dY)))));
                 this.MaximumSize = new System.Drawing.Size(((ideal.Width + this.m_nNCOffsetX)), ((ideal.Height + this.m_nNCOffsetY)));
                 this.MinimumSize = new System.Drawing.Size(((ideal.Width + this.m_nNCOffsetX)), ((this.m_nNCOffsetY + 34)));
                 ideal.Height = Math.Min(this.m_nMaxAutoHeight, ideal.Height);
@@ -346,7 +346,7 @@ namespace WinControls
         {
             this.m_nNCOffsetX = (this.Width - this.ClientSize.Width);
             this.m_nNCOffsetY = (this.Height - this.ClientSize.Height);
-            this.m_pView.Height = (this.ClientSize.Height - this.m_pTools.Height);
+            this.m_pView.Height = (this.ClientSize.Height - (this.m_pTools != null ? this.m_pTools.Height : 0));
             this.m_pView.Width = (this.ClientSize.Width - this.m_scrollbar.Width);
             this.m_scrollbar.Left = this.m_pView.Right;
             this.m_scrollbar.Height = this.ClientSize.Height;
