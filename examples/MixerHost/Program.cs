@@ -34,7 +34,7 @@ namespace MixerHost
         readonly List<IntPtr> strips = new List<IntPtr>();
         int selected = -1;
         // The location setting as the host saved it, without "location = "
-        string savedLocation = "60, 80, 440, 520";
+        string savedLocation = "420, 140, 440, 520";
 
         public HostWindow(bool suppressToolbar)
         {

@@ -321,8 +321,8 @@ namespace WinControls
             {
                 // Scrolls the view's pixels by the delta instead of moving the chassis. Flags 3 =
                 // SW_SCROLLCHILDREN | SW_INVALIDATE, so the children move and exposed areas
-                // repaint.
-                Module1.ScrollWindowEx(this.m_pView.Handle, 0, (se.OldValue - se.NewValue), IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, 3u);
+                // repaint. The old value is the chassis's offset: Mono's events carry -1 for it.
+                Module1.ScrollWindowEx(this.m_pView.Handle, 0, (-this.m_pChassis.Top - se.NewValue), IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, 3u);
             }
         }
         
