@@ -1,5 +1,6 @@
 // The tests' host for part 002: it builds the mixer through the factory as a host does, with a courier
-// that gives the test's window, callbacks that no job here calls, and observers that record each message.
+// that gives the test's window, callbacks that record the strips' selection and open state (no other
+// notification is called here), and observers that record each message.
 extern alias Part002;
 using System;
 using System.Collections.Generic;
@@ -13,14 +14,17 @@ static unsafe class MixerTestHost
     public static readonly List<string> Messages = new List<string>();
     public static int Refusing;
 
-    public static MF.CommonFormBuilder* CreateMixer(IntPtr window)
+    public static MF.CommonFormBuilder* CreateMixer(IntPtr window, bool suppressToolbar = false)
     {
         Window = window;
         Messages.Clear();
         Refusing = 0;
         MF.IBuilderFactory* factory = Module1.ReturnBuilderFactory((MF.IBuilderFactory*)Module1.@new(4));
         var courier = NewObject<MF.IWindowHandleCourier>((nint)(delegate*<MF.IWindowHandleCourier*, Part002::HWND__*>)&GetWindowHandle);
-        return (MF.CommonFormBuilder*)Module1.CreateFormBuilder(factory, NewObject<MF.IMixerUICallbacks>(new nint[26]), courier, false);
+        var slots = new nint[26];
+        slots[13] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, void>)&NotifyStripSelected;
+        slots[14] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, MF.MixerStripType.MixerStripType, bool, void>)&NotifyStripTypeOpenState;
+        return (MF.CommonFormBuilder*)Module1.CreateFormBuilder(factory, NewObject<MF.IMixerUICallbacks>(slots), courier, suppressToolbar);
     }
 
     public static MM.Observer* NewObserver() => NewObject<MM.Observer>((nint)(delegate*<MM.Observer*, MM.MessageType, MM.Broadcaster*, MM.MessageData*, bool>)&OnMessage);
@@ -36,6 +40,10 @@ static unsafe class MixerTestHost
     }
 
     static Part002::HWND__* GetWindowHandle(MF.IWindowHandleCourier* self) => (Part002::HWND__*)Window;
+
+    static void NotifyStripSelected(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip) => Messages.Add("StripSelected 0x" + ((long)pStrip).ToString("x"));
+
+    static void NotifyStripTypeOpenState(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip, MF.MixerStripType.MixerStripType type, bool bIsOpen) => Messages.Add("StripTypeOpenState 0x" + ((long)pStrip).ToString("x") + " " + type + " " + bIsOpen);
 
     static bool OnMessage(MM.Observer* self, MM.MessageType type, MM.Broadcaster* source, MM.MessageData* data)
     {

@@ -412,7 +412,7 @@ internal partial class Module1
 				delete(imp);
 				delete(pStrip);
 				IMixerStrip** slot = GetVectorElementPtr(strips, n);
-				((int*)strips)[2] = (int)MoveElementsBackward(strips, slot + 1, GetVectorElementPtr(strips, GetVectorSize(strips)), slot);
+				((int*)strips)[2] = (int)MoveElementsBackward(strips, GetVectorElementPtr(strips, n + 1), GetVectorElementPtr(strips, GetVectorSize(strips)), slot);
 				LayoutStrips(_this);
 				return;
 			}
