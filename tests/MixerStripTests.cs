@@ -69,6 +69,10 @@ public unsafe class MixerStripTests : IDisposable
         Assert.Equal(y, chassis.Height);
         Assert.True(scrollbar.Enabled);
         Assert.Equal(y, scrollbar.Maximum);
+
+        foreach (var type in new[] { ScrollEventType.ThumbTrack, ScrollEventType.EndScroll })
+            Call(scrollbar, "OnScroll", new ScrollEventArgs(type, 40));
+        Assert.Equal(-40, chassis.Top);
     }
 
     [Fact]

@@ -305,6 +305,7 @@ internal partial class Module1
 	{
 		AddCpuSample(Form(_this), dSample);
 	}
+
 	/// <summary>
 	/// The counterpart of ApplyStripsSetting for GetLocationSetting: the bounds it wrote, without
 	/// "location = ", become the window's startup position. "default" and text that does not parse
