@@ -135,7 +135,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// The CommonTooltipTruck constructor: its three blocks of empty tokens (136, 20 and 4 bytes, the
-	/// furthest fields its setters reach).
+	/// furthest fields its setters reach) and an empty vector of formatters at +20.
 	/// </summary>
 	internal unsafe static CommonTooltipTruck* chd(CommonTooltipTruck* _this)
 	{
@@ -306,6 +306,16 @@ internal partial class Module1
 		AddCpuSample(Form(_this), dSample);
 	}
 
+	internal unsafe static void SetToolbarTooltips(CommonFormBuilder* _this, ITooltipTruck* pTips)
+	{
+		SetToolbarTooltips(Form(_this), pTips);
+	}
+
+	internal unsafe static void SetFormStrings(CommonFormBuilder* _this, ITooltipTruck* pTips)
+	{
+		SetFormStrings(Form(_this), pTips);
+	}
+
 	/// <summary>
 	/// The counterpart of ApplyStripsSetting for GetLocationSetting: the bounds it wrote, without
 	/// "location = ", become the window's startup position. "default" and text that does not parse
@@ -472,8 +482,9 @@ internal partial class Module1
 
 	/// <summary>
 	/// Opens or closes strips, then lays out: ExpandAllTracks every strip, ExpandDemarcTracksByCategory
-	/// every strip of pStrip's type, any other operation pStrip alone. The disclosure button and the
-	/// host (with TrackExpand) come here.
+	/// every strip of pStrip's type, any other operation pStrip alone. The view a strip now shows takes
+	/// the values, states and texts of the one it showed. The disclosure button and the host (with
+	/// TrackExpand) come here.
 	/// </summary>
 	internal unsafe static void ExpandStrips(CommonFormBuilder* _this, CommonMixerStrip* pStrip, MixerStripExpansionOperation operation, [MarshalAs(UnmanagedType.U1)] bool bExpanded)
 	{
@@ -483,9 +494,97 @@ internal partial class Module1
 			CommonMixerStrip* strip = StripAt(strips, n);
 			if (strip == pStrip || operation == MixerStripExpansionOperation.ExpandAllTracks || (operation == MixerStripExpansionOperation.ExpandDemarcTracksByCategory && TypeOf(strip) == TypeOf(pStrip)))
 			{
+				ControlSack shown = GetControlSack(GetStripImp(strip));
 				SetDiscExpanded(GetStripImp(strip), bExpanded);
+				if (GetControlSack(GetStripImp(strip)) != shown)
+				{
+					shown.CopyValuesTo(GetControlSack(GetStripImp(strip)));
+				}
 			}
 		}
 		LayoutStrips(_this);
+	}
+
+	/// <summary>
+	/// The strip takes the host's data object: each value present in it goes to both of its views
+	/// (volume, pan, trim, level, solo and mute states, the name, the slot values to the user controls
+	/// and the slot strings to the user texts); the others change nothing. The views have no place for
+	/// the title, description and tooltip.
+	/// </summary>
+	internal unsafe static void SetStripData(CommonMixerStrip* _this, IStripData* pData)
+	{
+		WinStripImp* imp = GetStripImp(_this);
+		for (int offset = 24; offset <= 28; offset += 4)
+		{
+			BaseStrip view = GetStripTarget((StripHandleHolder*)((byte*)imp + offset));
+			if (view != null)
+			{
+				ApplyStripData(view.Sack(), (CommonDataObject*)pData);
+			}
+		}
+	}
+
+	static unsafe void ApplyStripData(ControlSack sack, CommonDataObject* data)
+	{
+		double value;
+		if (TryGetVolume(data, &value))
+		{
+			sack.Volume = value;
+		}
+		if (TryGetPan(data, &value))
+		{
+			sack.Pan = value;
+		}
+		if (TryGetTrim(data, &value))
+		{
+			sack.Trim = value;
+		}
+		if (TryGetLevel(data, &value))
+		{
+			sack.MeterLevel = value;
+		}
+		SoloState.SoloState solo;
+		if (TryGetSoloState(data, &solo))
+		{
+			sack.SetSoloState(solo);
+		}
+		MuteState.MuteState mute;
+		if (TryGetMuteState(data, &mute))
+		{
+			sack.SetMuteState(mute);
+		}
+		char* buffer = stackalloc char[1024];
+		uint length = 1024u;
+		if (TryGetName(data, buffer, &length))
+		{
+			sack.Name = new string(buffer, 0, (int)length);
+		}
+		for (int n = 0; n < 8; n++)
+		{
+			if (TryGetSlotValue(data, n, &value))
+			{
+				sack.SetUserContinuousValue(n, value);
+			}
+			length = 1024u;
+			if (TryGetSlotString(data, n, buffer, &length))
+			{
+				sack.SetUserText(n, new string(buffer, 0, (int)length));
+			}
+		}
+	}
+
+	/// <summary>
+	/// CommonTooltipTruck's member that sets the value formatter of a control slot (the slots of the
+	/// truck's texts, a strip's ControlSack slots): its vector of ITooltipFormatter* at +20 grows with
+	/// empty slots to reach it. SetStripTooltips hands each value control its slot's formatter.
+	/// </summary>
+	internal unsafe static void SetSlotFormatter(CommonTooltipTruck* _this, int nSlot, ITooltipFormatter* pFormatter)
+	{
+		CppRuntime.HandleTable* formatters = (CppRuntime.HandleTable*)((byte*)_this + 20);
+		if (HandleTableSize(formatters) <= (uint)nSlot)
+		{
+			ResizeHandleTable(formatters, (uint)nSlot + 1u);
+		}
+		*(int*)GetFormatterAt(formatters, (uint)nSlot) = (int)pFormatter;
 	}
 }

@@ -3,8 +3,11 @@
 // it receives prints) and an IWindowHandleCourier giving its own window, observes the mixer's message hub,
 // sends the CPU meter a sample of its own process's CPU use every 200 ms, and drives the mixer from its
 // buttons, printing what the builder reports. It opens the mixer at a saved location and creates one strip
-// of every type, some open; its buttons open, close, select, disable, enable and remove strips. Run with
-// "notoolbar" it builds the mixer without its toolbar.
+// of every type, some open; its buttons open, close, select, disable, enable and remove strips. Each strip
+// gets a data object of its values and texts, its sound ID, device and MIDI channel texts and the host's
+// tooltips, whose value tips its formatter writes (printing each); the first strip's first UI button has a
+// handler of the host's, and the meters get levels on a timer. Run with "notoolbar" it builds the mixer
+// without its toolbar.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -28,6 +31,10 @@ namespace MixerHost
     {
         CommonFormBuilder* builder;
         readonly Timer cpuTimer = new Timer { Interval = 200 };
+        readonly Timer levelTimer = new Timer { Interval = 700 };
+        readonly Random random = new Random();
+        IBuilderFactory* factory;
+        CommonDataObject* levels;
         TimeSpan lastCpu;
         DateTime lastSample;
         readonly bool suppressToolbar;
@@ -61,6 +68,7 @@ namespace MixerHost
                 ("Enable first", () => SetEnabled(1)),
                 ("Remove last", RemoveLast),
                 ("Restore location", () => Print("ApplyLocationSetting(" + savedLocation + ")", Module1.ApplyLocationSetting(builder, savedLocation))),
+                ("Push volume and mute", PushVolumeAndMute),
             })
             {
                 var button = new Button { Text = text, AutoSize = true };
@@ -71,25 +79,132 @@ namespace MixerHost
             Shown += delegate { Start(); };
             FormClosing += delegate { Report(); };
             cpuTimer.Tick += delegate { SendCpuSample(); };
+            levelTimer.Tick += delegate { SendLevels(); };
         }
 
         void Start()
         {
             HostCourier.Window = Handle;
-            IBuilderFactory* factory = Module1.ReturnBuilderFactory((IBuilderFactory*)Module1.@new(4));
+            factory = Module1.ReturnBuilderFactory((IBuilderFactory*)Module1.@new(4));
             builder = (CommonFormBuilder*)Module1.CreateFormBuilder(factory, HostCallbacks.Create(), HostCourier.Create(), suppressToolbar);
             Module1.AddObserver((Broadcaster*)((byte*)WinControls.MixerWindow.GetBroadcaster() + 20), HostObserver.Create());
             Print("ApplyLocationSetting(" + savedLocation + ")", Module1.ApplyLocationSetting(builder, savedLocation));
+            CommonTooltipTruck* tips = CreateTips();
+            if (!suppressToolbar)
+                Module1.SetToolbarTooltips(builder, (ITooltipTruck*)tips);
+            Module1.SetFormStrings(builder, (ITooltipTruck*)tips);
+            // Each strip is made open, so that its ControlSack has the sound ID, device and MIDI channel
+            // fields, filled, then closed unless it is every third one.
             for (var type = MixerFront.MixerStripType.MixerStripType.MST_Staff; type <= MixerFront.MixerStripType.MixerStripType.MST_Spacer; type++)
             {
-                strips.Add((IntPtr)Module1.CreateStrip(builder, type, (int)type % 3 == 0));
-                Console.WriteLine("CreateStrip(" + type + ", open " + ((int)type % 3 == 0) + ") = strip 0x" + ((long)strips[strips.Count - 1]).ToString("x"));
+                CommonMixerStrip* strip = Module1.CreateStrip(builder, type, true);
+                strips.Add((IntPtr)strip);
+                Console.WriteLine("CreateStrip(" + type + ", open " + ((int)type % 3 == 0) + ") = strip 0x" + ((long)strip).ToString("x"));
+                Module1.SetStripData(strip, (IStripData*)StripData(type));
+                WinControls.ControlSack sack = Module1.GetControlSack(Module1.GetStripImp(strip));
+                sack.SoundID = "Sound " + (int)type;
+                sack.PlaybackDevice = "Device " + (int)type % 2;
+                sack.MidiChannel = ((int)type + 1).ToString();
+                Module1.SetStripTooltips(Module1.GetStripImp(strip), tips);
+                if ((int)type % 3 != 0)
+                    Module1.ExpandStrips(builder, strip, MixerStripExpansionOperation.TrackExpand, false);
             }
+            Module1.SetButtonHandler(Module1.GetStripImp(Strip(0)), (IStripCommand.ButtonType)1, HostButtonHandler.Create());
             Print("ShowMixer", Module1.ShowMixer(builder));
             Report();
             lastCpu = Process.GetCurrentProcess().TotalProcessorTime;
             lastSample = DateTime.Now;
             cpuTimer.Start();
+            levels = (CommonDataObject*)Module1.CreateStripData(factory);
+            levelTimer.Start();
+        }
+
+        // A strip's values, states and texts: a name, volume, pan, trim, solo, mute, and for each slot a
+        // value and a text
+        CommonDataObject* StripData(MixerFront.MixerStripType.MixerStripType type)
+        {
+            var data = (CommonDataObject*)Module1.CreateStripData(factory);
+            fixed (char* name = type.ToString().Substring(4))
+                Module1.SetNameString(data, name, (uint)type.ToString().Length - 4);
+            Module1.SetVolume(data, 0.5 + (int)type * 0.03);
+            Module1.SetPan(data, (int)type % 2 == 0 ? 0.25 : 0.75);
+            Module1.SetTrim(data, 0.6);
+            Module1.SetSoloState2(data, (int)type % 4 == 1 ? MixerFront.SoloState.SoloState.NotInAudibleSolo : MixerFront.SoloState.SoloState.InAudibleSolo);
+            Module1.SetMuteState2(data, (MixerFront.MuteState.MuteState)((int)type % 3));
+            for (int slot = 0; slot < 8; slot++)
+            {
+                Module1.SetSlotValue(data, slot, 0.1 * (slot + 1));
+                fixed (char* text = "Text " + slot)
+                    Module1.SetSlotString(data, slot, text, 6);
+            }
+            return data;
+        }
+
+        // The host's tooltips: the strip controls' texts (fader, pan, trim, pickers, UI buttons, channel, user
+        // texts and controls), the toolbar's toggles and the window's title, and its formatter for the value
+        // controls
+        CommonTooltipTruck* CreateTips()
+        {
+            var truck = (CommonTooltipTruck*)Module1.CreateTooltipTruck(factory);
+            void Text(delegate*<CommonTooltipTruck*, char*, uint, void> set, string text)
+            {
+                fixed (char* p = text)
+                    set(truck, p, (uint)text.Length);
+            }
+            void SlotText(delegate*<CommonTooltipTruck*, int, char*, uint, void> set, int slot, string text)
+            {
+                fixed (char* p = text)
+                    set(truck, slot, p, (uint)text.Length);
+            }
+            Text(&Module1.SetTruckField0, "Volume");
+            Text(&Module1.SetTruckField4, "Pan");
+            Text(&Module1.SetTruckField8, "Trim");
+            Text(&Module1.SetTruckField16, "Sound ID");
+            Text(&Module1.SetTruckField20, "Choose a sound");
+            Text(&Module1.SetTruckField40, "Playback device");
+            Text(&Module1.SetTruckField44, "Choose a device");
+            Text(&Module1.SetTruckField48, "MIDI channel");
+            Text(&Module1.SetTruckField52, "Next channel");
+            Text(&Module1.SetTruckField56, "Previous channel");
+            for (int slot = 0; slot < 8; slot++)
+            {
+                if (slot < 4)
+                    SlotText(&Module1.SetTruckSlotField24, slot, "UI button " + (slot + 1));
+                SlotText(&Module1.SetTruckSlotField72, slot, "User text " + slot);
+                SlotText(&Module1.SetTruckSlotField104, slot, "User control " + slot);
+                Module1.SetSlotFormatter(truck, 26 + slot, HostFormatter.Create());
+            }
+            for (int slot = 0; slot < 3; slot++)
+                Module1.SetSlotFormatter(truck, slot, HostFormatter.Create());
+            Text(&Module1.SetExtraField0, "Staff strips");
+            Text(&Module1.SetExtraField4, "Group strips");
+            Text(&Module1.SetExtraField8, "VST instrument strips");
+            Text(&Module1.SetExtraField12, "VST bus strips");
+            Text(&Module1.SetExtraField16, "Master strip");
+            Text(&Module1.SetSecondaryField0, "Mixer");
+            return truck;
+        }
+
+        // Every strip's meter gets a level now and then; the meters fade by themselves in between.
+        void SendLevels()
+        {
+            foreach (IntPtr strip in strips)
+            {
+                if (random.Next(3) != 0)
+                    continue;
+                Module1.SetLevel(levels, 0.4 + random.NextDouble() * 0.6);
+                Module1.SetStripData((CommonMixerStrip*)strip, (IStripData*)levels);
+            }
+        }
+
+        // A data object with only a volume and a mute state, for the first strip
+        void PushVolumeAndMute()
+        {
+            var data = (CommonDataObject*)Module1.CreateStripData(factory);
+            Module1.SetVolume(data, 0.2);
+            Module1.SetMuteState2(data, MixerFront.MuteState.MuteState.Muted);
+            Console.WriteLine("SetStripData(strip 0x" + ((long)strips[0]).ToString("x") + ", volume 0.2, muted)");
+            Module1.SetStripData(Strip(0), (IStripData*)data);
         }
 
         void SendCpuSample()
@@ -166,6 +281,48 @@ namespace MixerHost
         }
 
         static HWND__* GetWindowHandle(IWindowHandleCourier* self) => (HWND__*)Window;
+    }
+
+    /// <summary>The host's ITooltipFormatter: slot 0 writes a value control's tip, a percentage, and prints
+    /// it.</summary>
+    static unsafe class HostFormatter
+    {
+        public static ITooltipFormatter* Create()
+        {
+            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
+            vtable[0] = (nint)(delegate*<ITooltipFormatter*, double, char*, uint*, bool>)&FormatTip;
+            int* formatter = (int*)Module1.@new(4);
+            *formatter = (int)vtable;
+            return (ITooltipFormatter*)formatter;
+        }
+
+        static bool FormatTip(ITooltipFormatter* self, double dVal, char* buffer, uint* length)
+        {
+            string text = Math.Round(dVal * 100) + " %";
+            Console.WriteLine("ITooltipFormatter.FormatTip(" + dVal + ") = " + text);
+            if (*length <= (uint)text.Length)
+                return false;
+            for (int i = 0; i < text.Length; i++)
+                buffer[i] = text[i];
+            *length = (uint)text.Length;
+            return true;
+        }
+    }
+
+    /// <summary>The host's IButtonHandler: slot 0 hears the button it handles.</summary>
+    static unsafe class HostButtonHandler
+    {
+        public static IButtonHandler* Create()
+        {
+            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
+            vtable[0] = (nint)(delegate*<IButtonHandler*, IMixerStrip*, void>)&HandleButton;
+            int* handler = (int*)Module1.@new(8);
+            handler[0] = (int)vtable;
+            handler[1] = 0;
+            return (IButtonHandler*)handler;
+        }
+
+        static void HandleButton(IButtonHandler* self, IMixerStrip* pStrip) => Console.WriteLine("IButtonHandler.HandleButton(strip 0x" + ((long)pStrip).ToString("x") + ")");
     }
 
     /// <summary>The host's observer of the mixer's message hub: slot 0 hears each message.</summary>

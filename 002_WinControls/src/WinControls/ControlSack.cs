@@ -557,7 +557,7 @@ namespace WinControls
 				
 				ActiveBackerControl abc = ctrl as ActiveBackerControl;
 				if (abc != null && (uint)i < nFormatters)
-					abc.TooltipFormatter = *Module1.GetFormatterAt(pFormatters, (uint)i);
+					abc.TooltipFormatter = (MixerFront.ITooltipFormatter*)(*(int*)Module1.GetFormatterAt(pFormatters, (uint)i));
 			}
 		}
 		
@@ -574,6 +574,43 @@ namespace WinControls
 			if (m_handlers == null)
 				m_handlers = new MixerFront.IButtonHandler*[num_states];
 			m_handlers[index] = pHandler;
+		}
+		
+		/// <summary>
+		/// Gives the strip's other view this view's values, states and texts when the strip opens or
+		/// closes: each control that this view has sets the same control there.
+		/// </summary>
+		public unsafe void CopyValuesTo(ControlSack other)
+		{
+			if (m_fader != null)
+			{
+				other.Volume = Volume;
+				other.MeterLevel = MeterLevel;
+			}
+			if (m_panpot != null)
+				other.Pan = Pan;
+			if (m_trim != null)
+				other.Trim = Trim;
+			
+			MixerFront.SoloState.SoloState solo;
+			if (GetSoloState(&solo))
+				other.SetSoloState(solo);
+			MixerFront.MuteState.MuteState mute;
+			if (GetMuteState(&mute))
+				other.SetMuteState(mute);
+			
+			foreach (EnableState.Control text in new EnableState.Control[] { EnableState.Control.name_text, EnableState.Control.soundID_text, EnableState.Control.device_text, EnableState.Control.channel_text })
+			{
+				if (m_controls[(int)text] != null && other.m_controls[(int)text] != null)
+					other.m_controls[(int)text].Text = m_controls[(int)text].Text;
+			}
+			for (int n = 0; n < num_user_slots; ++n)
+			{
+				if (GetUserTextControl(n) != null)
+					other.SetUserText(n, GetUserText(n));
+				if (GetUserContinuousControl(n) != null)
+					other.SetUserContinuousValue(n, GetUserContinuousValue(n));
+			}
 		}
 		
 		#endregion
