@@ -1,8 +1,10 @@
 extern alias Part002;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Module1 = Part002::Module1;
@@ -44,6 +46,14 @@ public unsafe class MixerStripTests : IDisposable
     static WC.BaseStrip Shown(IntPtr strip) => new[] { View(strip, false), View(strip, true) }.FirstOrDefault(v => v != null && v.Visible);
 
     IntPtr[] Create(params ST[] types) => types.Select(type => (IntPtr)Module1.CreateStrip(builder, type, false)).ToArray();
+
+    static object Field(object owner, Type type, string name) => type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+    static Control[] Controls(WC.BaseStrip view) => (Control[])Field(view.Sack(), typeof(WC.ControlSack), "m_controls");
+
+    static string Of(IntPtr strip) => " 0x" + ((long)strip).ToString("x");
+
+    static MF.CommonDataObject* Data() => (MF.CommonDataObject*)Module1.CreateStripData(null);
 
     static WC.DisclosureButton Disclosure(WC.BaseStrip view) => view.Controls.OfType<WC.DisclosureButton>().Single();
 
@@ -216,5 +226,189 @@ public unsafe class MixerStripTests : IDisposable
         Assert.Empty(window.Controls.OfType<WC.ToolStrip>());
         Assert.Equal(View(strips[0], false).Height, Shown(strips[1]).Top);
         Assert.Equal(30 + 26, View(strips[0], false).Parent.Height);
+    }
+
+    [Fact]
+    public void TheHostsDataObject_ShowsInBothViews_AndOneWithOnlySomeValuesChangesOnlyThose()
+    {
+        var strip = Create(ST.MST_JalvoRaVSTInstrument)[0];
+        WC.ControlSack closed = View(strip, false).Sack(), open = View(strip, true).Sack();
+        var data = Data();
+        fixed (char* name = "Piano")
+            Module1.SetNameString(data, name, 5);
+        fixed (char* text = "Chorus")
+            Module1.SetSlotString(data, 1, text, 6);
+        Module1.SetVolume(data, 0.3);
+        Module1.SetPan(data, 0.2);
+        Module1.SetSoloState2(data, MF.SoloState.SoloState.NotInAudibleSolo);
+        Module1.SetMuteState2(data, MF.MuteState.MuteState.MutedByOthers);
+        Module1.SetSlotValue(data, 4, 0.6);
+        Module1.SetStripData((MF.CommonMixerStrip*)strip, (MF.IStripData*)data);
+
+        var volumeOnly = Data();
+        Module1.SetVolume(volumeOnly, 0.9);
+        Module1.SetStripData((MF.CommonMixerStrip*)strip, (MF.IStripData*)volumeOnly);
+
+        foreach (var sack in new[] { closed, open })
+        {
+            Assert.Equal(0.9, sack.Volume);
+            Assert.Equal("Piano", sack.Name);
+            Assert.Equal("Chorus", sack.GetUserText(1));
+            Assert.Equal(0.6, sack.GetUserContinuousValue(4));
+        }
+        MF.SoloState.SoloState solo;
+        MF.MuteState.MuteState mute;
+        Assert.True(open.GetSoloState(&solo));
+        Assert.True(open.GetMuteState(&mute));
+        Assert.Equal(MF.SoloState.SoloState.NotInAudibleSolo, solo);
+        Assert.Equal(MF.MuteState.MuteState.MutedByOthers, mute);
+        Assert.Equal(0.2, open.Pan);
+    }
+
+    [Fact]
+    public void LevelsFromTheHost_LightTheMeter_UpToFull_AndFadeByThemselves()
+    {
+        var strip = Create(ST.MST_Staff)[0];
+        WC.ControlSack sack = View(strip, false).Sack();
+        var data = Data();
+        Module1.SetLevel(data, 1.5);
+        Module1.SetStripData((MF.CommonMixerStrip*)strip, (MF.IStripData*)data);
+        double level = sack.MeterLevel;
+        Assert.InRange(level, 0.9, 1.0);
+        Assert.Equal(level, View(strip, true).Sack().MeterLevel);
+        Assert.Equal(0.5, sack.Volume);
+
+        Thread.Sleep(500);
+        Assert.InRange(sack.MeterLevel, 0.5, level - 0.03);
+    }
+
+    [Fact]
+    public void OpeningOrClosingAStrip_ShowsItsCurrentValuesStatesAndTexts_AndKeepsThoseTheOtherViewHasNoPlaceFor()
+    {
+        var strip = (IntPtr)Module1.CreateStrip(builder, ST.MST_Staff, true);
+        var imp = Module1.GetStripImp((MF.CommonMixerStrip*)strip);
+        WC.ControlSack closed = View(strip, false).Sack(), open = View(strip, true).Sack();
+        Module1.SetVolume(imp, 0.4);
+        Module1.SetPan(imp, 0.3);
+        Module1.ApplyMuteState(imp, MF.MuteState.MuteState.Muted);
+        Module1.SetContinuousValue(imp, 1, 0.7);
+        open.Name = "Flute";
+        open.SoundID = "Sound";
+
+        Call(Disclosure(View(strip, true)), "KickOffTransition");
+        MF.MuteState.MuteState mute;
+        Assert.True(closed.GetMuteState(&mute));
+        Assert.Equal(MF.MuteState.MuteState.Muted, mute);
+        Assert.Equal(0.4, Module1.GetVolume(imp));
+        Assert.Equal("Flute", closed.Name);
+
+        Module1.SetVolume(imp, 0.1);
+        Module1.ExpandStrips(builder, (MF.CommonMixerStrip*)strip, MF.MixerStripExpansionOperation.TrackExpand, true);
+        Assert.Equal(0.1, Module1.GetVolume(imp));
+        Assert.Equal(0.3, Module1.GetPan(imp));
+        Assert.Equal(0.7, Module1.GetContinuousValue(imp, 1));
+        Assert.Equal("Sound", open.SoundID);
+    }
+
+    [Fact]
+    public void TheHostsTruck_GivesTheToolbarTheWindowAndTheStripsTheirTips_AndTheFormatterOfAControlsSlotWritesItsValueTip()
+    {
+        var strip = (IntPtr)Module1.CreateStrip(builder, ST.MST_Staff, true);
+        var truck = (MF.CommonTooltipTruck*)Module1.CreateTooltipTruck(null);
+        void Text(delegate*<MF.CommonTooltipTruck*, char*, uint, void> set, string text)
+        {
+            fixed (char* p = text)
+                set(truck, p, (uint)text.Length);
+        }
+        Text(&Module1.SetExtraField4, "Group strips");
+        Text(&Module1.SetSecondaryField0, "Mixer");
+        Text(&Module1.SetTruckField0, "Volume");
+        fixed (char* p = "Reverb")
+            Module1.SetTruckSlotField104(truck, 0, p, 6);
+        Module1.SetSlotFormatter(truck, 26, MixerTestHost.NewFormatter());
+        Module1.SetSlotFormatter(truck, 1, MixerTestHost.NewFormatter());
+
+        Module1.SetToolbarTooltips(builder, (MF.ITooltipTruck*)truck);
+        Module1.SetFormStrings(builder, (MF.ITooltipTruck*)truck);
+        Module1.SetStripTooltips(Module1.GetStripImp((MF.CommonMixerStrip*)strip), truck);
+
+        var tools = window.Controls.OfType<WC.ToolStrip>().Single();
+        Assert.Equal("Group strips", ((ToolTip)Field(tools, typeof(WC.ToolStrip), "m_tooltip")).GetToolTip((Control)Field(tools, typeof(WC.ToolStrip), "toggleGroupStrips")));
+        Assert.Equal("Mixer", window.Text);
+        WC.BaseStrip view = View(strip, true);
+        Control[] controls = Controls(view);
+        Assert.Equal("Volume", view.ToolTip.GetToolTip(controls[0]));
+        Assert.Equal("Reverb", view.ToolTip.GetToolTip(controls[26]));
+
+        // The pan (slot 1) has the host's formatter, the fader (slot 0) none: its tip is the plain value.
+        var pan = (WC.MixerSlider)controls[1];
+        pan.Value = 0.3;
+        Assert.Equal("F0.3", ((ToolTip)Field(pan, typeof(WC.MixerSlider), "m_tooltip")).GetToolTip(pan));
+        Assert.Equal("0.50", ((ToolTip)Field(controls[0], typeof(WC.MixerSlider), "m_tooltip")).GetToolTip(controls[0]));
+        Call(controls[26], "OnDragBegin", new MouseEventArgs(MouseButtons.Left, 1, 13, 0, 0));
+        Assert.StartsWith("F0.", (string)Field(controls[26], typeof(WC.ActiveBackerRotary), "m_toolstring"));
+    }
+
+    [Fact]
+    public void AUIButtonWithTheHostsHandler_CallsIt_InPlaceOfTheStripHint_UntilTheHandlersAreCleared()
+    {
+        var strip = (IntPtr)Module1.CreateStrip(builder, ST.MST_MainOut, true);
+        var imp = Module1.GetStripImp((MF.CommonMixerStrip*)strip);
+        Control[] controls = Controls(View(strip, true));
+        void Hit(int control) => ((WC.ActiveBackerButton)controls[control]).HitExternal();
+
+        // Button type 2 is UI2 (control 7); type 0 is UI1 (control 6), as type 1 is.
+        Module1.SetButtonHandler(imp, (MF.IStripCommand.ButtonType)2, MixerTestHost.NewButtonHandler());
+        Hit(7);
+        Hit(6);
+        Module1.SetButtonHandler(imp, 0, MixerTestHost.NewButtonHandler());
+        Hit(6);
+        Module1.SetUIButtonHandlers(imp);
+        Hit(7);
+
+        Assert.Equal(new[] { "HandleButton", "StripHint 6", "HandleButton", "StripHint 7" }.Select(m => m + Of(strip)), MixerTestHost.Messages.Skip(MixerTestHost.Messages.Count - 4));
+    }
+
+    [Fact]
+    public void EveryControlOfEveryStripType_ClickedOrDragged_ReachesTheHostWithItsNotification()
+    {
+        var expected = new Dictionary<int, string>
+        {
+            { 0, "VolumeChanged" }, { 1, "PanChanged" }, { 2, "TrimChanged" }, { 5, "StripHint 0" }, { 11, "StripHint 3" },
+            { 13, "StripDelta 1" }, { 14, "StripDelta -1" }, { 15, "SoloToggled" }, { 16, "MuteToggled" },
+        };
+        for (int n = 0; n < 4; n++)
+            expected[6 + n] = "StripHint " + (6 + n);
+        for (int n = 0; n < 8; n++)
+            expected[26 + n] = "ChannelValueChanged " + n;
+        var reached = new List<string>();
+
+        for (int type = 0; type < 14; type++)
+        {
+            var strip = (IntPtr)Module1.CreateStrip(builder, (ST)type, true);
+            foreach (WC.BaseStrip view in new[] { View(strip, false), View(strip, true) }.Where(v => v != null))
+            {
+                Control[] controls = Controls(view);
+                foreach (int i in expected.Keys.Where(i => controls[i] != null))
+                {
+                    MixerTestHost.Messages.Clear();
+                    var drag = new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0);
+                    if (controls[i] is WC.MixerSlider)
+                        typeof(WC.MixerSlider).GetMethod("MixerSlider_MouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controls[i], new object[] { controls[i], drag });
+                    else if (controls[i] is WC.ActiveBackerRotary)
+                    {
+                        Call(controls[i], "OnDragBegin", drag);
+                        Call(controls[i], "OnDragEnd", drag);
+                    }
+                    else
+                        ((WC.ActiveBackerButton)controls[i]).HitExternal();
+                    Assert.Contains(MixerTestHost.Messages, m => m.StartsWith(expected[i] + " ") && m.EndsWith(Of(strip)));
+                    reached.Add(view.GetType().Name + " " + i);
+                }
+            }
+        }
+        // Staff 3 + 12, click 3 + 9, group 3, VST instrument 2 + 9, JalvoRa 4 + 11, VST bus 1 + 4, master 1 + 5,
+        // smart knobs 1 + 2 + ... + 6, spacer none
+        Assert.Equal(88, reached.Count);
     }
 }

@@ -1,6 +1,7 @@
 // The tests' host for part 002: it builds the mixer through the factory as a host does, with a courier
-// that gives the test's window, callbacks that record the strips' selection and open state (no other
-// notification is called here), and observers that record each message.
+// that gives the test's window, callbacks that record the notifications that the strips send (each with
+// the strip it carries), observers that record each message, a button handler that records the buttons
+// it handles and a tooltip formatter that writes "F" and the value.
 extern alias Part002;
 using System;
 using System.Collections.Generic;
@@ -22,12 +23,26 @@ static unsafe class MixerTestHost
         MF.IBuilderFactory* factory = Module1.ReturnBuilderFactory((MF.IBuilderFactory*)Module1.@new(4));
         var courier = NewObject<MF.IWindowHandleCourier>((nint)(delegate*<MF.IWindowHandleCourier*, Part002::HWND__*>)&GetWindowHandle);
         var slots = new nint[26];
+        slots[0] = (nint)(delegate*<MF.IMixerUICallbacks*, double, MF.IMixerStrip*, void>)&NotifyPanChanged;
+        slots[1] = (nint)(delegate*<MF.IMixerUICallbacks*, double, MF.IMixerStrip*, void>)&NotifyVolumeChanged;
+        slots[3] = (nint)(delegate*<MF.IMixerUICallbacks*, double, MF.IMixerStrip*, void>)&NotifyTrimChanged;
+        slots[6] = (nint)(delegate*<MF.IMixerUICallbacks*, int, double, MF.IMixerStrip*, void>)&NotifyChannelValueChanged;
+        slots[12] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, int, void>)&NotifyStripHint;
+        slots[16] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, bool, void>)&NotifyMuteToggled;
+        slots[17] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, bool, void>)&NotifySoloToggled;
+        slots[18] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, int, void>)&NotifyStripDelta;
+        slots[23] = (nint)(delegate*<MF.IMixerUICallbacks*, void>)&NotifyBatchBegin;
+        slots[24] = (nint)(delegate*<MF.IMixerUICallbacks*, void>)&NotifyBatchEnd;
         slots[13] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, void>)&NotifyStripSelected;
         slots[14] = (nint)(delegate*<MF.IMixerUICallbacks*, MF.IMixerStrip*, MF.MixerStripType.MixerStripType, bool, void>)&NotifyStripTypeOpenState;
         return (MF.CommonFormBuilder*)Module1.CreateFormBuilder(factory, NewObject<MF.IMixerUICallbacks>(slots), courier, suppressToolbar);
     }
 
     public static MM.Observer* NewObserver() => NewObject<MM.Observer>((nint)(delegate*<MM.Observer*, MM.MessageType, MM.Broadcaster*, MM.MessageData*, bool>)&OnMessage);
+
+    public static MF.IButtonHandler* NewButtonHandler() => NewObject<MF.IButtonHandler>((nint)(delegate*<MF.IButtonHandler*, MF.IMixerStrip*, void>)&HandleButton);
+
+    public static MF.ITooltipFormatter* NewFormatter() => NewObject<MF.ITooltipFormatter>((nint)(delegate*<MF.ITooltipFormatter*, double, char*, uint*, bool>)&FormatTip);
 
     static T* NewObject<T>(params nint[] slots) where T : unmanaged
     {
@@ -40,6 +55,39 @@ static unsafe class MixerTestHost
     }
 
     static Part002::HWND__* GetWindowHandle(MF.IWindowHandleCourier* self) => (Part002::HWND__*)Window;
+
+    static string Of(MF.IMixerStrip* pStrip) => " 0x" + ((long)pStrip).ToString("x");
+
+    static void NotifyPanChanged(MF.IMixerUICallbacks* self, double dVal, MF.IMixerStrip* pStrip) => Messages.Add("PanChanged " + dVal + Of(pStrip));
+
+    static void NotifyVolumeChanged(MF.IMixerUICallbacks* self, double dVal, MF.IMixerStrip* pStrip) => Messages.Add("VolumeChanged " + dVal + Of(pStrip));
+
+    static void NotifyTrimChanged(MF.IMixerUICallbacks* self, double dVal, MF.IMixerStrip* pStrip) => Messages.Add("TrimChanged " + dVal + Of(pStrip));
+
+    static void NotifyChannelValueChanged(MF.IMixerUICallbacks* self, int nChannel, double dVal, MF.IMixerStrip* pStrip) => Messages.Add("ChannelValueChanged " + nChannel + " " + dVal + Of(pStrip));
+
+    static void NotifyStripHint(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip, int n) => Messages.Add("StripHint " + n + Of(pStrip));
+
+    static void NotifyMuteToggled(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip, bool bShift) => Messages.Add("MuteToggled" + Of(pStrip));
+
+    static void NotifySoloToggled(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip, bool bShift) => Messages.Add("SoloToggled" + Of(pStrip));
+
+    static void NotifyStripDelta(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip, int n) => Messages.Add("StripDelta " + n + Of(pStrip));
+
+    static void NotifyBatchBegin(MF.IMixerUICallbacks* self) => Messages.Add("BatchBegin");
+
+    static void NotifyBatchEnd(MF.IMixerUICallbacks* self) => Messages.Add("BatchEnd");
+
+    static void HandleButton(MF.IButtonHandler* self, MF.IMixerStrip* pStrip) => Messages.Add("HandleButton" + Of(pStrip));
+
+    static bool FormatTip(MF.ITooltipFormatter* self, double dVal, char* buffer, uint* length)
+    {
+        string text = "F" + dVal;
+        for (int i = 0; i < text.Length; i++)
+            buffer[i] = text[i];
+        *length = (uint)text.Length;
+        return true;
+    }
 
     static void NotifyStripSelected(MF.IMixerUICallbacks* self, MF.IMixerStrip* pStrip) => Messages.Add("StripSelected 0x" + ((long)pStrip).ToString("x"));
 
