@@ -266,19 +266,27 @@ namespace MixerHost
         static void Print(string call, bool result) => Console.WriteLine(call + " = " + result);
     }
 
+    /// <summary>A native object of the host's on the C runtime stand-in's memory: its first 4 bytes hold the address
+    /// of its vtable, the slots given.</summary>
+    static unsafe class HostObject
+    {
+        public static T* New<T>(params nint[] slots) where T : unmanaged
+        {
+            nint* vtable = (nint*)Module1.@new((uint)(slots.Length * sizeof(nint)));
+            for (int i = 0; i < slots.Length; i++)
+                vtable[i] = slots[i];
+            int* obj = (int*)Module1.@new(4);
+            *obj = (int)vtable;
+            return (T*)obj;
+        }
+    }
+
     /// <summary>The host's IWindowHandleCourier: slot 0 gives the host's main window.</summary>
     static unsafe class HostCourier
     {
         public static IntPtr Window;
 
-        public static IWindowHandleCourier* Create()
-        {
-            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
-            vtable[0] = (nint)(delegate*<IWindowHandleCourier*, HWND__*>)&GetWindowHandle;
-            int* courier = (int*)Module1.@new(4);
-            *courier = (int)vtable;
-            return (IWindowHandleCourier*)courier;
-        }
+        public static IWindowHandleCourier* Create() => HostObject.New<IWindowHandleCourier>((nint)(delegate*<IWindowHandleCourier*, HWND__*>)&GetWindowHandle);
 
         static HWND__* GetWindowHandle(IWindowHandleCourier* self) => (HWND__*)Window;
     }
@@ -287,14 +295,7 @@ namespace MixerHost
     /// it.</summary>
     static unsafe class HostFormatter
     {
-        public static ITooltipFormatter* Create()
-        {
-            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
-            vtable[0] = (nint)(delegate*<ITooltipFormatter*, double, char*, uint*, bool>)&FormatTip;
-            int* formatter = (int*)Module1.@new(4);
-            *formatter = (int)vtable;
-            return (ITooltipFormatter*)formatter;
-        }
+        public static ITooltipFormatter* Create() => HostObject.New<ITooltipFormatter>((nint)(delegate*<ITooltipFormatter*, double, char*, uint*, bool>)&FormatTip);
 
         static bool FormatTip(ITooltipFormatter* self, double dVal, char* buffer, uint* length)
         {
@@ -312,15 +313,7 @@ namespace MixerHost
     /// <summary>The host's IButtonHandler: slot 0 hears the button it handles.</summary>
     static unsafe class HostButtonHandler
     {
-        public static IButtonHandler* Create()
-        {
-            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
-            vtable[0] = (nint)(delegate*<IButtonHandler*, IMixerStrip*, void>)&HandleButton;
-            int* handler = (int*)Module1.@new(8);
-            handler[0] = (int)vtable;
-            handler[1] = 0;
-            return (IButtonHandler*)handler;
-        }
+        public static IButtonHandler* Create() => HostObject.New<IButtonHandler>((nint)(delegate*<IButtonHandler*, IMixerStrip*, void>)&HandleButton);
 
         static void HandleButton(IButtonHandler* self, IMixerStrip* pStrip) => Console.WriteLine("IButtonHandler.HandleButton(strip 0x" + ((long)pStrip).ToString("x") + ")");
     }
@@ -328,14 +321,7 @@ namespace MixerHost
     /// <summary>The host's observer of the mixer's message hub: slot 0 hears each message.</summary>
     static unsafe class HostObserver
     {
-        public static Observer* Create()
-        {
-            nint* vtable = (nint*)Module1.@new((uint)sizeof(nint));
-            vtable[0] = (nint)(delegate*<Observer*, MessageType, Broadcaster*, MessageData*, bool>)&OnMessage;
-            int* observer = (int*)Module1.@new(4);
-            *observer = (int)vtable;
-            return (Observer*)observer;
-        }
+        public static Observer* Create() => HostObject.New<Observer>((nint)(delegate*<Observer*, MessageType, Broadcaster*, MessageData*, bool>)&OnMessage);
 
         static bool OnMessage(Observer* self, MessageType type, Broadcaster* source, MessageData* data)
         {
