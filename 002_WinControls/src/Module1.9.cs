@@ -494,11 +494,12 @@ internal partial class Module1
 			CommonMixerStrip* strip = StripAt(strips, n);
 			if (strip == pStrip || operation == MixerStripExpansionOperation.ExpandAllTracks || (operation == MixerStripExpansionOperation.ExpandDemarcTracksByCategory && TypeOf(strip) == TypeOf(pStrip)))
 			{
-				ControlSack shown = GetControlSack(GetStripImp(strip));
-				SetDiscExpanded(GetStripImp(strip), bExpanded);
-				if (GetControlSack(GetStripImp(strip)) != shown)
+				WinStripImp* imp = GetStripImp(strip);
+				ControlSack shown = GetControlSack(imp);
+				SetDiscExpanded(imp, bExpanded);
+				if (GetControlSack(imp) != shown)
 				{
-					shown.CopyValuesTo(GetControlSack(GetStripImp(strip)));
+					shown.CopyValuesTo(GetControlSack(imp));
 				}
 			}
 		}
