@@ -214,6 +214,13 @@ public unsafe class MixerStripTests : IDisposable
         Module1.ShowMixer(builder);
         Assert.Equal(new Point(60, 70), window.DesktopBounds.Location);
         Assert.Equal("location = 60, 70, 440, 300", Module1.GetLocationSetting(builder));
+
+        // The user drags the window 250 high: strips laid out later keep it at that height.
+        int* drag = (int*)Module1.@new(16);
+        drag[0] = 60; drag[1] = 70; drag[2] = 500; drag[3] = 320;
+        Call(window, "DefWndProc", Message.Create(window.Handle, 532, IntPtr.Zero, (IntPtr)drag));
+        Create(Enumerable.Repeat(ST.MST_Staff, 12).ToArray());
+        Assert.Equal(250, window.Height);
     }
 
     [Fact]
@@ -263,6 +270,12 @@ public unsafe class MixerStripTests : IDisposable
         Assert.Equal(MF.SoloState.SoloState.NotInAudibleSolo, solo);
         Assert.Equal(MF.MuteState.MuteState.MutedByOthers, mute);
         Assert.Equal(0.2, open.Pan);
+        // A text shows inside itself, wherever it stands.
+        using (var name = new WC.ActiveBackerText { Bounds = new Rectangle(50, 40, 60, 20), Text = "Piano" })
+        {
+            Bitmap shot = MixerTestHost.Painted(name);
+            Assert.Contains(Enumerable.Range(0, 60 * 20).Select(i => shot.GetPixel(i % 60, i / 60).R), r => r > 200);
+        }
     }
 
     [Fact]

@@ -1,10 +1,13 @@
 // The tests' host for part 002: it builds the mixer through the factory as a host does, with a courier
 // that gives the test's window, callbacks that record the notifications that the strips send (each with
 // the strip it carries), observers that record each message, a button handler that records the buttons
-// it handles and a tooltip formatter that writes "F" and the value.
+// it handles and a tooltip formatter that writes "F" and the value; and what a control paints.
 extern alias Part002;
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
 using Module1 = Part002::Module1;
 using MF = Part002::MixerFront;
 using MM = Part002::MixerFront.MixerMessaging;
@@ -43,6 +46,18 @@ static unsafe class MixerTestHost
     public static MF.IButtonHandler* NewButtonHandler() => NewObject<MF.IButtonHandler>((nint)(delegate*<MF.IButtonHandler*, MF.IMixerStrip*, void>)&HandleButton);
 
     public static MF.ITooltipFormatter* NewFormatter() => NewObject<MF.ITooltipFormatter>((nint)(delegate*<MF.ITooltipFormatter*, double, char*, uint*, bool>)&FormatTip);
+
+    // What a control paints over a grey ground of its own size.
+    public static Bitmap Painted(Control control)
+    {
+        var shot = new Bitmap(control.Width, control.Height);
+        using (Graphics g = Graphics.FromImage(shot))
+        {
+            g.Clear(Color.Gray);
+            typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new PaintEventArgs(g, new Rectangle(Point.Empty, control.Size)) });
+        }
+        return shot;
+    }
 
     static T* NewObject<T>(params nint[] slots) where T : unmanaged
     {

@@ -34,6 +34,9 @@ public unsafe class MixerTests : IDisposable
 
     WC.ToolStrip Tools => Field<WC.ToolStrip>(window, "m_pTools");
 
+    // The strips' view: opaque, so only a repaint of all children reaches it.
+    Control View => Field<Control>(window, "m_pView");
+
     WC.ActiveBackerToolbarButton[] Toggles => new[] { "toggleStaffStrips", "toggleGroupStrips", "toggleVSTInstrumentStrips", "toggleVSTBusStrips", "toggleMasterStrip" }
         .Select(name => Field<WC.ActiveBackerToolbarButton>(Tools, name)).ToArray();
 
@@ -60,6 +63,9 @@ public unsafe class MixerTests : IDisposable
 
         Assert.True(Module1.HideMixer(builder));
         Assert.False(Module1.IsVisible(builder));
+
+        Module1.SetMixerHandle((MF.hn*)(*(int*)((byte*)builder + 8) + 8), null);
+        Assert.False(Module1.GetBounds(builder, &left, &top, &right, &bottom));
     }
 
     [Fact]
@@ -72,6 +78,7 @@ public unsafe class MixerTests : IDisposable
         Assert.Equal(128 / 255.0, window.Opacity, 6);
         Assert.NotEqual(0, InvalidationsOf(Tools, () => Module1.SetAlpha(builder, 255)));
         Assert.Equal(1.0, window.Opacity, 6);
+        Assert.NotEqual(0, InvalidationsOf(View, () => Module1.SetAlpha(builder, 255)));
         Assert.NotEqual(0, InvalidationsOf(Tools, () => Module1.InvalidateWindow(builder)));
     }
 
@@ -107,6 +114,10 @@ public unsafe class MixerTests : IDisposable
         Module1.brk(builder, 21);
         Module1.SetButtonStates(builder);
         Assert.Equal(new[] { true, false, true, false, true }, Toggles.Select(t => t.Checked));
+
+        // A checked toggle with no pressed image darkens its own face, wherever it stands.
+        using (var toggle = new WC.ActiveBackerToolbarButton { Bounds = new Rectangle(50, 40, 20, 20), Checked = true })
+            Assert.InRange(MixerTestHost.Painted(toggle).GetPixel(10, 10).R, 0, 100);
     }
 
     [Fact]
@@ -144,6 +155,10 @@ public unsafe class MixerTests : IDisposable
         Assert.Equal(0, trace.GetPixel(1, 0).A);
         Assert.NotEqual(0, trace.GetPixel(1, height - 1).A);
         Assert.Equal(2, Field<int>(meter, "m_nOffset"));
+
+        // A meter that no resize has given its trace yet paints nothing.
+        using (var fresh = new WC.CPUMeter())
+            MixerTestHost.Painted(fresh);
     }
 
     [Fact]

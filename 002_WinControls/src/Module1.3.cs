@@ -383,13 +383,12 @@ internal partial class Module1
 
     /// <summary>
     /// The token is always copied out, even when the slot was never set. The result tests the
-    /// presence bit with "&gt; 0", so a slot whose bit lands on the sign bit (slot 22, bit 31)
-    /// reports false even though the bit is set.
+    /// presence bit, the sign bit too for slot 22 (bit 31).
     /// </summary>
     internal static unsafe bool TryGetSlotToken(CommonDataObject* data, int nSlot, StringToken* token)
     {
         coy(token, bzy(data, nSlot));
-        return (512 << nSlot & *(int*)((nint)data + 4)) > 0;
+        return (512 << nSlot & *(int*)((nint)data + 4)) != 0;
     }
 
     internal static unsafe void SetSlotToken(CommonDataObject* data, int nSlot, StringToken* token)

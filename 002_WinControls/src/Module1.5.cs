@@ -941,6 +941,10 @@ internal partial class Module1
 	{
 		IntPtr value = new IntPtr(*(int*)((byte*)_this + 8));
 		GCHandle gchandle = (GCHandle)value;
+		if (((gchandle.Target == null) ? 0 : 1) == 0)
+		{
+			return false;
+		}
 		System.Drawing.Rectangle bounds = ((System.Windows.Forms.Control)gchandle.Target).Bounds;
 		*nLeft = bounds.Left;
 		*nTop = bounds.Top;

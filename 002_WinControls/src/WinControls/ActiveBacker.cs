@@ -144,7 +144,8 @@ namespace WinControls
 
 					// The new bitmap keeps the source pixel format so transparency in the source
 					// survives the copy.
-					Image imageNew = new Bitmap(nWidth, nHeight, image.PixelFormat);
+					// An indexed format, which Graphics cannot draw into, becomes 32-bit ARGB.
+					Image imageNew = new Bitmap(nWidth, nHeight, ((image.PixelFormat & PixelFormat.Indexed) != 0) ? PixelFormat.Format32bppArgb : image.PixelFormat);
 					graph = Graphics.FromImage(imageNew);
 					graph.InterpolationMode = (bInterpolate ? System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic : System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor);
 					// The transform scales the source rectangle drawn next, which is given in

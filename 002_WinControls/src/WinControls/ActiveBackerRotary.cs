@@ -218,6 +218,7 @@ namespace WinControls
                     (float)(Math.Cos(angle) * (r - 4) + m_cx),
                     (float)(Math.Sin(angle) * (r - 4) + m_cy)
                 );
+                pOn.Dispose();
 
                 pOn = new Pen(Color.FromArgb(255, 49, 210, 0), 2);
 
@@ -239,6 +240,7 @@ namespace WinControls
                 {
                     pe.Graphics.DrawArc(pOn, rcArc, startAngle, sweepAngle);
                 }
+                pOn.Dispose();
 
                 if (BmpSel() != null)
                 {

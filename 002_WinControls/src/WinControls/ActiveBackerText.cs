@@ -27,9 +27,7 @@ namespace WinControls
         {
             base.OnPaint(pe);
 
-			Rectangle bounds = Bounds;
-			// Bounds is in parent coordinates, so drawing into this rectangle offsets the text by
-			// the control's own position.
+			Rectangle bounds = ClientRectangle;
 			RectangleF rc = new RectangleF(bounds.Left, bounds.Top, bounds.Width, bounds.Height);
 			if(Region != null)
 			{
@@ -37,11 +35,11 @@ namespace WinControls
 				rc = Region.GetBounds(pe.Graphics);
 			}
 
-			// A new font, brush and format are created on every paint and are not disposed here.
-			Font pFont = new System.Drawing.Font("Arial", 7);
-			Brush pBrush = new SolidBrush(Color.White);
+			// A new font, brush and format are created on every paint and disposed when it ends.
+			using Font pFont = new System.Drawing.Font("Arial", 7);
+			using Brush pBrush = new SolidBrush(Color.White);
 
-			StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+			using StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
 
 			format.Alignment = StringAlignment.Near;
 			format.LineAlignment = StringAlignment.Center;

@@ -33,8 +33,8 @@ namespace WinControls
             {
                 // A black brush at alpha 128 of 255 darkens whatever the base paint left
                 // underneath it to roughly half brightness.
-                SolidBrush b = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
-                Rectangle rc = Bounds;
+                using SolidBrush b = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
+                Rectangle rc = ClientRectangle;
                 RectangleF rf = new RectangleF(rc.Left, rc.Top, rc.Width, rc.Height);
                 // With a shaped control, the overlay is limited to the region's bounds rather than
                 // the full rectangle.

@@ -315,7 +315,7 @@ namespace WinControls
         /// <summary>
         /// Unlinks every membrane, active or spare, from its control, then disposes the sack and
         /// both tooltips and nulls the fields. Each step checks for null, so a partly built strip
-        /// can be released.
+        /// can be released. The spare membranes, no longer children, are disposed here too.
         /// </summary>
         private void ReleaseMembers()
         {
@@ -347,6 +347,7 @@ namespace WinControls
                     if ((membrane != null))
                     {
                         membrane.ClientControl = null;
+                        membrane.Dispose();
                     }
                 }
             }

@@ -66,6 +66,9 @@ namespace WinControls
                 rect0.Offset(((float)(this.ClientSize.Width)), 0);
                 g.FillRectangle(backColorBrush, rect0);
                 g.FillRectangle(foreColorBrush, rect1);
+                foreColorBrush.Dispose();
+                backColorBrush.Dispose();
+                g.Dispose();
                 // Wraps at the client width, so the offset stays in [0, Width).
                 this.m_nOffset = (this.m_nOffset + 1);
                 if ((this.m_nOffset >= this.ClientSize.Width))
@@ -79,13 +82,17 @@ namespace WinControls
         /// <summary>
         /// Stretches the double-width bitmap to 2×Width and shifts it left by the offset, so the
         /// newest column sits at the right edge.
+        /// Draws nothing until a resize has created the bitmap.
         /// </summary>
         private void HandlePaint(object pSender, PaintEventArgs e)
         {
             Rectangle r = this.ClientRectangle;
             r.Width = (this.ClientSize.Width << 1);
             r.Offset(-this.m_nOffset, 0);
-            e.Graphics.DrawImage(this.m_pBmp, r);
+            if ((this.m_pBmp != null))
+            {
+                e.Graphics.DrawImage(this.m_pBmp, r);
+            }
         }
         
         private void InitializeComponent()
@@ -105,9 +112,14 @@ namespace WinControls
                         && (this.ClientSize.Height > 0)))
             {
                 Bitmap bmp = new Bitmap((this.ClientSize.Width << 1), this.ClientSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                if ((this.m_pBmp != null))
+                {
+                    this.m_pBmp.Dispose();
+                }
                 this.m_pBmp = bmp;
                 Graphics g = Graphics.FromImage(bmp);
                 g.Clear(Color.Transparent);
+                g.Dispose();
                 this.m_nOffset = 0;
             }
         }

@@ -184,8 +184,10 @@ namespace WinControls
             pe.Graphics.FillRectangle(br2, area);
 			pe.Graphics.FillPath(br,path);
 			
-			// Only br is disposed here; br2, the path and the matrix are left to the finaliser.
 			if (br != null) ((System.IDisposable)br).Dispose();
+			br2.Dispose();
+			path.Dispose();
+			mat.Dispose();
 
             pe.Graphics.SmoothingMode = mode;
         }

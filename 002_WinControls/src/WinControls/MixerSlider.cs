@@ -342,6 +342,8 @@ namespace WinControls
 				Region rThumbRegion = GetThumbRegion(rThumb);
 				
 				pe.Graphics.FillRegion(brush, rThumbRegion);
+				rThumbRegion.Dispose();
+				brush.Dispose();
 			}
 			else
 			{
@@ -488,7 +490,7 @@ namespace WinControls
 		}
 		protected static Region GetRoundedRect (Rectangle r)
 		{
-			GraphicsPath gp = new GraphicsPath();
+			using GraphicsPath gp = new GraphicsPath();
 			if ((r.Width >= 2) && (r.Height >= 2))
 			{
 				// Corner size is half the shorter side, capped at 10; for a 40x12 rectangle it is

@@ -134,9 +134,9 @@ namespace WinControls
         {
             IntPtr hWnd = this.Handle;
             IntPtr hRgn = IntPtr.Zero;
-            // 1025 = RDW_INVALIDATE | RDW_ALLCHILDREN, which repaints the window and all of its
+            // 129 = RDW_INVALIDATE | RDW_ALLCHILDREN, which repaints the window and all of its
             // children.
-            Module1.RedrawWindow(hWnd, hRgn, hRgn, 1025u);
+            Module1.RedrawWindow(hWnd, hRgn, hRgn, 129u);
         }
         
         /// <summary>
@@ -229,15 +229,15 @@ namespace WinControls
         {
             // 532 is WM_SIZING, where LParam points to the drag RECT (left, top, right, bottom). A
             // user resize sets the new automatic height cap. Dragging exactly to the maximum lifts
-            // the cap to at least Module1.rx.
+            // the cap to at least Module1.rx. The cap is a client height: the RECT's less the frame.
             if ((m.Msg == 532))
             {
                 int* pRect = ((int*)(m.LParam.ToInt32()));
                 if ((pRect != null))
                 {
-                    this.m_nMaxAutoHeight = (pRect[3] - pRect[1]);
+                    this.m_nMaxAutoHeight = (pRect[3] - pRect[1] - this.m_nNCOffsetY);
                     System.Drawing.Size maxSize = this.MaximumSize;
-                    if (((this.m_nMaxAutoHeight == maxSize.Height) 
+                    if (((this.m_nMaxAutoHeight == (maxSize.Height - this.m_nNCOffsetY)) 
                                 && (this.m_nMaxAutoHeight < Module1.rx)))
                     {
                         this.m_nMaxAutoHeight = Module1.rx;
@@ -311,6 +311,7 @@ namespace WinControls
                 WinControls.MixerWindow.s_dpiX = Module1.GetDeviceCaps(hdc, 88);
                 WinControls.MixerWindow.s_dpiY = Module1.GetDeviceCaps(hdc, 90);
                 g.ReleaseHdc(hdc);
+                g.Dispose();
             }
         }
         

@@ -40,7 +40,9 @@ namespace WinControls
     void ReleaseControls ()
     {
       // Only the first m_nKnobs slots are visited, matching what CreateControls filled; the arrays
-      // are then dropped, so a second call would fail on null arrays.
+      // are then dropped, so a second call finds nothing to release.
+      if (m_sliders == null)
+        return;
       for (int i = 0; i < m_nKnobs; i = i + 1)
       {
         if (m_sliders[i] != null)
