@@ -1377,13 +1377,15 @@ namespace IdeasOrganiser_Win {
 					int deviceCapsY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 90);
 					// The HDC is released before any drawing so the screen DC is not held.
 					graphics.ReleaseHdc(hDC);
+					graphics.Dispose();
 					if ((deviceCaps != 96) || (deviceCapsY != 96))
 					{
 						double xscale = ((double) deviceCaps) / 96.0;
 						double yscale = ((double) deviceCapsY) / 96.0;
 						int X = (int) Math.Round((double) (bitmap.Width * xscale));
 						int Y = (int) Math.Round((double) (bitmap.Height * yscale));
-						Bitmap bitmap2 = new Bitmap(X, Y, bitmap.PixelFormat);
+						// An indexed format, which Graphics cannot draw into, becomes 32-bit ARGB.
+						Bitmap bitmap2 = new Bitmap(X, Y, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
 						Graphics graphics2 = Graphics.FromImage(bitmap2);
 						graphics2.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 						// The source rectangle is drawn at its own size under a scale transform,
