@@ -61,7 +61,7 @@ public unsafe class MixerStripTests : IDisposable
     public void StripsOfEveryType_HaveTheirControlsPlaced_AndAreStackedInOrderInAScrollingSpace()
     {
         Module1.ApplyLocationSetting(builder, "0, 0, 440, 300");
-        Module1.brk(builder, 31);
+        Module1.SetFormFlags(builder, 31);
         var strips = Enumerable.Range(0, 14).Select(n => (IntPtr)Module1.CreateStrip(builder, (ST)n, n % 3 == 0)).ToArray();
 
         int y = 0;
@@ -91,7 +91,7 @@ public unsafe class MixerStripTests : IDisposable
         var strips = Create(Enumerable.Range(0, 14).Select(n => (ST)n).ToArray());
         string ShownTypes(int flags)
         {
-            Module1.brk(builder, flags);
+            Module1.SetFormFlags(builder, flags);
             return string.Join(" ", Enumerable.Range(0, 14).Where(n => Shown(strips[n]) != null));
         }
 
@@ -129,7 +129,7 @@ public unsafe class MixerStripTests : IDisposable
     [Fact]
     public void ExpansionOperations_ActOnEveryStrip_OnTheStripsOfItsType_OrOnItAlone_AndAStripWithNoOpenViewStaysShown()
     {
-        Module1.brk(builder, 31);
+        Module1.SetFormFlags(builder, 31);
         var strips = Create(ST.MST_Staff, ST.MST_Staff, ST.MST_VSTInstrument, ST.MST_Group);
         string Open() => string.Join("", strips.Select(s => View(s, true) != null && Shown(s) == View(s, true) ? 1 : 0));
 

@@ -111,7 +111,7 @@ public unsafe class MixerTests : IDisposable
         });
         Assert.Equal(new[] { 16, 18, 22, 30, 14 }, flags);
 
-        Module1.brk(builder, 21);
+        Module1.SetFormFlags(builder, 21);
         Module1.SetButtonStates(builder);
         Assert.Equal(new[] { true, false, true, false, true }, Toggles.Select(t => t.Checked));
 
@@ -178,7 +178,7 @@ public unsafe class MixerTests : IDisposable
     [Fact]
     public void ABroadcast_ReachesEveryObserverInOrder_AndIsHandledOnlyWhenAllHandleIt()
     {
-        var swimmer = Module1.clb((MM.HubSwimmer*)Module1.@new(40));
+        var swimmer = Module1.InitHubSwimmer((MM.HubSwimmer*)Module1.@new(40));
         var observers = Enumerable.Range(0, 5).Select(_ => (long)MixerTestHost.NewObserver()).ToArray();
         foreach (long observer in observers)
             Module1.AddObserver((MM.Broadcaster*)((byte*)swimmer + 20), (MM.Observer*)observer);

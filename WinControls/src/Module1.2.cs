@@ -857,28 +857,28 @@ internal partial class Module1
     {
         // The name, label, color and icon tokens sit at offsets 8, 12, 16 and 20; the token is
         // copied whether or not its flag is set.
-        coy(token, (MixerFront.StringToken*)((byte*)data + 8));
+        AssignStringToken(token, (MixerFront.StringToken*)((byte*)data + 8));
         return (*(int*)((byte*)data + 4) & HasNameToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetLabelToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy(token, (MixerFront.StringToken*)((byte*)data + 12));
+        AssignStringToken(token, (MixerFront.StringToken*)((byte*)data + 12));
         return (*(int*)((byte*)data + 4) & HasLabelToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetColorToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy(token, (MixerFront.StringToken*)((byte*)data + 16));
+        AssignStringToken(token, (MixerFront.StringToken*)((byte*)data + 16));
         return (*(int*)((byte*)data + 4) & HasColorToken) > 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryGetIconToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy(token, (MixerFront.StringToken*)((byte*)data + 20));
+        AssignStringToken(token, (MixerFront.StringToken*)((byte*)data + 20));
         return (*(int*)((byte*)data + 4) & HasIconToken) > 0;
     }
 

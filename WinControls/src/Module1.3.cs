@@ -306,30 +306,30 @@ internal partial class Module1
 
     /// <summary>
     /// Sets presence bit 1 before storing the text, so the flag is raised even when the store
-    /// through cph leaves the token unchanged; TryGetName needs both the bit and a successful read.
+    /// through SetTokenText leaves the token unchanged; TryGetName needs both the bit and a successful read.
     /// </summary>
     internal static unsafe void SetNameString(CommonDataObject* data, char* str, uint len)
     {
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 1;
-        cph(cpd(), (StringToken*)((nint)data + 8), str, len);
+        SetTokenText(GetStringManager(), (StringToken*)((nint)data + 8), str, len);
     }
 
     internal static unsafe void SetTitleString(CommonDataObject* data, char* str, uint len)
     {
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 2;
-        cph(cpd(), (StringToken*)((nint)data + 12), str, len);
+        SetTokenText(GetStringManager(), (StringToken*)((nint)data + 12), str, len);
     }
 
     internal static unsafe void SetDescriptionString(CommonDataObject* data, char* str, uint len)
     {
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 128;
-        cph(cpd(), (StringToken*)((nint)data + 16), str, len);
+        SetTokenText(GetStringManager(), (StringToken*)((nint)data + 16), str, len);
     }
 
     internal static unsafe void SetTooltipString(CommonDataObject* data, char* str, uint len)
     {
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 256;
-        cph(cpd(), (StringToken*)((nint)data + 20), str, len);
+        SetTokenText(GetStringManager(), (StringToken*)((nint)data + 20), str, len);
     }
 
     /// <summary>
@@ -340,34 +340,34 @@ internal partial class Module1
     internal static unsafe void SetSlotString(CommonDataObject* data, int nSlot, char* str, uint len)
     {
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 512 << nSlot;
-        cph(cpd(), bzy(data, nSlot), str, len);
+        SetTokenText(GetStringManager(), GetSlotStringRef(data, nSlot), str, len);
     }
 
     /// <summary>
-    /// cpi runs before the flag test, so the output buffer and length may be written even when the
+    /// CopyTokenText runs before the flag test, so the output buffer and length may be written even when the
     /// result is false. A true result needs both presence bit 1 and a successful read.
     /// </summary>
     internal static unsafe bool TryGetName(CommonDataObject* data, char* str, uint* len)
     {
-        bool found = cpi(cpd(), (StringToken*)((nint)data + 8), str, len);
+        bool found = CopyTokenText(GetStringManager(), (StringToken*)((nint)data + 8), str, len);
         return (*(int*)((nint)data + 4) & 1) != 0 && found;
     }
 
     internal static unsafe bool TryGetTitle(CommonDataObject* data, char* str, uint* len)
     {
-        bool found = cpi(cpd(), (StringToken*)((nint)data + 12), str, len);
+        bool found = CopyTokenText(GetStringManager(), (StringToken*)((nint)data + 12), str, len);
         return (*(int*)((nint)data + 4) & 2) != 0 && found;
     }
 
     internal static unsafe bool TryGetDescription(CommonDataObject* data, char* str, uint* len)
     {
-        bool found = cpi(cpd(), (StringToken*)((nint)data + 16), str, len);
+        bool found = CopyTokenText(GetStringManager(), (StringToken*)((nint)data + 16), str, len);
         return (*(int*)((nint)data + 4) & 128) != 0 && found;
     }
 
     internal static unsafe bool TryGetTooltip(CommonDataObject* data, char* str, uint* len)
     {
-        bool found = cpi(cpd(), (StringToken*)((nint)data + 20), str, len);
+        bool found = CopyTokenText(GetStringManager(), (StringToken*)((nint)data + 20), str, len);
         return (*(int*)((nint)data + 4) & 256) != 0 && found;
     }
 
@@ -377,7 +377,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe bool TryGetSlotString(CommonDataObject* data, int nSlot, char* str, uint* len)
     {
-        bool found = cpi(cpd(), bzy(data, nSlot), str, len);
+        bool found = CopyTokenText(GetStringManager(), GetSlotStringRef(data, nSlot), str, len);
         return (512 << nSlot & *(int*)((nint)data + 4)) != 0 && found;
     }
 
@@ -387,13 +387,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe bool TryGetSlotToken(CommonDataObject* data, int nSlot, StringToken* token)
     {
-        coy(token, bzy(data, nSlot));
+        AssignStringToken(token, GetSlotStringRef(data, nSlot));
         return (512 << nSlot & *(int*)((nint)data + 4)) != 0;
     }
 
     internal static unsafe void SetSlotToken(CommonDataObject* data, int nSlot, StringToken* token)
     {
-        coy(bzy(data, nSlot), token);
+        AssignStringToken(GetSlotStringRef(data, nSlot), token);
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 512 << nSlot;
     }
 
@@ -410,7 +410,7 @@ internal partial class Module1
         // at +56.
         if ((*(int*)((nint)values + 8) - *(int*)((nint)values + 4) >> 3) <= nSlot)
         {
-            caa(values, (uint)(nSlot + 1), 0d);
+            ResizeDoubles(values, (uint)(nSlot + 1), 0d);
         }
         int index = nSlot < 0 ? 0 : nSlot;
         return (double*)(index * 8 + *(int*)((nint)data + 60));
@@ -418,7 +418,7 @@ internal partial class Module1
 
     internal static unsafe void ResizeDoubles(DoubleVector* vector, uint _Newsize)
     {
-        caa(vector, _Newsize, 0d);
+        ResizeDoubles(vector, _Newsize, 0d);
     }
 
     internal static unsafe double* GetDoubleAt(DoubleVector* vector, uint _Pos)
@@ -442,7 +442,7 @@ internal partial class Module1
 
     internal static unsafe void SetNameToken(CommonDataObject* data, StringToken* token)
     {
-        coy((StringToken*)((nint)data + 8), token);
+        AssignStringToken((StringToken*)((nint)data + 8), token);
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 1;
     }
 
@@ -481,10 +481,10 @@ internal partial class Module1
             int rightLast = *(int*)((nint)_Right + 8);
             int rightFirst = *(int*)((nint)_Right + 4);
             int newCount = rightLast - rightFirst >> 2;
-            // An empty source clears the target through ccg instead of copying.
+            // An empty source clears the target through ClearStates instead of copying.
             if (newCount == 0)
             {
-                ccg(vector);
+                ClearStates(vector);
             }
             else
             {
@@ -505,24 +505,24 @@ internal partial class Module1
                     {
                         int sourceFirst = *(int*)((nint)_Right + 4);
                         // Splits the source at the old count. The first part overwrites live
-                        // records; cdp constructs the rest past the old last. Example: myCount 2,
+                        // records; UninitializedCopyStates constructs the rest past the old last. Example: myCount 2,
                         // newCount 5, capacity 8 copies 2 and constructs 3.
                         EnableState.State* sourceMiddle = (EnableState.State*)(myCount * 4 + sourceFirst);
                         CopyStates((EnableState.State*)sourceFirst, sourceMiddle, (EnableState.State*)myFirst);
-                        *(int*)((nint)vector + 8) = (int)cdp(vector, sourceMiddle, (EnableState.State*)(*(int*)((nint)_Right + 8)), (EnableState.State*)(*(int*)((nint)vector + 8)));
+                        *(int*)((nint)vector + 8) = (int)UninitializedCopyStates(vector, sourceMiddle, (EnableState.State*)(*(int*)((nint)_Right + 8)), (EnableState.State*)(*(int*)((nint)vector + 8)));
                     }
                     else
                     {
-                        // The old block is freed before axc allocates; if axc fails, last is not
+                        // The old block is freed before BuyStates allocates; if BuyStates fails, last is not
                         // updated.
                         if (myFirst != 0)
                         {
                             delete((void*)myFirst);
                         }
                         uint required = (uint)(*(int*)((nint)_Right + 8) - *(int*)((nint)_Right + 4) >> 2);
-                        if (axc(vector, required))
+                        if (BuyStates(vector, required))
                         {
-                            *(int*)((nint)vector + 8) = (int)cdp(vector, (EnableState.State*)(*(int*)((nint)_Right + 4)), (EnableState.State*)(*(int*)((nint)_Right + 8)), (EnableState.State*)(*(int*)((nint)vector + 4)));
+                            *(int*)((nint)vector + 8) = (int)UninitializedCopyStates(vector, (EnableState.State*)(*(int*)((nint)_Right + 4)), (EnableState.State*)(*(int*)((nint)_Right + 8)), (EnableState.State*)(*(int*)((nint)vector + 4)));
                         }
                     }
                 }
@@ -654,13 +654,13 @@ internal partial class Module1
         {
             return false;
         }
-        // 268435455 is the largest count whose 16-byte size still fits in 32 bits; ccz is called
+        // 268435455 is the largest count whose 16-byte size still fits in 32 bits; ThrowEnableStateLengthError is called
         // above it.
         if (268435455u < _Capacity)
         {
-            ccz();
+            ThrowEnableStateLengthError();
         }
-        EnableState* block = cdc((SlotReferencer*)vector, _Capacity);
+        EnableState* block = AllocateEnableStates((SlotReferencer*)vector, _Capacity);
         *(int*)((nint)vector + 4) = (int)block;
         *(int*)((nint)vector + 8) = (int)block;
         *(int*)((nint)vector + 12) = (int)((int)_Capacity * 16 + (nint)block);
@@ -955,7 +955,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Copy-constructs a record in place when _Ptr is not null. If avi throws, the finally block
+    /// Copy-constructs a record in place when _Ptr is not null. If InitStateVector throws, the finally block
     /// calls delete on _Ptr; on success nothing is freed.
     /// </summary>
     internal static unsafe void ConstructStateAt(SlotReferencer* allocator, EnableState* _Ptr, EnableState* _Val)
@@ -965,7 +965,7 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                avi((ControlFlagBlock*)_Ptr, (ControlFlagBlock*)_Val);
+                InitStateVector((ControlFlagBlock*)_Ptr, (ControlFlagBlock*)_Val);
             }
             constructed = true;
         }

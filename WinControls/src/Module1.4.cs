@@ -32,13 +32,13 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                avi((CppRuntime.ControlFlagBlock*)_Ptr, (CppRuntime.ControlFlagBlock*)_Val);
+                InitStateVector((CppRuntime.ControlFlagBlock*)_Ptr, (CppRuntime.ControlFlagBlock*)_Val);
             }
             constructed = true;
         }
         finally
         {
-            // Reached only when avi throws. The block at _Ptr is then released so a failed build
+            // Reached only when InitStateVector throws. The block at _Ptr is then released so a failed build
             // does not keep its memory.
             if (!constructed)
             {
@@ -93,19 +93,19 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetTitleToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy((MixerFront.StringToken*)((nint)data + 12), token);
+        AssignStringToken((MixerFront.StringToken*)((nint)data + 12), token);
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 2;
     }
 
     internal static unsafe void SetDescriptionToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy((MixerFront.StringToken*)((nint)data + 16), token);
+        AssignStringToken((MixerFront.StringToken*)((nint)data + 16), token);
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 128;
     }
 
     internal static unsafe void SetTooltipToken(MixerFront.CommonDataObject* data, MixerFront.StringToken* token)
     {
-        coy((MixerFront.StringToken*)((nint)data + 20), token);
+        AssignStringToken((MixerFront.StringToken*)((nint)data + 20), token);
         *(int*)((nint)data + 4) = *(int*)((nint)data + 4) | 256;
     }
 
@@ -130,7 +130,7 @@ internal partial class Module1
 
     internal static unsafe CppRuntime.ControlFlagBlock* FillStateVector(CppRuntime.ControlFlagBlock* block, uint _Count, EnableState.State* _Val)
     {
-        cgq(block, _Count, _Val);
+        InitStateVector(block, _Count, _Val);
         return block;
     }
 
@@ -182,55 +182,55 @@ internal partial class Module1
     internal static unsafe void SetTruckField28(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 28);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField48(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 48);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField56(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 56);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField4(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 4);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8));
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField52(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 52);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField16(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 16);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField20(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 20);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField44(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 44);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckSlotField72(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
@@ -240,7 +240,7 @@ internal partial class Module1
         if ((uint)nSlot <= 7u)
         {
             MixerFront.StringToken* target = (MixerFront.StringToken*)(nSlot * 4 + *(int*)((nint)truck + 8) + 72);
-            cph(cpd(), target, str, len);
+            SetTokenText(GetStringManager(), target, str, len);
         }
     }
 
@@ -251,20 +251,20 @@ internal partial class Module1
         if ((uint)nSlot <= 7u)
         {
             MixerFront.StringToken* target = (MixerFront.StringToken*)(nSlot * 4 + *(int*)((nint)truck + 8) + 104);
-            cph(cpd(), target, str, len);
+            SetTokenText(GetStringManager(), target, str, len);
         }
     }
 
     internal static unsafe void SetTruckField40(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 40);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckField8(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 8);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetTruckSlotField24(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
@@ -274,7 +274,7 @@ internal partial class Module1
         if ((uint)nSlot <= 3u)
         {
             MixerFront.StringToken* target = (MixerFront.StringToken*)(nSlot * 4 + *(int*)((nint)truck + 8) + 24);
-            cph(cpd(), target, str, len);
+            SetTokenText(GetStringManager(), target, str, len);
         }
     }
 
@@ -285,31 +285,31 @@ internal partial class Module1
     internal static unsafe void SetExtraField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40));
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetExtraField4(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 4);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetExtraField8(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 8);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetExtraField12(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 12);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     internal static unsafe void SetExtraField16(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 16);
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     /// <summary>
@@ -318,11 +318,11 @@ internal partial class Module1
     internal static unsafe void SetSecondaryField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 56));
-        cph(cpd(), target, str, len);
+        SetTokenText(GetStringManager(), target, str, len);
     }
 
     /// <summary>
-    /// Allocates 96 bytes and builds them with atn. If atn throws, the memory is freed and the
+    /// Allocates 96 bytes and builds them with InitCommonDataObject. If InitCommonDataObject throws, the memory is freed and the
     /// exception passes on. A null allocation returns null. factory is not used.
     /// </summary>
     internal static unsafe MixerFront.IStripData* CreateStripData(MixerFront.IBuilderFactory* factory)
@@ -332,12 +332,12 @@ internal partial class Module1
         MixerFront.CommonDataObject* result;
         try
         {
-            result = memory != null ? atn(memory) : null;
+            result = memory != null ? InitCommonDataObject(memory) : null;
             constructed = true;
         }
         finally
         {
-            // constructed is still false only when atn threw, so the raw memory is released here.
+            // constructed is still false only when InitCommonDataObject threw, so the raw memory is released here.
             if (!constructed)
             {
                 delete((void*)memory);
@@ -347,7 +347,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same pattern as CreateStripData, with 68 bytes built by chd.
+    /// Same pattern as CreateStripData, with 68 bytes built by InitCommonTooltipTruck.
     /// </summary>
     internal static unsafe MixerFront.ITooltipTruck* CreateTooltipTruck(MixerFront.IBuilderFactory* factory)
     {
@@ -356,7 +356,7 @@ internal partial class Module1
         MixerFront.CommonTooltipTruck* result;
         try
         {
-            result = memory != null ? chd(memory) : null;
+            result = memory != null ? InitCommonTooltipTruck(memory) : null;
             constructed = true;
         }
         finally
@@ -399,8 +399,8 @@ internal partial class Module1
 
     internal static unsafe void ResizeHandleTable(CppRuntime.HandleTable* table, uint _Newsize)
     {
-        // The third argument 0 is passed to cin as the value for any new slots.
-        cin(table, _Newsize, null);
+        // The third argument 0 is passed to ResizeHandleTable as the value for any new slots.
+        ResizeHandleTable(table, _Newsize, null);
     }
 
     internal static unsafe uint HandleTableSize(CppRuntime.HandleTable* table)
@@ -431,15 +431,15 @@ internal partial class Module1
             return false;
         }
         // 1073741823 is 0x3FFFFFFF, the largest count whose byte size (count * 4) still fits in 32
-        // bits; larger requests go to cja before any allocation.
+        // bits; larger requests go to ThrowFormatterLengthError before any allocation.
         if (1073741823u < _Capacity)
         {
-            cja();
+            ThrowFormatterLengthError();
         }
         // The table starts empty: begin and end both point at the new storage, and the
         // end-of-storage word is storage + capacity * 4. A capacity of 10 at 0x3000 gives
         // end-of-storage 0x3028.
-        MixerFront.ITooltipFormatter** storage = cjd((CppRuntime.SlotTransfer*)table, _Capacity);
+        MixerFront.ITooltipFormatter** storage = AllocateFormatters((CppRuntime.SlotTransfer*)table, _Capacity);
         *(int*)((nint)table + 4) = (int)storage;
         *(int*)((nint)table + 8) = (int)storage;
         *(int*)((nint)table + 12) = (int)((int)_Capacity * 4 + (nint)storage);
@@ -814,14 +814,14 @@ internal partial class Module1
     {
         // The broadcaster is embedded 20 bytes into the hub. The message goes to it with the
         // original type and data, and its result is returned. pSource is not passed on.
-        return cku((MixerFront.MixerMessaging.Broadcaster*)((nint)hub + 20), type, pData);
+        return Broadcast((MixerFront.MixerMessaging.Broadcaster*)((nint)hub + 20), type, pData);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ForwardSwimmerMessage(MixerFront.MixerMessaging.HubSwimmer* swimmer, MixerFront.MixerMessaging.MessageType type, MixerFront.MixerMessaging.MessageData* pData)
     {
         // The swimmer also embeds its broadcaster at offset 20.
-        return cku((MixerFront.MixerMessaging.Broadcaster*)((nint)swimmer + 20), type, pData);
+        return Broadcast((MixerFront.MixerMessaging.Broadcaster*)((nint)swimmer + 20), type, pData);
     }
 
     internal static unsafe CppRuntime.ObserverPointer* ObserverBufferBegin(CppRuntime.BufferStorage2* buffer, CppRuntime.ObserverPointer* result)

@@ -253,9 +253,9 @@ internal partial class Module1
 		// 4294967292 bytes.
 		if (_Capacity > 1073741823U)
 		{
-			Module1.cse();
+			Module1.ThrowToolbarButtonLengthError();
 		}
-		HandleSlot* ptr = Module1.csh((CppRuntime.DataBlock*)_this, _Capacity);
+		HandleSlot* ptr = Module1.AllocateHandleSlots((CppRuntime.DataBlock*)_this, _Capacity);
 		*(int*)((byte*)_this + 4) = (int)ptr;
 		*(int*)((byte*)_this + 8) = (int)ptr;
 		*(int*)((byte*)_this + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -782,7 +782,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				form = Module1.cve(ptr, pHandle, suppressToolbar);
+				form = Module1.InitWinFormImp(ptr, pHandle, suppressToolbar);
 			}
 			else
 			{
@@ -807,7 +807,7 @@ internal partial class Module1
 		{
 			if (builderMemory != null)
 			{
-				builder = Module1.bqk(builderMemory, pReceiver, (FormImp*)form, suppressToolbar);
+				builder = Module1.InitCommonFormBuilder(builderMemory, pReceiver, (FormImp*)form, suppressToolbar);
 			}
 			else
 			{

@@ -28,7 +28,7 @@ internal partial class Module1 {
 		if (str != "default" && int.TryParse(str, out strips)) {
 			CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 			if (builder != null) {
-				brk(builder, strips);
+				SetFormFlags(builder, strips);
 				if (HasWindow(form)) {
 					GCHandle window = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)form + 8)));
 					((MixerWindow)window.Target).SetButtonStates();
@@ -47,7 +47,7 @@ internal partial class Module1 {
 	internal static unsafe void ApplyDefaultStrips(WinFormImp* form) {
 		CommonFormBuilder* builder = (CommonFormBuilder*)(*(int*)((byte*)form + 4));
 		if (builder != null) {
-			brk(builder, 17);
+			SetFormFlags(builder, 17);
 			GCHandle window = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)form + 8)));
 			if (window.Target != null) {
 				((MixerWindow)window.Target).SetButtonStates();
@@ -164,7 +164,7 @@ internal partial class Module1 {
 		bool doneNew = false;
 		try {
 			if (memory != null) {
-				pStrip = dbo(memory, pReceiver, pStrip1, pStrip2, bCreateOpen);
+				pStrip = InitWinStripImp(memory, pReceiver, pStrip1, pStrip2, bCreateOpen);
 			} else {
 				pStrip = null;
 			}
@@ -233,7 +233,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe void DestroyMap(CppRuntime.ig* map) {
-		cyu((CppRuntime.ia*)map);
+		TidyMap((CppRuntime.ia*)map);
 	}
 	#endregion
 
@@ -260,7 +260,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe void DestroyMap(CppRuntime.ia* map) {
-		cyu(map);
+		TidyMap(map);
 	}
 
 	internal static unsafe CppRuntime.ia.iterator* MapEnd(CppRuntime.ia* map, CppRuntime.ia.iterator* result) {
@@ -339,9 +339,9 @@ internal partial class Module1 {
 		}
 		// 1073741823 is the largest number of 4-byte elements whose byte size fits in 32 bits.
 		if (1073741823u < _Capacity) {
-			cqc();
+			ThrowUIntLengthError();
 		}
-		uint* first = cqe((CppRuntime.SlotDuplicator*)vector, _Capacity);
+		uint* first = AllocateUInts((CppRuntime.SlotDuplicator*)vector, _Capacity);
 		*(int*)((byte*)vector + 4) = (int)first;
 		*(int*)((byte*)vector + 8) = (int)first;
 		*(int*)((byte*)vector + 12) = (int)_Capacity * 4 + (int)first;
@@ -398,7 +398,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe CppRuntime.ia.iterator* MapLowerBound(CppRuntime.ia* map, CppRuntime.ia.iterator* result, uint* _Keyval) {
-		*(int*)result = (int)czl(map, _Keyval);
+		*(int*)result = (int)MapLowerBoundNode(map, _Keyval);
 		return result;
 	}
 
@@ -457,7 +457,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe CppRuntime.ia.const_iterator* IncrementIterator(CppRuntime.ia.const_iterator* iterator) {
-		czs(iterator);
+		MapIteratorIncrement(iterator);
 		return iterator;
 	}
 
@@ -520,7 +520,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe CppRuntime.ia.const_iterator* DecrementIterator(CppRuntime.ia.const_iterator* iterator) {
-		czz(iterator);
+		MapIteratorDecrement(iterator);
 		return iterator;
 	}
 
@@ -533,7 +533,7 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe CppRuntime.ia.iterator* DecrementIterator(CppRuntime.ia.iterator* iterator) {
-		czz((CppRuntime.ia.const_iterator*)iterator);
+		MapIteratorDecrement((CppRuntime.ia.const_iterator*)iterator);
 		return iterator;
 	}
 

@@ -26,25 +26,25 @@ internal partial class Module1
     }
 
     // vector<EnableState>::_Xlen
-    internal static void ccz()
+    internal static void ThrowEnableStateLengthError()
     {
         ThrowLengthError();
     }
 
     // vector<ITooltipFormatter*>::_Xlen
-    internal static void cja()
+    internal static void ThrowFormatterLengthError()
     {
         ThrowLengthError();
     }
 
     // vector<uint>::_Xlen
-    internal static void cqc()
+    internal static void ThrowUIntLengthError()
     {
         ThrowLengthError();
     }
 
     // vector<gcroot<ActiveBackerToolbarButton^>>::_Xlen
-    internal static void cse()
+    internal static void ThrowToolbarButtonLengthError()
     {
         ThrowLengthError();
     }
@@ -67,22 +67,22 @@ internal partial class Module1
         return (IMixerStrip**)AllocateArray(count, 4u);
     }
 
-    internal static unsafe EnableState* cdc(SlotReferencer* allocator, uint count)
+    internal static unsafe EnableState* AllocateEnableStates(SlotReferencer* allocator, uint count)
     {
         return (EnableState*)AllocateArray(count, 16u);
     }
 
-    internal static unsafe ITooltipFormatter** cjd(SlotTransfer* allocator, uint count)
+    internal static unsafe ITooltipFormatter** AllocateFormatters(SlotTransfer* allocator, uint count)
     {
         return (ITooltipFormatter**)AllocateArray(count, 4u);
     }
 
-    internal static unsafe uint* cqe(SlotDuplicator* allocator, uint count)
+    internal static unsafe uint* AllocateUInts(SlotDuplicator* allocator, uint count)
     {
         return (uint*)AllocateArray(count, 4u);
     }
 
-    internal static unsafe HandleSlot* csh(DataBlock* allocator, uint count)
+    internal static unsafe HandleSlot* AllocateHandleSlots(DataBlock* allocator, uint count)
     {
         return (HandleSlot*)AllocateArray(count, 4u);
     }
@@ -95,7 +95,7 @@ internal partial class Module1
     /// vector&lt;double&gt;::resize(n, val): first +4, last +8, end of storage +12. Growing past the
     /// capacity moves the values to a block half as large again (or n, if that is more).
     /// </summary>
-    internal static unsafe void caa(DoubleVector* vector, uint _Newsize, double _Val)
+    internal static unsafe void ResizeDoubles(DoubleVector* vector, uint _Newsize, double _Val)
     {
         int first = *(int*)((nint)vector + 4);
         int last = *(int*)((nint)vector + 8);
@@ -152,7 +152,7 @@ internal partial class Module1
     /// vector&lt;State&gt;::clear(): states need no destruction, so last goes back to first and the storage
     /// stays.
     /// </summary>
-    internal static unsafe void ccg(ControlFlagBlock* vector)
+    internal static unsafe void ClearStates(ControlFlagBlock* vector)
     {
         *(int*)((nint)vector + 8) = *(int*)((nint)vector + 4);
     }
@@ -161,7 +161,7 @@ internal partial class Module1
     /// vector&lt;State&gt;::_Buy(n): an empty vector with room for n 4-byte states; false for 0.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool axc(ControlFlagBlock* vector, uint _Capacity)
+    internal static unsafe bool BuyStates(ControlFlagBlock* vector, uint _Capacity)
     {
         *(int*)((nint)vector + 4) = 0;
         *(int*)((nint)vector + 8) = 0;
@@ -185,7 +185,7 @@ internal partial class Module1
     /// vector&lt;State&gt;::_Ucopy: copies [_First, _Last) into the raw storage at _Ptr and returns the new
     /// end.
     /// </summary>
-    internal static unsafe EnableState.State* cdp(ControlFlagBlock* vector, EnableState.State* _First, EnableState.State* _Last, EnableState.State* _Ptr)
+    internal static unsafe EnableState.State* UninitializedCopyStates(ControlFlagBlock* vector, EnableState.State* _First, EnableState.State* _Last, EnableState.State* _Ptr)
     {
         return CopyStates(_First, _Last, _Ptr);
     }
@@ -193,13 +193,13 @@ internal partial class Module1
     /// <summary>
     /// Copy-constructs the vector&lt;State&gt; (an EnableState record) at vector from _Right.
     /// </summary>
-    internal static unsafe ControlFlagBlock* avi(ControlFlagBlock* vector, ControlFlagBlock* _Right)
+    internal static unsafe ControlFlagBlock* InitStateVector(ControlFlagBlock* vector, ControlFlagBlock* _Right)
     {
         int rightFirst = *(int*)((nint)_Right + 4);
         int rightLast = *(int*)((nint)_Right + 8);
-        if (axc(vector, (uint)(rightLast - rightFirst >> 2)))
+        if (BuyStates(vector, (uint)(rightLast - rightFirst >> 2)))
         {
-            *(int*)((nint)vector + 8) = (int)cdp(vector, (EnableState.State*)rightFirst, (EnableState.State*)rightLast, (EnableState.State*)(*(int*)((nint)vector + 4)));
+            *(int*)((nint)vector + 8) = (int)UninitializedCopyStates(vector, (EnableState.State*)rightFirst, (EnableState.State*)rightLast, (EnableState.State*)(*(int*)((nint)vector + 4)));
         }
         return vector;
     }
@@ -207,9 +207,9 @@ internal partial class Module1
     /// <summary>
     /// vector&lt;State&gt;::_Construct_n(n, val): n copies of *_Val.
     /// </summary>
-    internal static unsafe void cgq(ControlFlagBlock* vector, uint _Count, EnableState.State* _Val)
+    internal static unsafe void InitStateVector(ControlFlagBlock* vector, uint _Count, EnableState.State* _Val)
     {
-        if (axc(vector, _Count))
+        if (BuyStates(vector, _Count))
         {
             int first = *(int*)((nint)vector + 4);
             FillInts((int*)first, _Count, (int*)_Val);
@@ -221,7 +221,7 @@ internal partial class Module1
     /// vector&lt;ITooltipFormatter*&gt;::resize(n, val): new slots take _Val; growing past the capacity moves
     /// the slots to a block half as large again (or n, if that is more).
     /// </summary>
-    internal static unsafe void cin(HandleTable* table, uint _Newsize, ITooltipFormatter* _Val)
+    internal static unsafe void ResizeHandleTable(HandleTable* table, uint _Newsize, ITooltipFormatter* _Val)
     {
         uint size = HandleTableSize(table);
         ITooltipFormatter** first = (ITooltipFormatter**)(*(int*)((nint)table + 4));
@@ -231,7 +231,7 @@ internal partial class Module1
             uint count = _Newsize - size;
             if (HandleTableMaxSize(table) - size < count)
             {
-                cja();
+                ThrowFormatterLengthError();
             }
             uint capacity = HandleTableCapacity(table);
             if (capacity < _Newsize)
@@ -242,7 +242,7 @@ internal partial class Module1
                 {
                     capacity = _Newsize;
                 }
-                ITooltipFormatter** block = cjd((SlotTransfer*)table, capacity);
+                ITooltipFormatter** block = AllocateFormatters((SlotTransfer*)table, capacity);
                 ITooltipFormatter** end = FillFormatters(table, MoveFormatters(table, first, last, block), count, &_Val);
                 if (first != null)
                 {
@@ -343,7 +343,7 @@ internal partial class Module1
     /// <summary>
     /// ~map / _Tidy: erases every node (freeing its string handle), then frees the head node.
     /// </summary>
-    internal static unsafe void cyu(ia* map)
+    internal static unsafe void TidyMap(ia* map)
     {
         il._Node* head = (il._Node*)(*(int*)((byte*)map + 4));
         if (head != null)
@@ -358,7 +358,7 @@ internal partial class Module1
     /// <summary>
     /// _Tree::_Lbound: the first node whose key is not less than *_Keyval, or the head node.
     /// </summary>
-    internal static unsafe il._Node* czl(ia* map, uint* _Keyval)
+    internal static unsafe il._Node* MapLowerBoundNode(ia* map, uint* _Keyval)
     {
         il._Node* bound = (il._Node*)(*(int*)((byte*)map + 4));
         il._Node* node = ReadNodeSlot(MapRoot(map));
@@ -380,7 +380,7 @@ internal partial class Module1
     /// <summary>
     /// const_iterator::_Inc: the in-order successor; end() stays end().
     /// </summary>
-    internal static unsafe void czs(ia.const_iterator* iterator)
+    internal static unsafe void MapIteratorIncrement(ia.const_iterator* iterator)
     {
         il._Node* node = (il._Node*)(*(int*)iterator);
         if (*NodeIsNil(node) != 0)
@@ -411,7 +411,7 @@ internal partial class Module1
     /// <summary>
     /// const_iterator::_Dec: the in-order predecessor; end() steps back to the rightmost node.
     /// </summary>
-    internal static unsafe void czz(ia.const_iterator* iterator)
+    internal static unsafe void MapIteratorDecrement(ia.const_iterator* iterator)
     {
         il._Node* node = (il._Node*)(*(int*)iterator);
         if (*NodeIsNil(node) != 0)
@@ -446,7 +446,7 @@ internal partial class Module1
     // the 4-byte cookie of a handle to its text (as NativeContext is), and 0 is the empty token.
     private static unsafe StringManager* theStringManager;
 
-    internal static unsafe StringManager* cpd()
+    internal static unsafe StringManager* GetStringManager()
     {
         if (theStringManager == null)
         {
@@ -459,7 +459,7 @@ internal partial class Module1
     /// <summary>
     /// Stores str[0..len) as the text of *tok.
     /// </summary>
-    internal static unsafe void cph(StringManager* manager, StringToken* tok, char* str, uint len)
+    internal static unsafe void SetTokenText(StringManager* manager, StringToken* tok, char* str, uint len)
     {
         string text = str != null ? new string(str, 0, (int)len) : string.Empty;
         if (*(int*)tok == 0)
@@ -478,7 +478,7 @@ internal partial class Module1
     /// text or buf cannot hold it; *len then gives the length needed (0 for no text).
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cpi(StringManager* manager, StringToken* tok, char* buf, uint* len)
+    internal static unsafe bool CopyTokenText(StringManager* manager, StringToken* tok, char* buf, uint* len)
     {
         string text = *(int*)tok != 0 ? GetStringHandle((NativeContext*)tok) : null;
         uint capacity = *len;
@@ -503,7 +503,7 @@ internal partial class Module1
     /// <summary>
     /// StringToken::operator=: *dst gets its own handle to *src's text; an empty source empties *dst.
     /// </summary>
-    internal static unsafe void coy(StringToken* dst, StringToken* src)
+    internal static unsafe void AssignStringToken(StringToken* dst, StringToken* src)
     {
         if (dst == src)
         {
@@ -511,7 +511,7 @@ internal partial class Module1
         }
         if (*(int*)src == 0)
         {
-            cox(dst);
+            DestroyStringToken(dst);
         }
         else if (*(int*)dst == 0)
         {
@@ -526,7 +526,7 @@ internal partial class Module1
     /// <summary>
     /// ~StringToken: frees the token's handle and leaves the token empty.
     /// </summary>
-    internal static unsafe void cox(StringToken* tok)
+    internal static unsafe void DestroyStringToken(StringToken* tok)
     {
         if (*(int*)tok != 0)
         {
@@ -539,7 +539,7 @@ internal partial class Module1
     /// +84) with empty tokens so the slot exists, as GetSlotValueRef does for the values at +56. A
     /// negative slot is slot 0.
     /// </summary>
-    internal static unsafe StringToken* bzy(CommonDataObject* data, int nSlot)
+    internal static unsafe StringToken* GetSlotStringRef(CommonDataObject* data, int nSlot)
     {
         StringTokenVector* tokens = (StringTokenVector*)((nint)data + 72);
         int index = nSlot < 0 ? 0 : nSlot;

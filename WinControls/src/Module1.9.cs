@@ -27,13 +27,13 @@ internal partial class Module1
 	/// <summary>
 	/// The one keyboard hook (WH_KEYBOARD), installed while a mixer window is active.
 	/// </summary>
-	internal static int sb;
+	internal static int keyboardHook;
 
 	/// <summary>
 	/// The automatic height a window dragged to its full height keeps growing to: the screen's working
 	/// area.
 	/// </summary>
-	internal static int rx = Screen.PrimaryScreen.WorkingArea.Height;
+	internal static int workingAreaHeight = Screen.PrimaryScreen.WorkingArea.Height;
 
 	static unsafe ActiveBackerRepository* s_pRepository;
 
@@ -44,7 +44,7 @@ internal partial class Module1
 	{
 		char* buffer = stackalloc char[1024];
 		uint length = 1024u;
-		if (!cpi(cpd(), token, buffer, &length))
+		if (!CopyTokenText(GetStringManager(), token, buffer, &length))
 		{
 			return string.Empty;
 		}
@@ -54,7 +54,7 @@ internal partial class Module1
 	/// <summary>
 	/// The WinFormImp constructor: the window is made here; the builder writes itself in at +4.
 	/// </summary>
-	internal unsafe static WinFormImp* cve(WinFormImp* _this, IWindowHandleCourier* pHandle, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
+	internal unsafe static WinFormImp* InitWinFormImp(WinFormImp* _this, IWindowHandleCourier* pHandle, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
 	{
 		*(int*)_this = 0;
 		InitFormImp((FormImp*)_this);
@@ -67,7 +67,7 @@ internal partial class Module1
 	/// The CommonFormBuilder constructor: keeps the host's receiver and the form, starts with the
 	/// default strips, becomes the form's owner and hands itself to the window.
 	/// </summary>
-	internal unsafe static CommonFormBuilder* bqk(CommonFormBuilder* _this, IMixerUICallbacks* pReceiver, FormImp* form, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
+	internal unsafe static CommonFormBuilder* InitCommonFormBuilder(CommonFormBuilder* _this, IMixerUICallbacks* pReceiver, FormImp* form, [MarshalAs(UnmanagedType.U1)] bool suppressToolbar)
 	{
 		*(int*)_this = 0;
 		*(int*)((byte*)_this + 4) = (int)pReceiver;
@@ -89,7 +89,7 @@ internal partial class Module1
 	/// Sets the strip-type flags, then lays the strips out: a strip shows only while its type's flag is
 	/// set.
 	/// </summary>
-	internal unsafe static void brk(CommonFormBuilder* _this, int nFlags)
+	internal unsafe static void SetFormFlags(CommonFormBuilder* _this, int nFlags)
 	{
 		*(int*)((byte*)_this + 12) = nFlags;
 		LayoutStrips(_this);
@@ -104,7 +104,7 @@ internal partial class Module1
 	/// The WinStripImp constructor: handles on both views and an empty one for the spare sack, the
 	/// receiver at +20 handed to both views, the open flag at +36.
 	/// </summary>
-	internal unsafe static WinStripImp* dbo(WinStripImp* _this, IMixerUICallbacks* pReceiver, BaseStrip primary, BaseStrip extended, [MarshalAs(UnmanagedType.U1)] bool bCreateOpen)
+	internal unsafe static WinStripImp* InitWinStripImp(WinStripImp* _this, IMixerUICallbacks* pReceiver, BaseStrip primary, BaseStrip extended, [MarshalAs(UnmanagedType.U1)] bool bCreateOpen)
 	{
 		for (int offset = 0; offset < 20; offset += 4)
 		{
@@ -123,7 +123,7 @@ internal partial class Module1
 	/// The CommonDataObject constructor: no value present, empty tokens and slot vectors, then the
 	/// defaults.
 	/// </summary>
-	internal unsafe static CommonDataObject* atn(CommonDataObject* _this)
+	internal unsafe static CommonDataObject* InitCommonDataObject(CommonDataObject* _this)
 	{
 		for (int offset = 0; offset < 96; offset += 4)
 		{
@@ -137,7 +137,7 @@ internal partial class Module1
 	/// The CommonTooltipTruck constructor: its three blocks of empty tokens (136, 20 and 4 bytes, the
 	/// furthest fields its setters reach) and an empty vector of formatters at +20.
 	/// </summary>
-	internal unsafe static CommonTooltipTruck* chd(CommonTooltipTruck* _this)
+	internal unsafe static CommonTooltipTruck* InitCommonTooltipTruck(CommonTooltipTruck* _this)
 	{
 		for (int offset = 0; offset < 68; offset += 4)
 		{
@@ -162,7 +162,7 @@ internal partial class Module1
 	/// <summary>
 	/// The HubSwimmer constructor: no broadcasters observed and no observers yet.
 	/// </summary>
-	internal unsafe static HubSwimmer* clb(HubSwimmer* _this)
+	internal unsafe static HubSwimmer* InitHubSwimmer(HubSwimmer* _this)
 	{
 		for (int offset = 0; offset < 40; offset += 4)
 		{
@@ -176,7 +176,7 @@ internal partial class Module1
 	/// when every one of them handled it.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool cku(Broadcaster* _this, MessageType type, MessageData* pData)
+	internal unsafe static bool Broadcast(Broadcaster* _this, MessageType type, MessageData* pData)
 	{
 		bool handled = true;
 		uint count = ObserverBufferSize((CppRuntime.BufferStorage2*)_this);
@@ -212,7 +212,7 @@ internal partial class Module1
 	/// <summary>
 	/// The process's one ActiveBackerRepository: a Hashtable of backers by strip Name.
 	/// </summary>
-	internal unsafe static ActiveBackerRepository* arw()
+	internal unsafe static ActiveBackerRepository* GetActiveBackerRepository()
 	{
 		if (s_pRepository == null)
 		{
@@ -364,7 +364,7 @@ internal partial class Module1
 	internal unsafe static CommonMixerStrip* InitCommonMixerStrip(CommonMixerStrip* _this, CommonFormBuilder* builder, MixerStripType.MixerStripType type)
 	{
 		*(int*)_this = 0;
-		clb((HubSwimmer*)((byte*)_this + 4));
+		InitHubSwimmer((HubSwimmer*)((byte*)_this + 4));
 		SetUICallbacks(_this, (IMixerUICallbacks*)(*(int*)((byte*)builder + 4)));
 		*(int*)((byte*)_this + 52) = 0;
 		*(int*)((byte*)_this + 56) = (int)builder;

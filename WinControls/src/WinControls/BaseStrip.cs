@@ -66,11 +66,11 @@ namespace WinControls
             // A backer is shared by every strip with the same Name. A new one is made and
             // registered only when the lookup finds none, so a duplicate Name reuses the first
             // backer.
-            ActiveBacker pBacker = Module1.FindActiveBacker(Module1.arw(), this);
+            ActiveBacker pBacker = Module1.FindActiveBacker(Module1.GetActiveBackerRepository(), this);
             if ((pBacker == null))
             {
                 pBacker = this.CreateBacker();
-                ActiveBackerRepository* pRepository = Module1.arw();
+                ActiveBackerRepository* pRepository = Module1.GetActiveBackerRepository();
                 // The repository's first int holds a GCHandle to a Hashtable keyed by strip Name.
                 // Hashtable.Add throws if the Name is already present.
                 GCHandle repositoryHandle = ((GCHandle)(new System.IntPtr(*(((int*)(pRepository))))));

@@ -551,7 +551,7 @@ namespace WinControls
 				if (pTokens != null)
 				{
 					uint length = tip_capacity;
-					if (Module1.cpi(Module1.cpd(), (MixerFront.StringToken*)((byte*)pTokens + i * 4), buffer, &length))
+					if (Module1.CopyTokenText(Module1.GetStringManager(), (MixerFront.StringToken*)((byte*)pTokens + i * 4), buffer, &length))
 						pTip.SetToolTip(ctrl, new string(buffer, 0, (int)Math.Min(length, (uint)tip_capacity)));
 				}
 				

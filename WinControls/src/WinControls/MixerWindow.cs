@@ -205,7 +205,7 @@ namespace WinControls
                 {
                     if ((pBroadcaster != null))
                     {
-                        pCreated = Module1.clb(pBroadcaster);
+                        pCreated = Module1.InitHubSwimmer(pBroadcaster);
                     }
                     else
                     {
@@ -229,7 +229,7 @@ namespace WinControls
         {
             // 532 is WM_SIZING, where LParam points to the drag RECT (left, top, right, bottom). A
             // user resize sets the new automatic height cap. Dragging exactly to the maximum lifts
-            // the cap to at least Module1.rx. The cap is a client height: the RECT's less the frame.
+            // the cap to at least Module1.workingAreaHeight. The cap is a client height: the RECT's less the frame.
             if ((m.Msg == 532))
             {
                 int* pRect = ((int*)(m.LParam.ToInt32()));
@@ -238,9 +238,9 @@ namespace WinControls
                     this.m_nMaxAutoHeight = (pRect[3] - pRect[1] - this.m_nNCOffsetY);
                     System.Drawing.Size maxSize = this.MaximumSize;
                     if (((this.m_nMaxAutoHeight == (maxSize.Height - this.m_nNCOffsetY)) 
-                                && (this.m_nMaxAutoHeight < Module1.rx)))
+                                && (this.m_nMaxAutoHeight < Module1.workingAreaHeight)))
                     {
-                        this.m_nMaxAutoHeight = Module1.rx;
+                        this.m_nMaxAutoHeight = Module1.workingAreaHeight;
                     }
                 }
             }
@@ -274,20 +274,20 @@ namespace WinControls
         private unsafe void MixerWindow_Activated(object @object, EventArgs e)
         {
             // The keyboard hook is installed only while the mixer is active, and only one at a
-            // time, shared through Module1.sb.
-            if ((Module1.sb == 0))
+            // time, shared through Module1.keyboardHook.
+            if ((Module1.keyboardHook == 0))
             {
                 IntPtr gi = IntPtr.Zero;
-                Module1.sb = Module1.SetWindowsHookExW(2, this.m_pKeyboardHookProcedure, gi, AppDomain.GetCurrentThreadId());
+                Module1.keyboardHook = Module1.SetWindowsHookExW(2, this.m_pKeyboardHookProcedure, gi, AppDomain.GetCurrentThreadId());
             }
         }
         
         private unsafe void MixerWindow_Deactivated(object @object, EventArgs e)
         {
-            if ((Module1.sb != 0))
+            if ((Module1.keyboardHook != 0))
             {
-                Module1.UnhookWindowsHookEx(Module1.sb);
-                Module1.sb = 0;
+                Module1.UnhookWindowsHookEx(Module1.keyboardHook);
+                Module1.keyboardHook = 0;
             }
         }
         
@@ -429,7 +429,7 @@ namespace WinControls
         {
             this.m_pParent = pHandle;
             this.m_pBuilder = null;
-            this.m_nMaxAutoHeight = Module1.rx;
+            this.m_nMaxAutoHeight = Module1.workingAreaHeight;
             WinControls.MixerWindow.CalcWindowsResolution();
             this.InitializeComponent();
             this.SuspendLayout();
@@ -486,7 +486,7 @@ namespace WinControls
                 pMessage[2] = (int)lParam.ToInt64();
                 ((delegate*<MixerFront.IMixerUICallbacks*, MixerFront.IKeyMessage*, void>)(*(nint*)(*(int*)pReceiver + 25 * sizeof(nint))))(pReceiver, (MixerFront.IKeyMessage*)pMessage);
             }
-            return Module1.CallNextHookEx(Module1.sb, nCode, wParam, lParam);
+            return Module1.CallNextHookEx(Module1.keyboardHook, nCode, wParam, lParam);
         }
 
         /// <summary>
@@ -514,10 +514,10 @@ namespace WinControls
         /// </summary>
         private void dhn()
         {
-            if ((Module1.sb != 0))
+            if ((Module1.keyboardHook != 0))
             {
-                Module1.UnhookWindowsHookEx(Module1.sb);
-                Module1.sb = 0;
+                Module1.UnhookWindowsHookEx(Module1.keyboardHook);
+                Module1.keyboardHook = 0;
             }
         }
 
@@ -573,13 +573,13 @@ namespace MixerFront
         [SpecialName()]
         public unsafe static void AssignFrom(StringToken* target, StringToken* source)
         {
-            Module1.coy(target, source);
+            Module1.AssignStringToken(target, source);
         }
         
         [SpecialName()]
         public unsafe static void Release(StringToken* token)
         {
-            Module1.cox(token);
+            Module1.DestroyStringToken(token);
         }
     }
 }

@@ -173,7 +173,7 @@ namespace WinControls
             MixerFront.CommonFormBuilder* pBuilder = this.m_pBuilder;
             if ((pBuilder != null))
             {
-                Module1.brk(pBuilder, ((((this.toggleMasterStrip.Checked ? 1 : 0) * 2 + (this.toggleVSTBusStrips.Checked ? 1 : 0)) * 2 + (this.toggleVSTInstrumentStrips.Checked ? 1 : 0)) * 2 + (this.toggleGroupStrips.Checked ? 1 : 0)) * 2 + (this.toggleStaffStrips.Checked ? 1 : 0));
+                Module1.SetFormFlags(pBuilder, ((((this.toggleMasterStrip.Checked ? 1 : 0) * 2 + (this.toggleVSTBusStrips.Checked ? 1 : 0)) * 2 + (this.toggleVSTInstrumentStrips.Checked ? 1 : 0)) * 2 + (this.toggleGroupStrips.Checked ? 1 : 0)) * 2 + (this.toggleStaffStrips.Checked ? 1 : 0));
             }
         }
         
