@@ -28,7 +28,7 @@ public unsafe class MixerStripTests : IDisposable
     void Build(bool suppressToolbar)
     {
         builder = MixerTestHost.CreateMixer(host.Handle, suppressToolbar);
-        window = Module1.GetMixer((MF.hn*)(*(int*)((byte*)builder + 8) + 8));
+        window = Module1.GetMixer((MF.MixerHandle*)(*(int*)((byte*)builder + 8) + 8));
         Module1.ShowMixer(builder);
     }
 

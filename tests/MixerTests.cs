@@ -21,7 +21,7 @@ public unsafe class MixerTests : IDisposable
     {
         host.Show();
         builder = MixerTestHost.CreateMixer(host.Handle);
-        window = Module1.GetMixer((MF.hn*)(*(int*)((byte*)builder + 8) + 8));
+        window = Module1.GetMixer((MF.MixerHandle*)(*(int*)((byte*)builder + 8) + 8));
     }
 
     public void Dispose()
@@ -64,7 +64,7 @@ public unsafe class MixerTests : IDisposable
         Assert.True(Module1.HideMixer(builder));
         Assert.False(Module1.IsVisible(builder));
 
-        Module1.SetMixerHandle((MF.hn*)(*(int*)((byte*)builder + 8) + 8), null);
+        Module1.SetMixerHandle((MF.MixerHandle*)(*(int*)((byte*)builder + 8) + 8), null);
         Assert.False(Module1.GetBounds(builder, &left, &top, &right, &bottom));
     }
 

@@ -181,7 +181,7 @@ internal partial class Module1 {
 		return (StripImp*)pStrip;
 	}
 
-	internal static unsafe hn* InitMixerHandle(hn* handle, MixerWindow window) {
+	internal static unsafe MixerHandle* InitMixerHandle(MixerHandle* handle, MixerWindow window) {
 		*(int*)handle = (int)GCHandle.ToIntPtr(GCHandle.Alloc(window));
 		return handle;
 	}
@@ -190,13 +190,13 @@ internal partial class Module1 {
 	/// This copy gets its own handle to the same window, so the source and the copy are freed
 	/// separately.
 	/// </summary>
-	internal static unsafe hn* InitMixerHandle(hn* handle, hn* source) {
+	internal static unsafe MixerHandle* InitMixerHandle(MixerHandle* handle, MixerHandle* source) {
 		GCHandle sourceHandle = GCHandle.FromIntPtr(new IntPtr(*(int*)source));
 		*(int*)handle = (int)GCHandle.ToIntPtr(GCHandle.Alloc(sourceHandle.Target));
 		return handle;
 	}
 
-	internal static unsafe void FreeMixerHandle(hn* handle) {
+	internal static unsafe void FreeMixerHandle(MixerHandle* handle) {
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;
 	}
@@ -204,18 +204,18 @@ internal partial class Module1 {
 	/// <summary>
 	/// This reuses the existing handle and points it at a new target, without allocating.
 	/// </summary>
-	internal static unsafe hn* SetMixerHandle(hn* handle, MixerWindow window) {
+	internal static unsafe MixerHandle* SetMixerHandle(MixerHandle* handle, MixerWindow window) {
 		GCHandle target = GCHandle.FromIntPtr(new IntPtr(*(int*)handle));
 		target.Target = window;
 		return handle;
 	}
 
-	internal static unsafe MixerWindow GetMixer(hn* handle) {
+	internal static unsafe MixerWindow GetMixer(MixerHandle* handle) {
 		GCHandle target = GCHandle.FromIntPtr(new IntPtr(*(int*)handle));
 		return (MixerWindow)target.Target;
 	}
 
-	internal static unsafe MixerWindow DerefMixer(hn* handle) {
+	internal static unsafe MixerWindow DerefMixer(MixerHandle* handle) {
 		GCHandle target = GCHandle.FromIntPtr(new IntPtr(*(int*)handle));
 		return (MixerWindow)target.Target;
 	}
@@ -232,8 +232,8 @@ internal partial class Module1 {
 		return manager;
 	}
 
-	internal static unsafe void DestroyMap(CppRuntime.ig* map) {
-		TidyMap((CppRuntime.ia*)map);
+	internal static unsafe void DestroyMap(CppRuntime.StringMapHolder* map) {
+		TidyMap((CppRuntime.StringMap*)map);
 	}
 	#endregion
 
@@ -242,14 +242,14 @@ internal partial class Module1 {
 	/// Vector layout: first at offset 4, last at offset 8, end of storage at offset 12. All three
 	/// are null when the vector is empty.
 	/// </summary>
-	internal static unsafe CppRuntime.ha* ConstructVector(CppRuntime.ha* vector) {
+	internal static unsafe CppRuntime.UIntVector* ConstructVector(CppRuntime.UIntVector* vector) {
 		*(int*)((byte*)vector + 4) = 0;
 		*(int*)((byte*)vector + 8) = 0;
 		*(int*)((byte*)vector + 12) = 0;
 		return vector;
 	}
 
-	internal static unsafe void DestroyVector(CppRuntime.ha* vector) {
+	internal static unsafe void DestroyVector(CppRuntime.UIntVector* vector) {
 		uint first = (uint)(*(int*)((byte*)vector + 4));
 		if (first != 0u) {
 			delete((void*)first);
@@ -259,11 +259,11 @@ internal partial class Module1 {
 		*(int*)((byte*)vector + 12) = 0;
 	}
 
-	internal static unsafe void DestroyMap(CppRuntime.ia* map) {
+	internal static unsafe void DestroyMap(CppRuntime.StringMap* map) {
 		TidyMap(map);
 	}
 
-	internal static unsafe CppRuntime.ia.iterator* MapEnd(CppRuntime.ia* map, CppRuntime.ia.iterator* result) {
+	internal static unsafe CppRuntime.StringMap.iterator* MapEnd(CppRuntime.StringMap* map, CppRuntime.StringMap.iterator* result) {
 		*(int*)result = *(int*)((byte*)map + 4);
 		return result;
 	}
@@ -297,40 +297,40 @@ internal partial class Module1 {
 		return (string)target.Target;
 	}
 
-	internal static unsafe CppRuntime.ii* IteratorArrow(CppRuntime.ia.iterator* iterator) {
+	internal static unsafe CppRuntime.StringMapPair* IteratorArrow(CppRuntime.StringMap.iterator* iterator) {
 		// A node's value pair starts 12 bytes in: the key at +12 and the string handle at +16.
-		return (CppRuntime.ii*)(*(int*)iterator + 12);
+		return (CppRuntime.StringMapPair*)(*(int*)iterator + 12);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IteratorsEqual(CppRuntime.ia.const_iterator* iterator, CppRuntime.ia.const_iterator* _Right) {
+	internal static unsafe bool IteratorsEqual(CppRuntime.StringMap.const_iterator* iterator, CppRuntime.StringMap.const_iterator* _Right) {
 		return *(int*)iterator == *(int*)_Right;
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.hd* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.UIntVectorVal* allocator) {
 	}
 
-	internal static unsafe void DestroyPair(CppRuntime.ii* pair) {
+	internal static unsafe void DestroyPair(CppRuntime.StringMapPair* pair) {
 		// Only the string handle needs releasing. The key is a plain integer.
 		NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.ij* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.StringTreeVal* allocator) {
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.ik* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.StringTreePtr* allocator) {
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.il* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.StringTree* allocator) {
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.im* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.StringTreeNod* allocator) {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool AllocateVector(CppRuntime.ha* vector, uint _Capacity) {
+	internal static unsafe bool AllocateVector(CppRuntime.UIntVector* vector, uint _Capacity) {
 		*(int*)((byte*)vector + 4) = 0;
 		*(int*)((byte*)vector + 8) = 0;
 		*(int*)((byte*)vector + 12) = 0;
@@ -348,7 +348,7 @@ internal partial class Module1 {
 		return true;
 	}
 
-	internal static unsafe void TidyVector(CppRuntime.ha* vector) {
+	internal static unsafe void TidyVector(CppRuntime.UIntVector* vector) {
 		uint first = (uint)(*(int*)((byte*)vector + 4));
 		if (first != 0u) {
 			delete((void*)first);
@@ -358,11 +358,11 @@ internal partial class Module1 {
 		*(int*)((byte*)vector + 12) = 0;
 	}
 
-	internal static unsafe CppRuntime.hd* Construct(CppRuntime.hd* self, CppRuntime.SlotDuplicator* _Al) {
+	internal static unsafe CppRuntime.UIntVectorVal* Construct(CppRuntime.UIntVectorVal* self, CppRuntime.SlotDuplicator* _Al) {
 		return self;
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.he* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.UIntAllocatorRebind* allocator) {
 	}
 
 	internal static unsafe CppRuntime.SlotDuplicator* Construct(CppRuntime.SlotDuplicator* self) {
@@ -373,50 +373,50 @@ internal partial class Module1 {
 	/// Node layout: left child at 0, parent at 4, right child at 8, value at 12, colour byte at 20,
 	/// and a byte at 21 that is non-zero for the head/nil node.
 	/// </summary>
-	internal static unsafe sbyte* NodeColor(CppRuntime.il._Node* _Pnode) {
+	internal static unsafe sbyte* NodeColor(CppRuntime.StringTree._Node* _Pnode) {
 		return (sbyte*)((byte*)_Pnode + 20);
 	}
 
-	internal static unsafe sbyte* NodeIsNil(CppRuntime.il._Node* _Pnode) {
+	internal static unsafe sbyte* NodeIsNil(CppRuntime.StringTree._Node* _Pnode) {
 		return (sbyte*)((byte*)_Pnode + 21);
 	}
 
-	internal static unsafe uint* NodeKey(CppRuntime.il._Node* _Pnode) {
+	internal static unsafe uint* NodeKey(CppRuntime.StringTree._Node* _Pnode) {
 		return (uint*)((byte*)_Pnode + 12);
 	}
 
-	internal static unsafe CppRuntime.il._Node** NodeLeft(CppRuntime.il._Node* _Pnode) {
-		return (CppRuntime.il._Node**)_Pnode;
+	internal static unsafe CppRuntime.StringTree._Node** NodeLeft(CppRuntime.StringTree._Node* _Pnode) {
+		return (CppRuntime.StringTree._Node**)_Pnode;
 	}
 
-	internal static unsafe CppRuntime.il._Node** NodeParent(CppRuntime.il._Node* _Pnode) {
-		return (CppRuntime.il._Node**)((byte*)_Pnode + 4);
+	internal static unsafe CppRuntime.StringTree._Node** NodeParent(CppRuntime.StringTree._Node* _Pnode) {
+		return (CppRuntime.StringTree._Node**)((byte*)_Pnode + 4);
 	}
 
-	internal static unsafe CppRuntime.il._Node** NodeRight(CppRuntime.il._Node* _Pnode) {
-		return (CppRuntime.il._Node**)((byte*)_Pnode + 8);
+	internal static unsafe CppRuntime.StringTree._Node** NodeRight(CppRuntime.StringTree._Node* _Pnode) {
+		return (CppRuntime.StringTree._Node**)((byte*)_Pnode + 8);
 	}
 
-	internal static unsafe CppRuntime.ia.iterator* MapLowerBound(CppRuntime.ia* map, CppRuntime.ia.iterator* result, uint* _Keyval) {
+	internal static unsafe CppRuntime.StringMap.iterator* MapLowerBound(CppRuntime.StringMap* map, CppRuntime.StringMap.iterator* result, uint* _Keyval) {
 		*(int*)result = (int)MapLowerBoundNode(map, _Keyval);
 		return result;
 	}
 
-	internal static unsafe CppRuntime.il._Node** MapLeftmost(CppRuntime.ia* map) {
+	internal static unsafe CppRuntime.StringTree._Node** MapLeftmost(CppRuntime.StringMap* map) {
 		// In the head node the left, parent and right fields hold the leftmost node, the root and
 		// the rightmost node. That is why these methods read offsets 0, 4 and 8 of the head.
-		return (CppRuntime.il._Node**)*(int*)((byte*)map + 4);
+		return (CppRuntime.StringTree._Node**)*(int*)((byte*)map + 4);
 	}
 
-	internal static unsafe CppRuntime.il._Node** MapRightmost(CppRuntime.ia* map) {
-		return (CppRuntime.il._Node**)(*(int*)((byte*)map + 4) + 8);
+	internal static unsafe CppRuntime.StringTree._Node** MapRightmost(CppRuntime.StringMap* map) {
+		return (CppRuntime.StringTree._Node**)(*(int*)((byte*)map + 4) + 8);
 	}
 
-	internal static unsafe CppRuntime.il._Node** MapRoot(CppRuntime.ia* map) {
-		return (CppRuntime.il._Node**)(*(int*)((byte*)map + 4) + 4);
+	internal static unsafe CppRuntime.StringTree._Node** MapRoot(CppRuntime.StringMap* map) {
+		return (CppRuntime.StringTree._Node**)(*(int*)((byte*)map + 4) + 4);
 	}
 
-	internal static unsafe void DestroyAllocator(CppRuntime.iw* allocator) {
+	internal static unsafe void DestroyAllocator(CppRuntime.StringTreeAllocator* allocator) {
 	}
 
 	internal static unsafe CppRuntime.NativeValue2* Construct(CppRuntime.NativeValue2* self) {
@@ -424,17 +424,17 @@ internal partial class Module1 {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool KeyLess(CppRuntime.ie* comparer, uint* _Left, uint* _Right) {
+	internal static unsafe bool KeyLess(CppRuntime.StringMapCompare* comparer, uint* _Left, uint* _Right) {
 		// The map is ordered by unsigned key.
 		return *_Left < *_Right;
 	}
 
-	internal static unsafe void DeallocateNode(CppRuntime.ix* allocator, CppRuntime.il._Node* _Ptr, uint __unnamed001) {
+	internal static unsafe void DeallocateNode(CppRuntime.StringNodeAllocator* allocator, CppRuntime.StringTree._Node* _Ptr, uint __unnamed001) {
 		delete(_Ptr);
 	}
 
-	internal static unsafe void DestroyNodeValue(CppRuntime.ix* allocator, CppRuntime.il._Node* _Ptr) {
-		CppRuntime.ii* pair = (CppRuntime.ii*)((byte*)_Ptr + 12);
+	internal static unsafe void DestroyNodeValue(CppRuntime.StringNodeAllocator* allocator, CppRuntime.StringTree._Node* _Ptr) {
+		CppRuntime.StringMapPair* pair = (CppRuntime.StringMapPair*)((byte*)_Ptr + 12);
 		NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;
@@ -447,48 +447,48 @@ internal partial class Module1 {
 	#endregion
 
 	#region std_Interop
-	internal static unsafe CppRuntime.ia.iterator* InitIterator(CppRuntime.ia.iterator* iterator, CppRuntime.il._Node* _Pnode) {
+	internal static unsafe CppRuntime.StringMap.iterator* InitIterator(CppRuntime.StringMap.iterator* iterator, CppRuntime.StringTree._Node* _Pnode) {
 		*(int*)iterator = (int)_Pnode;
 		return iterator;
 	}
 
-	internal static unsafe CppRuntime.ii* IteratorDeref(CppRuntime.ia.iterator* iterator) {
-		return (CppRuntime.ii*)(*(int*)iterator + 12);
+	internal static unsafe CppRuntime.StringMapPair* IteratorDeref(CppRuntime.StringMap.iterator* iterator) {
+		return (CppRuntime.StringMapPair*)(*(int*)iterator + 12);
 	}
 
-	internal static unsafe CppRuntime.ia.const_iterator* IncrementIterator(CppRuntime.ia.const_iterator* iterator) {
+	internal static unsafe CppRuntime.StringMap.const_iterator* IncrementIterator(CppRuntime.StringMap.const_iterator* iterator) {
 		MapIteratorIncrement(iterator);
 		return iterator;
 	}
 
-	internal static unsafe CppRuntime.il._Node* IteratorNode(CppRuntime.ia.const_iterator* iterator) {
-		return (CppRuntime.il._Node*)*(int*)iterator;
+	internal static unsafe CppRuntime.StringTree._Node* IteratorNode(CppRuntime.StringMap.const_iterator* iterator) {
+		return (CppRuntime.StringTree._Node*)*(int*)iterator;
 	}
 
-	internal static unsafe CppRuntime.ii* InitPair(CppRuntime.ii* pair, uint* _Val1, NativeContext* _Val2) {
+	internal static unsafe CppRuntime.StringMapPair* InitPair(CppRuntime.StringMapPair* pair, uint* _Val1, NativeContext* _Val2) {
 		*(int*)pair = *(int*)_Val1;
 		GCHandle source = GCHandle.FromIntPtr(new IntPtr(*(int*)_Val2));
 		*(int*)((byte*)pair + 4) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
 		return pair;
 	}
 
-	internal static unsafe CppRuntime.he* Construct(CppRuntime.he* self, CppRuntime.SlotDuplicator* other) {
+	internal static unsafe CppRuntime.UIntAllocatorRebind* Construct(CppRuntime.UIntAllocatorRebind* self, CppRuntime.SlotDuplicator* other) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.ii* NodeValue(CppRuntime.il._Node* _Pnode) {
-		return (CppRuntime.ii*)((byte*)_Pnode + 12);
+	internal static unsafe CppRuntime.StringMapPair* NodeValue(CppRuntime.StringTree._Node* _Pnode) {
+		return (CppRuntime.StringMapPair*)((byte*)_Pnode + 12);
 	}
 
-	internal static unsafe uint MapSize(CppRuntime.ia* map) {
+	internal static unsafe uint MapSize(CppRuntime.StringMap* map) {
 		return (uint)(*(int*)((byte*)map + 8));
 	}
 
-	internal static unsafe CppRuntime.ij* Construct(CppRuntime.ij* self, CppRuntime.ie* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreeVal* Construct(CppRuntime.StringTreeVal* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
 		return self;
 	}
 
-	internal static unsafe uint* PairKey(CppRuntime.ii* _Val) {
+	internal static unsafe uint* PairKey(CppRuntime.StringMapPair* _Val) {
 		return (uint*)_Val;
 	}
 
@@ -496,7 +496,7 @@ internal partial class Module1 {
 		return self;
 	}
 
-	internal static unsafe void DestroySlot(CppRuntime.iz* allocator, CppRuntime.il._Node** _Ptr) {
+	internal static unsafe void DestroySlot(CppRuntime.StringNodePointerAllocator* allocator, CppRuntime.StringTree._Node** _Ptr) {
 	}
 
 	internal static unsafe NativeContext* InitStringHandle(NativeContext* handle, NativeContext* source) {
@@ -505,54 +505,54 @@ internal partial class Module1 {
 		return handle;
 	}
 
-	internal static unsafe CppRuntime.ia.const_iterator* InitConstIterator(CppRuntime.ia.const_iterator* iterator) {
+	internal static unsafe CppRuntime.StringMap.const_iterator* InitConstIterator(CppRuntime.StringMap.const_iterator* iterator) {
 		*(int*)iterator = 0;
 		return iterator;
 	}
 
-	internal static unsafe CppRuntime.ia.const_iterator* InitConstIterator(CppRuntime.ia.const_iterator* iterator, CppRuntime.il._Node* _Pnode) {
+	internal static unsafe CppRuntime.StringMap.const_iterator* InitConstIterator(CppRuntime.StringMap.const_iterator* iterator, CppRuntime.StringTree._Node* _Pnode) {
 		*(int*)iterator = (int)_Pnode;
 		return iterator;
 	}
 
-	internal static unsafe CppRuntime.ii* ConstIteratorValue(CppRuntime.ia.const_iterator* iterator) {
-		return (CppRuntime.ii*)(*(int*)iterator + 12);
+	internal static unsafe CppRuntime.StringMapPair* ConstIteratorValue(CppRuntime.StringMap.const_iterator* iterator) {
+		return (CppRuntime.StringMapPair*)(*(int*)iterator + 12);
 	}
 
-	internal static unsafe CppRuntime.ia.const_iterator* DecrementIterator(CppRuntime.ia.const_iterator* iterator) {
+	internal static unsafe CppRuntime.StringMap.const_iterator* DecrementIterator(CppRuntime.StringMap.const_iterator* iterator) {
 		MapIteratorDecrement(iterator);
 		return iterator;
 	}
 
-	internal static unsafe uint MaxSize(CppRuntime.ia* map) {
+	internal static unsafe uint MaxSize(CppRuntime.StringMap* map) {
 		return 536870911u;
 	}
 
-	internal static unsafe CppRuntime.ik* Construct(CppRuntime.ik* self, CppRuntime.ie* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreePtr* Construct(CppRuntime.StringTreePtr* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.ia.iterator* DecrementIterator(CppRuntime.ia.iterator* iterator) {
-		MapIteratorDecrement((CppRuntime.ia.const_iterator*)iterator);
+	internal static unsafe CppRuntime.StringMap.iterator* DecrementIterator(CppRuntime.StringMap.iterator* iterator) {
+		MapIteratorDecrement((CppRuntime.StringMap.const_iterator*)iterator);
 		return iterator;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IteratorsDiffer(CppRuntime.ia.const_iterator* iterator, CppRuntime.ia.const_iterator* _Right) {
+	internal static unsafe bool IteratorsDiffer(CppRuntime.StringMap.const_iterator* iterator, CppRuntime.StringMap.const_iterator* _Right) {
 		return *(int*)iterator != *(int*)_Right;
 	}
 
-	internal static unsafe void EraseSubtree(CppRuntime.ia* map, CppRuntime.il._Node* _Rootnode) {
-		CppRuntime.il._Node* node = _Rootnode;
+	internal static unsafe void EraseSubtree(CppRuntime.StringMap* map, CppRuntime.StringTree._Node* _Rootnode) {
+		CppRuntime.StringTree._Node* node = _Rootnode;
 		// The loop stops at the nil node. The right subtree is erased by recursion and the left
 		// spine by iteration, so the recursion depth follows right links only. Each node's string
 		// handle is freed before the node is deleted; deleting the node alone would leak the
 		// handle.
 		if (*((sbyte*)_Rootnode + 21) == 0) {
 			do {
-				EraseSubtree(map, *(CppRuntime.il._Node**)((byte*)node + 8));
-				node = *(CppRuntime.il._Node**)node;
-				CppRuntime.ii* pair = (CppRuntime.ii*)((byte*)_Rootnode + 12);
+				EraseSubtree(map, *(CppRuntime.StringTree._Node**)((byte*)node + 8));
+				node = *(CppRuntime.StringTree._Node**)node;
+				CppRuntime.StringMapPair* pair = (CppRuntime.StringMapPair*)((byte*)_Rootnode + 12);
 				NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 				GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 				*(int*)handle = 0;
@@ -562,7 +562,7 @@ internal partial class Module1 {
 		}
 	}
 
-	internal static unsafe CppRuntime.il* Construct(CppRuntime.il* self, CppRuntime.ie* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTree* Construct(CppRuntime.StringTree* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
 		return self;
 	}
 
@@ -570,24 +570,24 @@ internal partial class Module1 {
 		return 536870911u;
 	}
 
-	internal static unsafe void ConstructSlot(CppRuntime.iz* allocator, CppRuntime.il._Node** _Ptr, CppRuntime.il._Node** _Val) {
+	internal static unsafe void ConstructSlot(CppRuntime.StringNodePointerAllocator* allocator, CppRuntime.StringTree._Node** _Ptr, CppRuntime.StringTree._Node** _Val) {
 		if (_Ptr != null) {
 			*(int*)_Ptr = *(int*)_Val;
 		}
 	}
 
-	internal static unsafe CppRuntime.ii* InitPair(CppRuntime.ii* pair, CppRuntime.ii* source) {
+	internal static unsafe CppRuntime.StringMapPair* InitPair(CppRuntime.StringMapPair* pair, CppRuntime.StringMapPair* source) {
 		*(int*)pair = *(int*)source;
 		GCHandle sourceHandle = GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)source + 4)));
 		*(int*)((byte*)pair + 4) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(sourceHandle.Target));
 		return pair;
 	}
 
-	internal static unsafe CppRuntime.im* Construct(CppRuntime.im* self, CppRuntime.ie _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreeNod* Construct(CppRuntime.StringTreeNod* self, CppRuntime.StringMapCompare _Parg, CppRuntime.NativeValue2* _Al) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.iw* Construct(CppRuntime.iw* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringTreeAllocator* Construct(CppRuntime.StringTreeAllocator* self, CppRuntime.NativeValue2* other) {
 		return self;
 	}
 
@@ -611,32 +611,32 @@ internal partial class Module1 {
 		}
 	}
 
-	internal static unsafe void DestroyNodeValue(CppRuntime.il._Node* _Ptr) {
-		CppRuntime.ii* pair = (CppRuntime.ii*)((byte*)_Ptr + 12);
+	internal static unsafe void DestroyNodeValue(CppRuntime.StringTree._Node* _Ptr) {
+		CppRuntime.StringMapPair* pair = (CppRuntime.StringMapPair*)((byte*)_Ptr + 12);
 		NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;
 	}
 
-	internal static unsafe void DestroySlot(CppRuntime.il._Node** _Ptr) {
+	internal static unsafe void DestroySlot(CppRuntime.StringTree._Node** _Ptr) {
 	}
 
-	internal static unsafe CppRuntime.iz* Construct(CppRuntime.iz* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringNodePointerAllocator* Construct(CppRuntime.StringNodePointerAllocator* self, CppRuntime.NativeValue2* other) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.ix* Construct(CppRuntime.ix* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringNodeAllocator* Construct(CppRuntime.StringNodeAllocator* self, CppRuntime.NativeValue2* other) {
 		return self;
 	}
 
-	internal static unsafe void ConstructSlot(CppRuntime.il._Node** _Ptr, CppRuntime.il._Node** _Val) {
+	internal static unsafe void ConstructSlot(CppRuntime.StringTree._Node** _Ptr, CppRuntime.StringTree._Node** _Val) {
 		if (_Ptr != null) {
 			*(int*)_Ptr = *(int*)_Val;
 		}
 	}
 
-	internal static unsafe void* DestroyNode(CppRuntime.il._Node* node, uint flags) {
-		CppRuntime.ii* pair = (CppRuntime.ii*)((byte*)node + 12);
+	internal static unsafe void* DestroyNode(CppRuntime.StringTree._Node* node, uint flags) {
+		CppRuntime.StringMapPair* pair = (CppRuntime.StringMapPair*)((byte*)node + 12);
 		NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;
@@ -648,8 +648,8 @@ internal partial class Module1 {
 		return node;
 	}
 
-	internal static unsafe void DestructNode(CppRuntime.il._Node* node) {
-		CppRuntime.ii* pair = (CppRuntime.ii*)((byte*)node + 12);
+	internal static unsafe void DestructNode(CppRuntime.StringTree._Node* node) {
+		CppRuntime.StringMapPair* pair = (CppRuntime.StringMapPair*)((byte*)node + 12);
 		NativeContext* handle = (NativeContext*)((byte*)pair + 4);
 		GCHandle.FromIntPtr(new IntPtr(*(int*)handle)).Free();
 		*(int*)handle = 0;

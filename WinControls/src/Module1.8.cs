@@ -335,21 +335,21 @@ internal partial class Module1
     // Tree links are 4-byte slots in the node: left +0, parent +4, right +8 (NodeLeft, NodeParent,
     // NodeRight); the head node's left, parent and right are the leftmost node, the root and the
     // rightmost node. The key compare lives at +0 of the tree.
-    private static unsafe il._Node* ReadNodeSlot(il._Node** slot)
+    private static unsafe StringTree._Node* ReadNodeSlot(StringTree._Node** slot)
     {
-        return (il._Node*)(*(int*)slot);
+        return (StringTree._Node*)(*(int*)slot);
     }
 
     /// <summary>
     /// ~map / _Tidy: erases every node (freeing its string handle), then frees the head node.
     /// </summary>
-    internal static unsafe void TidyMap(ia* map)
+    internal static unsafe void TidyMap(StringMap* map)
     {
-        il._Node* head = (il._Node*)(*(int*)((byte*)map + 4));
+        StringTree._Node* head = (StringTree._Node*)(*(int*)((byte*)map + 4));
         if (head != null)
         {
             EraseSubtree(map, ReadNodeSlot(MapRoot(map)));
-            DeallocateNode((ix*)map, head, 1u);
+            DeallocateNode((StringNodeAllocator*)map, head, 1u);
         }
         *(int*)((byte*)map + 4) = 0;
         *(int*)((byte*)map + 8) = 0;
@@ -358,13 +358,13 @@ internal partial class Module1
     /// <summary>
     /// _Tree::_Lbound: the first node whose key is not less than *_Keyval, or the head node.
     /// </summary>
-    internal static unsafe il._Node* MapLowerBoundNode(ia* map, uint* _Keyval)
+    internal static unsafe StringTree._Node* MapLowerBoundNode(StringMap* map, uint* _Keyval)
     {
-        il._Node* bound = (il._Node*)(*(int*)((byte*)map + 4));
-        il._Node* node = ReadNodeSlot(MapRoot(map));
+        StringTree._Node* bound = (StringTree._Node*)(*(int*)((byte*)map + 4));
+        StringTree._Node* node = ReadNodeSlot(MapRoot(map));
         while (*NodeIsNil(node) == 0)
         {
-            if (KeyLess((ie*)map, NodeKey(node), _Keyval))
+            if (KeyLess((StringMapCompare*)map, NodeKey(node), _Keyval))
             {
                 node = ReadNodeSlot(NodeRight(node));
             }
@@ -380,14 +380,14 @@ internal partial class Module1
     /// <summary>
     /// const_iterator::_Inc: the in-order successor; end() stays end().
     /// </summary>
-    internal static unsafe void MapIteratorIncrement(ia.const_iterator* iterator)
+    internal static unsafe void MapIteratorIncrement(StringMap.const_iterator* iterator)
     {
-        il._Node* node = (il._Node*)(*(int*)iterator);
+        StringTree._Node* node = (StringTree._Node*)(*(int*)iterator);
         if (*NodeIsNil(node) != 0)
         {
             return;
         }
-        il._Node* right = ReadNodeSlot(NodeRight(node));
+        StringTree._Node* right = ReadNodeSlot(NodeRight(node));
         if (*NodeIsNil(right) == 0)
         {
             node = right;
@@ -398,7 +398,7 @@ internal partial class Module1
         }
         else
         {
-            il._Node* parent;
+            StringTree._Node* parent;
             while (*NodeIsNil(parent = ReadNodeSlot(NodeParent(node))) == 0 && node == ReadNodeSlot(NodeRight(parent)))
             {
                 node = parent;
@@ -411,9 +411,9 @@ internal partial class Module1
     /// <summary>
     /// const_iterator::_Dec: the in-order predecessor; end() steps back to the rightmost node.
     /// </summary>
-    internal static unsafe void MapIteratorDecrement(ia.const_iterator* iterator)
+    internal static unsafe void MapIteratorDecrement(StringMap.const_iterator* iterator)
     {
-        il._Node* node = (il._Node*)(*(int*)iterator);
+        StringTree._Node* node = (StringTree._Node*)(*(int*)iterator);
         if (*NodeIsNil(node) != 0)
         {
             node = ReadNodeSlot(NodeRight(node));
@@ -428,7 +428,7 @@ internal partial class Module1
         }
         else
         {
-            il._Node* parent;
+            StringTree._Node* parent;
             while (*NodeIsNil(parent = ReadNodeSlot(NodeParent(node))) == 0 && node == ReadNodeSlot(NodeLeft(parent)))
             {
                 node = parent;

@@ -59,7 +59,7 @@ internal partial class Module1
 		*(int*)_this = 0;
 		InitFormImp((FormImp*)_this);
 		*(int*)((byte*)_this + 4) = 0;
-		InitMixerHandle((hn*)((byte*)_this + 8), new MixerWindow(pHandle, suppressToolbar));
+		InitMixerHandle((MixerHandle*)((byte*)_this + 8), new MixerWindow(pHandle, suppressToolbar));
 		return _this;
 	}
 
@@ -324,7 +324,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ApplyLocationSetting(CommonFormBuilder* _this, string str)
 	{
-		MixerWindow window = GetMixer((hn*)((byte*)Form(_this) + 8));
+		MixerWindow window = GetMixer((MixerHandle*)((byte*)Form(_this) + 8));
 		if (str == "default" || window == null)
 		{
 			return false;
@@ -414,7 +414,7 @@ internal partial class Module1
 			if (StripAt(strips, n) == pStrip)
 			{
 				WinStripImp* imp = GetStripImp(pStrip);
-				RemoveStrips(imp, GetMixer((hn*)((byte*)Form(_this) + 8)));
+				RemoveStrips(imp, GetMixer((MixerHandle*)((byte*)Form(_this) + 8)));
 				GetStripTarget((StripHandleHolder*)((byte*)imp + 24))?.Dispose();
 				GetStripTarget((StripHandleHolder*)((byte*)imp + 28))?.Dispose();
 				FreeStripHandle((StripHandleHolder*)((byte*)imp + 24));

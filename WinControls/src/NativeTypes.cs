@@ -64,24 +64,24 @@ namespace CppRuntime
     public struct ElementIterator { }
     public struct ElementVector { }
     public struct forward_iterator_tag { }
-    public struct ha { }
+    public struct UIntVector { }
     public struct HandleConstIterator2 { }
     public struct HandleIterator2 { }
     public struct HandleTable { }
     public struct HandleVector { }
     public struct HandleVector2 { }
-    public struct hd { }
-    public struct he { }
-    public struct ie { }
-    public struct ig { }
-    public struct ii { }
-    public struct ij { }
-    public struct ik { }
-    public struct im { }
+    public struct UIntVectorVal { }
+    public struct UIntAllocatorRebind { }
+    public struct StringMapCompare { }
+    public struct StringMapHolder { }
+    public struct StringMapPair { }
+    public struct StringTreeVal { }
+    public struct StringTreePtr { }
+    public struct StringTreeNod { }
     public struct IteratorSentinel { }
-    public struct iw { }
-    public struct ix { }
-    public struct iz { }
+    public struct StringTreeAllocator { }
+    public struct StringNodeAllocator { }
+    public struct StringNodePointerAllocator { }
     public struct NativeValue { }
     public struct NativeValue2 { }
     public struct ObserverListIterators { }
@@ -106,13 +106,13 @@ namespace CppRuntime
     public struct VectorIterator { }
     public struct VectorProxy { }
 
-    public struct ia
+    public struct StringMap
     {
         public struct iterator { }
         public struct const_iterator { }
     }
 
-    public struct il
+    public struct StringTree
     {
         public struct _Node { }
     }
@@ -135,7 +135,7 @@ namespace MixerFront
     public struct FormTipSession { }
     public struct GroupStrip { }
     public struct HandleSlot { }
-    public struct hn { }
+    public struct MixerHandle { }
     public struct IBuilderFactory { }
     public struct IButtonHandler { }
     public struct IComboSource { }
