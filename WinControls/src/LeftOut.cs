@@ -1,8 +1,8 @@
 // Left out of the build (the project excludes this file): mixed-mode loading, which a managed assembly
 // doesn't have. It holds, unchanged, the C++ runtime's start-up statics (from the top of Module1.cs) and
-// start-up block (from the end of Module1.7.cs), the native imports that nothing calls (from Module1.cs),
+// start-up block (from the end of Module1.WinStripImp.cs), the native imports that nothing calls (from Module1.cs),
 // with GetLogicErrorMessage, the one function that read one of them, and the second declaration of
-// delete(void*) (from Module1.2.cs).
+// delete(void*) (from Module1.StripsAndCallbacks.cs).
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;

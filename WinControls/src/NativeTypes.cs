@@ -1,4 +1,4 @@
-// The native types that the C++ half uses and that are not in the code (DESIGN.md, Conventions 3). Each
+// The native types that the C++ half uses and that are not in the code. Each
 // is used through pointers and fixed byte offsets only, so each is an empty struct; the enums hold the
 // values the code names.
 
@@ -35,7 +35,7 @@ public struct EnableState
     }
 }
 
-// Module1.7.cs has `using Core;`: the namespace's one type, Core.Progress.State, went out of the build with
+// Module1.WinStripImp.cs has `using Core;`: the namespace's one type, Core.Progress.State, went out of the build with
 // the start-up statics that used it.
 namespace Core
 {

@@ -330,7 +330,7 @@ namespace MixerHost
         }
     }
 
-    /// <summary>The host's IMixerUICallbacks: its slots, in the order of Module1.2.cs's defaults, print each
+    /// <summary>The host's IMixerUICallbacks: its slots, in the order of Module1.StripsAndCallbacks.cs's defaults, print each
     /// notification.</summary>
     static unsafe class HostCallbacks
     {

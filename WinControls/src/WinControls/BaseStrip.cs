@@ -126,7 +126,7 @@ namespace WinControls
         /// <summary>
         /// A click on the strip or on any control HookControls found selects the strip and tells
         /// the host through NotifyStripSelected, slot 13 of its IMixerUICallbacks (the Notify*
-        /// defaults in Module1.2.cs, in their order). A strip with no receiver yet, like the
+        /// defaults in Module1.StripsAndCallbacks.cs, in their order). A strip with no receiver yet, like the
         /// toolbar, is only selected.
         /// </summary>
         protected unsafe void OnMouseUp(object sender, MouseEventArgs e)
