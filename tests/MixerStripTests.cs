@@ -333,11 +333,11 @@ public unsafe class MixerStripTests : IDisposable
             fixed (char* p = text)
                 set(truck, p, (uint)text.Length);
         }
-        Text(&Module1.SetExtraField4, "Group strips");
-        Text(&Module1.SetSecondaryField0, "Mixer");
-        Text(&Module1.SetTruckField0, "Volume");
+        Text(&Module1.SetGroupStripsTip, "Group strips");
+        Text(&Module1.SetFormCaption, "Mixer");
+        Text(&Module1.SetFaderTip, "Volume");
         fixed (char* p = "Reverb")
-            Module1.SetTruckSlotField104(truck, 0, p, 6);
+            Module1.SetUserControlTip(truck, 0, p, 6);
         Module1.SetSlotFormatter(truck, 26, MixerTestHost.NewFormatter());
         Module1.SetSlotFormatter(truck, 1, MixerTestHost.NewFormatter());
 

@@ -176,64 +176,64 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The truck keeps a pointer to its text block at offset 8, and each SetTruckField writes the
-    /// token at a fixed byte offset inside that block. The number in the name is that offset.
+    /// The truck keeps a pointer to its text block at offset 8, and each strip tip setter writes the
+    /// token at a fixed byte offset inside that block: four bytes for each ControlSack slot.
     /// </summary>
-    internal static unsafe void SetTruckField28(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetUI2ButtonTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 28);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField48(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetChannelTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 48);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField56(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetChannelDownTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 56);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField4(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetPanTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 4);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetFaderTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8));
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField52(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetChannelUpTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 52);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField16(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetSoundIDTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 16);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField20(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetSoundIDButtonTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 20);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField44(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetDeviceButtonTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 44);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckSlotField72(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
+    internal static unsafe void SetUserTextTip(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
     {
         // Slots 0 to 7 are accepted; the unsigned cast turns negative slots into large values, so
         // they are also ignored. Slot 3 writes at block + 72 + 12 = block + 84.
@@ -244,7 +244,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void SetTruckSlotField104(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
+    internal static unsafe void SetUserControlTip(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
     {
         // Eight 4-byte slots from offset 104, covering 104 to 135. Out-of-range slots are ignored
         // without any error.
@@ -255,22 +255,22 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void SetTruckField40(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetDeviceTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 40);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckField8(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetTrimTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 8) + 8);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetTruckSlotField24(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
+    internal static unsafe void SetUIButtonTip(MixerFront.CommonTooltipTruck* truck, int nSlot, char* str, uint len)
     {
         // Only four slots here (0 to 3, offsets 24 to 39), because offset 40 is the field that
-        // SetTruckField40 writes.
+        // SetDeviceTip writes.
         if ((uint)nSlot <= 3u)
         {
             MixerFront.StringToken* target = (MixerFront.StringToken*)(nSlot * 4 + *(int*)((nint)truck + 8) + 24);
@@ -279,34 +279,34 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The extra fields live in a second block whose pointer is at offset 40 of the truck, not in
+    /// The toolbar toggles' tips live in a second block whose pointer is at offset 40 of the truck, not in
     /// the block at offset 8.
     /// </summary>
-    internal static unsafe void SetExtraField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetStaffStripsTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40));
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetExtraField4(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetGroupStripsTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 4);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetExtraField8(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetVSTInstrumentStripsTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 8);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetExtraField12(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetVSTBusStripsTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 12);
         SetTokenText(GetStringManager(), target, str, len);
     }
 
-    internal static unsafe void SetExtraField16(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetMasterStripTip(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 40) + 16);
         SetTokenText(GetStringManager(), target, str, len);
@@ -315,7 +315,7 @@ internal partial class Module1
     /// <summary>
     /// The secondary block pointer is at offset 56 of the truck.
     /// </summary>
-    internal static unsafe void SetSecondaryField0(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
+    internal static unsafe void SetFormCaption(MixerFront.CommonTooltipTruck* truck, char* str, uint len)
     {
         MixerFront.StringToken* target = (MixerFront.StringToken*)(*(int*)((nint)truck + 56));
         SetTokenText(GetStringManager(), target, str, len);

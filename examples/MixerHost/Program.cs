@@ -156,32 +156,32 @@ namespace MixerHost
                 fixed (char* p = text)
                     set(truck, slot, p, (uint)text.Length);
             }
-            Text(&Module1.SetTruckField0, "Volume");
-            Text(&Module1.SetTruckField4, "Pan");
-            Text(&Module1.SetTruckField8, "Trim");
-            Text(&Module1.SetTruckField16, "Sound ID");
-            Text(&Module1.SetTruckField20, "Choose a sound");
-            Text(&Module1.SetTruckField40, "Playback device");
-            Text(&Module1.SetTruckField44, "Choose a device");
-            Text(&Module1.SetTruckField48, "MIDI channel");
-            Text(&Module1.SetTruckField52, "Next channel");
-            Text(&Module1.SetTruckField56, "Previous channel");
+            Text(&Module1.SetFaderTip, "Volume");
+            Text(&Module1.SetPanTip, "Pan");
+            Text(&Module1.SetTrimTip, "Trim");
+            Text(&Module1.SetSoundIDTip, "Sound ID");
+            Text(&Module1.SetSoundIDButtonTip, "Choose a sound");
+            Text(&Module1.SetDeviceTip, "Playback device");
+            Text(&Module1.SetDeviceButtonTip, "Choose a device");
+            Text(&Module1.SetChannelTip, "MIDI channel");
+            Text(&Module1.SetChannelUpTip, "Next channel");
+            Text(&Module1.SetChannelDownTip, "Previous channel");
             for (int slot = 0; slot < 8; slot++)
             {
                 if (slot < 4)
-                    SlotText(&Module1.SetTruckSlotField24, slot, "UI button " + (slot + 1));
-                SlotText(&Module1.SetTruckSlotField72, slot, "User text " + slot);
-                SlotText(&Module1.SetTruckSlotField104, slot, "User control " + slot);
+                    SlotText(&Module1.SetUIButtonTip, slot, "UI button " + (slot + 1));
+                SlotText(&Module1.SetUserTextTip, slot, "User text " + slot);
+                SlotText(&Module1.SetUserControlTip, slot, "User control " + slot);
                 Module1.SetSlotFormatter(truck, 26 + slot, HostFormatter.Create());
             }
             for (int slot = 0; slot < 3; slot++)
                 Module1.SetSlotFormatter(truck, slot, HostFormatter.Create());
-            Text(&Module1.SetExtraField0, "Staff strips");
-            Text(&Module1.SetExtraField4, "Group strips");
-            Text(&Module1.SetExtraField8, "VST instrument strips");
-            Text(&Module1.SetExtraField12, "VST bus strips");
-            Text(&Module1.SetExtraField16, "Master strip");
-            Text(&Module1.SetSecondaryField0, "Mixer");
+            Text(&Module1.SetStaffStripsTip, "Staff strips");
+            Text(&Module1.SetGroupStripsTip, "Group strips");
+            Text(&Module1.SetVSTInstrumentStripsTip, "VST instrument strips");
+            Text(&Module1.SetVSTBusStripsTip, "VST bus strips");
+            Text(&Module1.SetMasterStripTip, "Master strip");
+            Text(&Module1.SetFormCaption, "Mixer");
             return truck;
         }
 

@@ -527,7 +527,7 @@ namespace WinControls
 		/// <summary>
 		/// Sets the tooltips of the strip's controls from the truck. Its strip texts are one
 		/// StringToken per m_controls slot, in the block whose address is at +8 (the truck's
-		/// SetTruckField and SetTruckSlotField setters in Module1.TruckAndFormatters.cs write them: fader at 0, UI
+		/// strip tip setters in Module1.TruckAndFormatters.cs write them: fader at 0, UI
 		/// buttons from 24, user texts from 72, user controls from 104). Its value formatters
 		/// are a vector of ITooltipFormatter* at +20 (first at +24, last at +28), one per
 		/// m_controls slot as well; each ActiveBackerControl gets its own.
