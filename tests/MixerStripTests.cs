@@ -247,8 +247,8 @@ public unsafe class MixerStripTests : IDisposable
             Module1.SetSlotString(data, 1, text, 6);
         Module1.SetVolume(data, 0.3);
         Module1.SetPan(data, 0.2);
-        Module1.SetSoloState2(data, MF.SoloState.SoloState.NotInAudibleSolo);
-        Module1.SetMuteState2(data, MF.MuteState.MuteState.MutedByOthers);
+        Module1.SetSoloState(data, MF.SoloState.SoloState.NotInAudibleSolo);
+        Module1.SetMuteState(data, MF.MuteState.MuteState.MutedByOthers);
         Module1.SetSlotValue(data, 4, 0.6);
         Module1.SetStripData((MF.CommonMixerStrip*)strip, (MF.IStripData*)data);
 

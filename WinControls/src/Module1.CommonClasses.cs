@@ -179,7 +179,7 @@ internal partial class Module1
 	internal unsafe static bool Broadcast(Broadcaster* _this, MessageType type, MessageData* pData)
 	{
 		bool handled = true;
-		uint count = ObserverBufferSize((CppRuntime.BufferStorage2*)_this);
+		uint count = ObserverBufferSize((CppRuntime.ObserverVector*)_this);
 		for (uint n = 0; n < count; n++)
 		{
 			Observer* observer = (Observer*)(*(int*)(*(int*)((byte*)_this + 4) + n * 4));
@@ -193,7 +193,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void AddObserver(Broadcaster* _this, Observer* observer)
 	{
-		CppRuntime.BufferStorage2* buffer = (CppRuntime.BufferStorage2*)_this;
+		CppRuntime.ObserverVector* buffer = (CppRuntime.ObserverVector*)_this;
 		uint count = ObserverBufferSize(buffer);
 		if (count == ObserverBufferCapacity(buffer))
 		{

@@ -62,7 +62,7 @@ internal partial class Module1
         return @new(count * elementSize);
     }
 
-    internal static unsafe IMixerStrip** AllocateElements(NativeValue* allocator, uint count)
+    internal static unsafe IMixerStrip** AllocateElements(StripPointerAllocator* allocator, uint count)
     {
         return (IMixerStrip**)AllocateArray(count, 4u);
     }
@@ -280,7 +280,7 @@ internal partial class Module1
         uint size = GetVectorSize(vector);
         // Despite its name, GetVectorFreeCapacity gives the whole capacity.
         uint capacity = GetVectorFreeCapacity(vector);
-        NativeValue* allocator = (NativeValue*)vector;
+        StripPointerAllocator* allocator = (StripPointerAllocator*)vector;
 
         if (count == 0u)
         {

@@ -285,7 +285,7 @@ internal partial class Module1
         if (1073741823u < _Capacity)
             ThrowLengthError();
 
-        MixerFront.IMixerStrip** pDat = AllocateElements((CppRuntime.NativeValue*)vector, _Capacity);
+        MixerFront.IMixerStrip** pDat = AllocateElements((CppRuntime.StripPointerAllocator*)vector, _Capacity);
         fields[1] = (int)pDat;
         fields[2] = (int)pDat;
         // The third slot holds the end of capacity: with a capacity of 10 at address 0x1000 it
@@ -311,7 +311,7 @@ internal partial class Module1
         fields[3] = 0;
     }
 
-    internal static unsafe CppRuntime.AllocatorRebind* InitAllocatorRebind(CppRuntime.AllocatorRebind* rebind, CppRuntime.NativeValue* _Al)
+    internal static unsafe CppRuntime.AllocatorRebind* InitAllocatorRebind(CppRuntime.AllocatorRebind* rebind, CppRuntime.StripPointerAllocator* _Al)
     {
         return rebind;
     }
@@ -320,13 +320,13 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CppRuntime.NativeValue* CopyAllocator(CppRuntime.NativeValue* returnd)
+    internal static unsafe CppRuntime.StripPointerAllocator* CopyAllocator(CppRuntime.StripPointerAllocator* returnd)
     {
         return returnd;
     }
 
     [SpecialName]
-    internal static unsafe CppRuntime.NativeValue* CopyAllocator(CppRuntime.NativeValue* allocator, CppRuntime.NativeValue* _Right)
+    internal static unsafe CppRuntime.StripPointerAllocator* CopyAllocator(CppRuntime.StripPointerAllocator* allocator, CppRuntime.StripPointerAllocator* _Right)
     {
         return allocator;
     }
@@ -346,12 +346,12 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CppRuntime.AllocatorTag* InitAllocatorTag(CppRuntime.AllocatorTag* tag, CppRuntime.NativeValue* allocator)
+    internal static unsafe CppRuntime.AllocatorTag* InitAllocatorTag(CppRuntime.AllocatorTag* tag, CppRuntime.StripPointerAllocator* allocator)
     {
         return tag;
     }
 
-    internal static unsafe void DeallocateElements(CppRuntime.NativeValue* allocator, MixerFront.IMixerStrip** _Ptr, uint count)
+    internal static unsafe void DeallocateElements(CppRuntime.StripPointerAllocator* allocator, MixerFront.IMixerStrip** _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
@@ -362,7 +362,7 @@ internal partial class Module1
         return iterator;
     }
 
-    internal static unsafe uint GetAllocatorMaxSize(CppRuntime.NativeValue* allocator)
+    internal static unsafe uint GetAllocatorMaxSize(CppRuntime.StripPointerAllocator* allocator)
     {
         return 1073741823u;
     }
@@ -373,7 +373,7 @@ internal partial class Module1
         InsertRangeWithTag(vector, _Where, _First, _Last, ift);
     }
 
-    internal static unsafe void DestroyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, CppRuntime.NativeValue* _Al)
+    internal static unsafe void DestroyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, CppRuntime.StripPointerAllocator* _Al)
     {
     }
 
@@ -387,7 +387,7 @@ internal partial class Module1
         return default(CppRuntime._Scalar_ptr_iterator_tag);
     }
 
-    internal static unsafe void DestroyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, CppRuntime.NativeValue* _Al, CppRuntime._Scalar_ptr_iterator_tag tag)
+    internal static unsafe void DestroyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, CppRuntime.StripPointerAllocator* _Al, CppRuntime._Scalar_ptr_iterator_tag tag)
     {
     }
 
@@ -458,7 +458,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe MixerFront.IMixerStrip** CopyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.NativeValue* _Al)
+    internal static unsafe MixerFront.IMixerStrip** CopyElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.StripPointerAllocator* _Al)
     {
         int size = (int)(((int)_Last - (int)_First) >> 2);
         int _Count = size * 4;
@@ -497,7 +497,7 @@ internal partial class Module1
         return default(CppRuntime._Undefined_move_tag);
     }
 
-    internal static unsafe MixerFront.IMixerStrip** CopyElementsUndefinedMove(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.NativeValue* _Al, CppRuntime._Undefined_move_tag moveTag, CppRuntime._Range_checked_iterator_tag checkedTag)
+    internal static unsafe MixerFront.IMixerStrip** CopyElementsUndefinedMove(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.StripPointerAllocator* _Al, CppRuntime._Undefined_move_tag moveTag, CppRuntime._Range_checked_iterator_tag checkedTag)
     {
         int size = (int)(((int)_Last - (int)_First) >> 2);
         int _Count = size * 4;
@@ -514,7 +514,7 @@ internal partial class Module1
         return default(CppRuntime._Nonscalar_ptr_iterator_tag);
     }
 
-    internal static unsafe void ConstructElement(CppRuntime.NativeValue* allocator, MixerFront.IMixerStrip** _Ptr, MixerFront.IMixerStrip** _Val)
+    internal static unsafe void ConstructElement(CppRuntime.StripPointerAllocator* allocator, MixerFront.IMixerStrip** _Ptr, MixerFront.IMixerStrip** _Val)
     {
         // A null destination is skipped without writing.
         if (_Ptr != null)
@@ -523,7 +523,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void DestroyElement(CppRuntime.NativeValue* allocator, MixerFront.IMixerStrip** _Ptr)
+    internal static unsafe void DestroyElement(CppRuntime.StripPointerAllocator* allocator, MixerFront.IMixerStrip** _Ptr)
     {
     }
 
@@ -563,7 +563,7 @@ internal partial class Module1
         return *(int*)iterator == *(int*)_Right;
     }
 
-    internal static unsafe MixerFront.IMixerStrip** CopyElementsForward(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.NativeValue* _Al)
+    internal static unsafe MixerFront.IMixerStrip** CopyElementsForward(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.StripPointerAllocator* _Al)
     {
         int size = (int)(((int)_Last - (int)_First) >> 2);
         int _Count = size * 4;
@@ -587,7 +587,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe MixerFront.IMixerStrip** CopyScalarElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.NativeValue* _Al, CppRuntime._Scalar_ptr_iterator_tag scalarTag, CppRuntime._Range_checked_iterator_tag checkedTag)
+    internal static unsafe MixerFront.IMixerStrip** CopyScalarElements(MixerFront.IMixerStrip** _First, MixerFront.IMixerStrip** _Last, MixerFront.IMixerStrip** _Dest, CppRuntime.StripPointerAllocator* _Al, CppRuntime._Scalar_ptr_iterator_tag scalarTag, CppRuntime._Range_checked_iterator_tag checkedTag)
     {
         int size = (int)(((int)_Last - (int)_First) >> 2);
         int _Count = size * 4;
@@ -775,13 +775,13 @@ internal partial class Module1
         *(double*)((byte*)data + 40) = dLev;
     }
 
-    internal static unsafe void SetMuteState2(MixerFront.CommonDataObject* data, MixerFront.MuteState.MuteState state)
+    internal static unsafe void SetMuteState(MixerFront.CommonDataObject* data, MixerFront.MuteState.MuteState state)
     {
         *(int*)((byte*)data + 4) = *(int*)((byte*)data + 4) | HasMute;
         *(int*)((byte*)data + 92) = (int)state;
     }
 
-    internal static unsafe void SetSoloState2(MixerFront.CommonDataObject* data, MixerFront.SoloState.SoloState state)
+    internal static unsafe void SetSoloState(MixerFront.CommonDataObject* data, MixerFront.SoloState.SoloState state)
     {
         *(int*)((byte*)data + 4) = *(int*)((byte*)data + 4) | HasSolo;
         *(int*)((byte*)data + 88) = (int)state;

@@ -208,7 +208,7 @@ internal partial class Module1
 	/// The vector keeps three 32-bit pointers at offsets 4, 8 and 12: first slot, one past the last
 	/// used slot, and one past the allocated end.
 	/// </summary>
-	internal unsafe static CppRuntime.HandleVector2* InitHandleVector([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static CppRuntime.ToolbarButtonVector* InitHandleVector([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		*(int*)((byte*)_this + 4) = 0;
 		*(int*)((byte*)_this + 8) = 0;
@@ -216,7 +216,7 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal unsafe static void DestroyHandleVector([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static void DestroyHandleVector([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		Module1.TidyHandleVector(_this);
 	}
@@ -238,7 +238,7 @@ internal partial class Module1
 	/// the new buffer and the end pointer sits _Capacity slots further on.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AllocateHandleVector([In] CppRuntime.HandleVector2* _this, uint _Capacity)
+	internal unsafe static bool AllocateHandleVector([In] CppRuntime.ToolbarButtonVector* _this, uint _Capacity)
 	{
 		*(int*)((byte*)_this + 4) = 0;
 		*(int*)((byte*)_this + 8) = 0;
@@ -266,7 +266,7 @@ internal partial class Module1
 	/// Frees every live handle between first and last, deletes the buffer, then nulls all three
 	/// pointers, so a second call finds a null first pointer and only rewrites the zeros.
 	/// </summary>
-	internal unsafe static void TidyHandleVector([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static void TidyHandleVector([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		HandleSlot* first = (HandleSlot*)(*(int*)((byte*)_this + 4));
 		if (first != null)
@@ -302,12 +302,12 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal unsafe static uint GetMaxSize([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static uint GetMaxSize([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		return 1073741823U;
 	}
 
-	internal unsafe static void DestroyHandles([In] CppRuntime.HandleVector2* _this, [In] HandleSlot* _First, [In] HandleSlot* _Last)
+	internal unsafe static void DestroyHandles([In] CppRuntime.ToolbarButtonVector* _this, [In] HandleSlot* _First, [In] HandleSlot* _Last)
 	{
 		HandleSlot* ptr = _First;
 		if (_First != _Last)
@@ -423,25 +423,25 @@ internal partial class Module1
 		Module1.ado = new IntPtr(0);
 	}
 
-	internal unsafe static CppRuntime.HandleIterator2* GetBegin([In] CppRuntime.HandleVector2* _this, [In] CppRuntime.HandleIterator2* iterator)
+	internal unsafe static CppRuntime.ToolbarButtonIterator* GetBegin([In] CppRuntime.ToolbarButtonVector* _this, [In] CppRuntime.ToolbarButtonIterator* iterator)
 	{
 		*(int*)iterator = *(int*)((byte*)_this + 4);
 		return iterator;
 	}
 
-	internal unsafe static CppRuntime.HandleIterator2* GetEnd([In] CppRuntime.HandleVector2* _this, [In] CppRuntime.HandleIterator2* iterator)
+	internal unsafe static CppRuntime.ToolbarButtonIterator* GetEnd([In] CppRuntime.ToolbarButtonVector* _this, [In] CppRuntime.ToolbarButtonIterator* iterator)
 	{
 		*(int*)iterator = *(int*)((byte*)_this + 8);
 		return iterator;
 	}
 
-	internal unsafe static HandleSlot* GetPointer([In] CppRuntime.HandleIterator2* _this)
+	internal unsafe static HandleSlot* GetPointer([In] CppRuntime.ToolbarButtonIterator* _this)
 	{
 		return (HandleSlot*)(*(int*)_this);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorsDiffer([In] CppRuntime.HandleConstIterator2* _this, [In] CppRuntime.HandleConstIterator2* _Right)
+	internal unsafe static bool IteratorsDiffer([In] CppRuntime.ToolbarButtonConstIterator* _this, [In] CppRuntime.ToolbarButtonConstIterator* _Right)
 	{
 		return *(int*)_this != *(int*)_Right;
 	}
@@ -484,7 +484,7 @@ internal partial class Module1
 		return (ActiveBackerToolbarButton)gchandle.Target;
 	}
 
-	internal unsafe static uint GetCapacity([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static uint GetCapacity([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		uint first = (uint)(*(int*)((byte*)_this + 4));
 		uint result;
@@ -503,62 +503,62 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetSize([In] CppRuntime.HandleVector2* _this)
+	internal unsafe static uint GetSize([In] CppRuntime.ToolbarButtonVector* _this)
 	{
 		// Size uses the used span, so it is never above GetCapacity while last stays between first
 		// and end.
 		return (uint)((*(int*)((byte*)_this + 8) - *(int*)((byte*)_this + 4)) >> 2);
 	}
 
-	internal unsafe static CppRuntime.HandleIterator2* InitIterator([In] CppRuntime.HandleIterator2* _this, [In] HandleSlot* _Ptr)
+	internal unsafe static CppRuntime.ToolbarButtonIterator* InitIterator([In] CppRuntime.ToolbarButtonIterator* _this, [In] HandleSlot* _Ptr)
 	{
 		*(int*)_this = (int)_Ptr;
 		return _this;
 	}
 
-	internal unsafe static CppRuntime.HandleIterator2* Increment([In] CppRuntime.HandleIterator2* _this)
+	internal unsafe static CppRuntime.ToolbarButtonIterator* Increment([In] CppRuntime.ToolbarButtonIterator* _this)
 	{
 		*(int*)_this = *(int*)_this + 4;
 		return _this;
 	}
 
-	internal unsafe static HandleSlot* GetPointer([In] CppRuntime.HandleConstIterator2* _this)
+	internal unsafe static HandleSlot* GetPointer([In] CppRuntime.ToolbarButtonConstIterator* _this)
 	{
 		return (HandleSlot*)(*(int*)_this);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorsEqual([In] CppRuntime.HandleConstIterator2* _this, [In] CppRuntime.HandleConstIterator2* _Right)
+	internal unsafe static bool IteratorsEqual([In] CppRuntime.ToolbarButtonConstIterator* _this, [In] CppRuntime.ToolbarButtonConstIterator* _Right)
 	{
 		return *(int*)_this == *(int*)_Right;
 	}
 
-	internal unsafe static CppRuntime.HandleConstIterator2* InitIterator([In] CppRuntime.HandleConstIterator2* _this, [In] HandleSlot* _Ptr)
+	internal unsafe static CppRuntime.ToolbarButtonConstIterator* InitIterator([In] CppRuntime.ToolbarButtonConstIterator* _this, [In] HandleSlot* _Ptr)
 	{
 		*(int*)_this = (int)_Ptr;
 		return _this;
 	}
 
-	internal unsafe static CppRuntime.HandleConstIterator2* Increment([In] CppRuntime.HandleConstIterator2* _this)
+	internal unsafe static CppRuntime.ToolbarButtonConstIterator* Increment([In] CppRuntime.ToolbarButtonConstIterator* _this)
 	{
 		*(int*)_this = *(int*)_this + 4;
 		return _this;
 	}
 
-	internal unsafe static int Difference([In] CppRuntime.HandleConstIterator2* _this, [In] CppRuntime.HandleConstIterator2* _Right)
+	internal unsafe static int Difference([In] CppRuntime.ToolbarButtonConstIterator* _this, [In] CppRuntime.ToolbarButtonConstIterator* _Right)
 	{
 		// The byte gap between two iterators divided by 4 gives a slot count, e.g. 1020 - 1008 is
 		// 3 slots.
 		return (*(int*)_this - *(int*)_Right) >> 2;
 	}
 
-	internal unsafe static CppRuntime.HandleIterator2* Advance([In] CppRuntime.HandleIterator2* _this, int _Off)
+	internal unsafe static CppRuntime.ToolbarButtonIterator* Advance([In] CppRuntime.ToolbarButtonIterator* _this, int _Off)
 	{
 		*(int*)_this = *(int*)_this + (_Off << 2);
 		return _this;
 	}
 
-	internal unsafe static CppRuntime.HandleConstIterator2* Advance([In] CppRuntime.HandleConstIterator2* _this, int _Off)
+	internal unsafe static CppRuntime.ToolbarButtonConstIterator* Advance([In] CppRuntime.ToolbarButtonConstIterator* _this, int _Off)
 	{
 		*(int*)_this = *(int*)_this + (_Off << 2);
 		return _this;

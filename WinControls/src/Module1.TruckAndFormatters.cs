@@ -824,26 +824,26 @@ internal partial class Module1
         return Broadcast((MixerFront.MixerMessaging.Broadcaster*)((nint)swimmer + 20), type, pData);
     }
 
-    internal static unsafe CppRuntime.ObserverPointer* ObserverBufferBegin(CppRuntime.BufferStorage2* buffer, CppRuntime.ObserverPointer* result)
+    internal static unsafe CppRuntime.ObserverPointer* ObserverBufferBegin(CppRuntime.ObserverVector* buffer, CppRuntime.ObserverPointer* result)
     {
         *(int*)result = *(int*)((nint)buffer + 4);
         return result;
     }
 
-    internal static unsafe CppRuntime.ObserverPointer* ObserverBufferEnd(CppRuntime.BufferStorage2* buffer, CppRuntime.ObserverPointer* result)
+    internal static unsafe CppRuntime.ObserverPointer* ObserverBufferEnd(CppRuntime.ObserverVector* buffer, CppRuntime.ObserverPointer* result)
     {
         *(int*)result = *(int*)((nint)buffer + 8);
         return result;
     }
 
-    internal static unsafe uint ObserverBufferSize(CppRuntime.BufferStorage2* buffer)
+    internal static unsafe uint ObserverBufferSize(CppRuntime.ObserverVector* buffer)
     {
         // Observer count, 4 bytes per entry; begin at offset 4 and end at offset 8, as in the
         // handle table.
         return (uint)(*(int*)((nint)buffer + 8) - *(int*)((nint)buffer + 4) >> 2);
     }
 
-    internal static unsafe MixerFront.MixerMessaging.Observer** ObserverBufferData(CppRuntime.BufferStorage2* buffer)
+    internal static unsafe MixerFront.MixerMessaging.Observer** ObserverBufferData(CppRuntime.ObserverVector* buffer)
     {
         return (MixerFront.MixerMessaging.Observer**)(*(int*)((nint)buffer + 4));
     }
@@ -894,7 +894,7 @@ internal partial class Module1
         return *(int*)iterator != *(int*)_Right;
     }
 
-    internal static unsafe uint ObserverBufferCapacity(CppRuntime.BufferStorage2* buffer)
+    internal static unsafe uint ObserverBufferCapacity(CppRuntime.ObserverVector* buffer)
     {
         uint storage = (uint)(*(int*)((nint)buffer + 4));
         int capacity;
@@ -911,7 +911,7 @@ internal partial class Module1
         return (uint)capacity;
     }
 
-    internal static unsafe MixerFront.MixerMessaging.Observer** FillObservers(CppRuntime.BufferStorage2* buffer, MixerFront.MixerMessaging.Observer** _Ptr, uint _Count, MixerFront.MixerMessaging.Observer** _Val)
+    internal static unsafe MixerFront.MixerMessaging.Observer** FillObservers(CppRuntime.ObserverVector* buffer, MixerFront.MixerMessaging.Observer** _Ptr, uint _Count, MixerFront.MixerMessaging.Observer** _Val)
     {
         MixerFront.MixerMessaging.Observer** current = _Ptr;
         for (uint remaining = _Count; remaining > 0u; remaining--)

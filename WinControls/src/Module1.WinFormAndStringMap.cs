@@ -419,7 +419,7 @@ internal partial class Module1 {
 	internal static unsafe void DestroyAllocator(CppRuntime.StringTreeAllocator* allocator) {
 	}
 
-	internal static unsafe CppRuntime.NativeValue2* Construct(CppRuntime.NativeValue2* self) {
+	internal static unsafe CppRuntime.StringPairAllocator* Construct(CppRuntime.StringPairAllocator* self) {
 		return self;
 	}
 
@@ -484,7 +484,7 @@ internal partial class Module1 {
 		return (uint)(*(int*)((byte*)map + 8));
 	}
 
-	internal static unsafe CppRuntime.StringTreeVal* Construct(CppRuntime.StringTreeVal* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreeVal* Construct(CppRuntime.StringTreeVal* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.StringPairAllocator* _Al) {
 		return self;
 	}
 
@@ -492,7 +492,7 @@ internal partial class Module1 {
 		return (uint*)_Val;
 	}
 
-	internal static unsafe CppRuntime.NativeValue2* Construct(CppRuntime.NativeValue2* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringPairAllocator* Construct(CppRuntime.StringPairAllocator* self, CppRuntime.StringPairAllocator* other) {
 		return self;
 	}
 
@@ -528,7 +528,7 @@ internal partial class Module1 {
 		return 536870911u;
 	}
 
-	internal static unsafe CppRuntime.StringTreePtr* Construct(CppRuntime.StringTreePtr* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreePtr* Construct(CppRuntime.StringTreePtr* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.StringPairAllocator* _Al) {
 		return self;
 	}
 
@@ -562,11 +562,11 @@ internal partial class Module1 {
 		}
 	}
 
-	internal static unsafe CppRuntime.StringTree* Construct(CppRuntime.StringTree* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTree* Construct(CppRuntime.StringTree* self, CppRuntime.StringMapCompare* _Parg, CppRuntime.StringPairAllocator* _Al) {
 		return self;
 	}
 
-	internal static unsafe uint MaxSize(CppRuntime.NativeValue2* allocator) {
+	internal static unsafe uint MaxSize(CppRuntime.StringPairAllocator* allocator) {
 		return 536870911u;
 	}
 
@@ -583,11 +583,11 @@ internal partial class Module1 {
 		return pair;
 	}
 
-	internal static unsafe CppRuntime.StringTreeNod* Construct(CppRuntime.StringTreeNod* self, CppRuntime.StringMapCompare _Parg, CppRuntime.NativeValue2* _Al) {
+	internal static unsafe CppRuntime.StringTreeNod* Construct(CppRuntime.StringTreeNod* self, CppRuntime.StringMapCompare _Parg, CppRuntime.StringPairAllocator* _Al) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.StringTreeAllocator* Construct(CppRuntime.StringTreeAllocator* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringTreeAllocator* Construct(CppRuntime.StringTreeAllocator* self, CppRuntime.StringPairAllocator* other) {
 		return self;
 	}
 
@@ -621,11 +621,11 @@ internal partial class Module1 {
 	internal static unsafe void DestroySlot(CppRuntime.StringTree._Node** _Ptr) {
 	}
 
-	internal static unsafe CppRuntime.StringNodePointerAllocator* Construct(CppRuntime.StringNodePointerAllocator* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringNodePointerAllocator* Construct(CppRuntime.StringNodePointerAllocator* self, CppRuntime.StringPairAllocator* other) {
 		return self;
 	}
 
-	internal static unsafe CppRuntime.StringNodeAllocator* Construct(CppRuntime.StringNodeAllocator* self, CppRuntime.NativeValue2* other) {
+	internal static unsafe CppRuntime.StringNodeAllocator* Construct(CppRuntime.StringNodeAllocator* self, CppRuntime.StringPairAllocator* other) {
 		return self;
 	}
 

@@ -56,7 +56,7 @@ namespace CppRuntime
     public struct BroadcasterIteratorB { }
     public struct BroadcasterPointer { }
     public struct BufferStorage { }
-    public struct BufferStorage2 { }
+    public struct ObserverVector { }
     public struct ControlFlagBlock { }
     public struct DataReference { }
     public struct DoubleVector { }
@@ -65,11 +65,11 @@ namespace CppRuntime
     public struct ElementVector { }
     public struct forward_iterator_tag { }
     public struct UIntVector { }
-    public struct HandleConstIterator2 { }
-    public struct HandleIterator2 { }
+    public struct ToolbarButtonConstIterator { }
+    public struct ToolbarButtonIterator { }
     public struct HandleTable { }
     public struct HandleVector { }
-    public struct HandleVector2 { }
+    public struct ToolbarButtonVector { }
     public struct UIntVectorVal { }
     public struct UIntAllocatorRebind { }
     public struct StringMapCompare { }
@@ -82,8 +82,8 @@ namespace CppRuntime
     public struct StringTreeAllocator { }
     public struct StringNodeAllocator { }
     public struct StringNodePointerAllocator { }
-    public struct NativeValue { }
-    public struct NativeValue2 { }
+    public struct StripPointerAllocator { }
+    public struct StringPairAllocator { }
     public struct ObserverListIterators { }
     public struct ObserverPointer { }
     public struct random_access_iterator_tag { }

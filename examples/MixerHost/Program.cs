@@ -129,8 +129,8 @@ namespace MixerHost
             Module1.SetVolume(data, 0.5 + (int)type * 0.03);
             Module1.SetPan(data, (int)type % 2 == 0 ? 0.25 : 0.75);
             Module1.SetTrim(data, 0.6);
-            Module1.SetSoloState2(data, (int)type % 4 == 1 ? MixerFront.SoloState.SoloState.NotInAudibleSolo : MixerFront.SoloState.SoloState.InAudibleSolo);
-            Module1.SetMuteState2(data, (MixerFront.MuteState.MuteState)((int)type % 3));
+            Module1.SetSoloState(data, (int)type % 4 == 1 ? MixerFront.SoloState.SoloState.NotInAudibleSolo : MixerFront.SoloState.SoloState.InAudibleSolo);
+            Module1.SetMuteState(data, (MixerFront.MuteState.MuteState)((int)type % 3));
             for (int slot = 0; slot < 8; slot++)
             {
                 Module1.SetSlotValue(data, slot, 0.1 * (slot + 1));
@@ -202,7 +202,7 @@ namespace MixerHost
         {
             var data = (CommonDataObject*)Module1.CreateStripData(factory);
             Module1.SetVolume(data, 0.2);
-            Module1.SetMuteState2(data, MixerFront.MuteState.MuteState.Muted);
+            Module1.SetMuteState(data, MixerFront.MuteState.MuteState.Muted);
             Console.WriteLine("SetStripData(strip 0x" + ((long)strips[0]).ToString("x") + ", volume 0.2, muted)");
             Module1.SetStripData(Strip(0), (IStripData*)data);
         }
