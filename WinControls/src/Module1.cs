@@ -51,72 +51,72 @@ internal partial class Module1
         return Stubs.User32.UnhookWindowsHookEx(idHook);
     }
 
-    public static unsafe void delete([In] void* p0)
+    public static unsafe void delete([In] void* block)
     {
-        Stubs.Crt.delete(p0);
+        Stubs.Crt.delete(block);
     }
 
-    public static unsafe void* @new([In] uint p0)
+    public static unsafe void* @new([In] uint size)
     {
-        return Stubs.Crt.@new(p0);
+        return Stubs.Crt.@new(size);
     }
 
-    public static unsafe int memmove_s([In] void* p0, [In] uint p1, [In] void* p2, [In] uint p3)
+    public static unsafe int memmove_s([In] void* dest, [In] uint destSize, [In] void* src, [In] uint count)
     {
-        return Stubs.Crt.memmove_s(p0, p1, p2, p3);
+        return Stubs.Crt.memmove_s(dest, destSize, src, count);
     }
 
-    public static unsafe int LockWindowUpdate([In] HWND__* p0)
+    public static unsafe int LockWindowUpdate([In] HWND__* hWndLock)
     {
-        return Stubs.User32.LockWindowUpdate((IntPtr)p0);
+        return Stubs.User32.LockWindowUpdate((IntPtr)hWndLock);
     }
 
-    internal static unsafe MixerFront.ButtonHandlerImp* ReadButtonHandlerImp([In] MixerFront.IButtonHandler* b)
+    internal static unsafe MixerFront.ButtonHandlerImp* ReadButtonHandlerImp([In] MixerFront.IButtonHandler* _this)
     {
         // The implementation pointer is stored at offset 4 of the handler.
-        return *(MixerFront.ButtonHandlerImp**)((nint)b + 4);
+        return *(MixerFront.ButtonHandlerImp**)((nint)_this + 4);
     }
 
     /// <summary>
     /// Copies only the int at offset 4, which holds the implementation pointer read by
     /// ReadButtonHandlerImp, and leaves offset 0 of the destination untouched.
     /// </summary>
-    internal static unsafe MixerFront.IButtonHandler* AssignButtonHandler([In] MixerFront.IButtonHandler* b, [In] MixerFront.IButtonHandler* d)
+    internal static unsafe MixerFront.IButtonHandler* AssignButtonHandler([In] MixerFront.IButtonHandler* _this, [In] MixerFront.IButtonHandler* _Right)
     {
-        *(int*)((nint)b + 4) = *(int*)((nint)d + 4);
-        return b;
+        *(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
+        return _this;
     }
 
     /// <summary>
-    /// Returns the target unchanged and copies nothing from d, as do the other assign methods below
-    /// that only return b.
+    /// Returns the target unchanged and copies nothing from _Right, as do the other assign methods below
+    /// that only return _this.
     /// </summary>
-    internal static unsafe MixerFront.IComboSource* SelectComboSource([In] MixerFront.IComboSource* b, [In] MixerFront.IComboSource* d)
+    internal static unsafe MixerFront.IComboSource* SelectComboSource([In] MixerFront.IComboSource* _this, [In] MixerFront.IComboSource* _Right)
     {
-        return b;
+        return _this;
     }
 
-    internal static unsafe MixerFront.IStripUIDataSources* SelectStripDataSources([In] MixerFront.IStripUIDataSources* b, [In] MixerFront.IStripUIDataSources* d)
+    internal static unsafe MixerFront.IStripUIDataSources* SelectStripDataSources([In] MixerFront.IStripUIDataSources* _this, [In] MixerFront.IStripUIDataSources* _Right)
     {
-        return b;
+        return _this;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool TryExecuteCommand([In] MixerFront.IMixerStrip* b, [In] MixerFront.IStripCommand* pCommand)
+    internal static unsafe bool TryExecuteCommand([In] MixerFront.IMixerStrip* _this, [In] MixerFront.IStripCommand* pCommand)
     {
         // Always returns false, whatever strip or command is passed in.
         return false;
     }
 
-    internal static unsafe MixerFront.IMixerStrip* AssignMixerStrip([In] MixerFront.IMixerStrip* b, [In] MixerFront.IMixerStrip* d)
+    internal static unsafe MixerFront.IMixerStrip* AssignMixerStrip([In] MixerFront.IMixerStrip* _this, [In] MixerFront.IMixerStrip* _Right)
     {
-        return b;
+        return _this;
     }
 
     [SpecialName]
-    internal static unsafe CppRuntime._Container_base_aux* AssignContainerBase([In] CppRuntime._Container_base_aux* b, [In] CppRuntime._Container_base_aux* d)
+    internal static unsafe CppRuntime._Container_base_aux* AssignContainerBase([In] CppRuntime._Container_base_aux* _this, [In] CppRuntime._Container_base_aux* _Right)
     {
-        return b;
+        return _this;
     }
 
     /// <summary>
@@ -128,70 +128,70 @@ internal partial class Module1
         return _Where;
     }
 
-    internal static unsafe MixerFront.ITooltipTruck* ReadStripTooltipTruck([In] MixerFront.StripTipSession* b)
+    internal static unsafe MixerFront.ITooltipTruck* ReadStripTooltipTruck([In] MixerFront.StripTipSession* _this)
     {
         // The tooltip truck pointer is stored at offset 4 of the session.
-        return *(MixerFront.ITooltipTruck**)((nint)b + 4);
+        return *(MixerFront.ITooltipTruck**)((nint)_this + 4);
     }
 
     /// <summary>
     /// Copies the two ints at offsets 4 and 8, one of which is the tooltip truck pointer read by
     /// ReadStripTooltipTruck. Offset 0 is left alone, so the destination keeps its own value there.
     /// </summary>
-    internal static unsafe MixerFront.StripTipSession* AssignStripTipSession([In] MixerFront.StripTipSession* b, [In] MixerFront.StripTipSession* d)
+    internal static unsafe MixerFront.StripTipSession* AssignStripTipSession([In] MixerFront.StripTipSession* _this, [In] MixerFront.StripTipSession* _Right)
     {
-        *(int*)((nint)b + 4) = *(int*)((nint)d + 4);
-        *(int*)((nint)b + 8) = *(int*)((nint)d + 8);
-        return b;
+        *(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
+        *(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
+        return _this;
     }
 
-    internal static unsafe MixerFront.ITooltipTruck* ReadFormTooltipTruck([In] MixerFront.FormTipSession* b)
+    internal static unsafe MixerFront.ITooltipTruck* ReadFormTooltipTruck([In] MixerFront.FormTipSession* _this)
     {
-        return *(MixerFront.ITooltipTruck**)((nint)b + 4);
+        return *(MixerFront.ITooltipTruck**)((nint)_this + 4);
     }
 
     /// <summary>
     /// Uses the same two-int copy at offsets 4 and 8 as the strip tip session, and leaves offset 0
     /// untouched.
     /// </summary>
-    internal static unsafe MixerFront.FormTipSession* AssignFormTipSession([In] MixerFront.FormTipSession* b, [In] MixerFront.FormTipSession* d)
+    internal static unsafe MixerFront.FormTipSession* AssignFormTipSession([In] MixerFront.FormTipSession* _this, [In] MixerFront.FormTipSession* _Right)
     {
-        *(int*)((nint)b + 4) = *(int*)((nint)d + 4);
-        *(int*)((nint)b + 8) = *(int*)((nint)d + 8);
-        return b;
+        *(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
+        *(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
+        return _this;
     }
 
-    internal static unsafe MixerFront.ITooltipTruck* ReadStringsTooltipTruck([In] MixerFront.FormStringsSession* b)
+    internal static unsafe MixerFront.ITooltipTruck* ReadStringsTooltipTruck([In] MixerFront.FormStringsSession* _this)
     {
-        return *(MixerFront.ITooltipTruck**)((nint)b + 4);
+        return *(MixerFront.ITooltipTruck**)((nint)_this + 4);
     }
 
     /// <summary>
     /// Uses the same two-int copy at offsets 4 and 8 as the other tooltip sessions.
     /// </summary>
-    internal static unsafe MixerFront.FormStringsSession* AssignFormStringsSession([In] MixerFront.FormStringsSession* b, [In] MixerFront.FormStringsSession* d)
+    internal static unsafe MixerFront.FormStringsSession* AssignFormStringsSession([In] MixerFront.FormStringsSession* _this, [In] MixerFront.FormStringsSession* _Right)
     {
-        *(int*)((nint)b + 4) = *(int*)((nint)d + 4);
-        *(int*)((nint)b + 8) = *(int*)((nint)d + 8);
-        return b;
+        *(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
+        *(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
+        return _this;
     }
 
     /// <summary>
     /// The strip data pointer is at offset 8, just after the one-byte dirty flag at 4 and its
     /// padding.
     /// </summary>
-    internal static unsafe MixerFront.IStripData* ReadStripData([In] MixerFront.StripDataSession* b)
+    internal static unsafe MixerFront.IStripData* ReadStripData([In] MixerFront.StripDataSession* _this)
     {
-        return *(MixerFront.IStripData**)((nint)b + 8);
+        return *(MixerFront.IStripData**)((nint)_this + 8);
     }
 
     /// <summary>
     /// Sets the byte at offset 4, the same byte the session assign methods copy as a single byte,
     /// so a copied session carries the dirty mark with it.
     /// </summary>
-    internal static unsafe void MarkStripDataDirty([In] MixerFront.StripDataSession* b)
+    internal static unsafe void MarkStripDataDirty([In] MixerFront.StripDataSession* _this)
     {
-        *(sbyte*)((nint)b + 4) = 1;
+        *(sbyte*)((nint)_this + 4) = 1;
     }
 
     /// <summary>
@@ -199,84 +199,84 @@ internal partial class Module1
     /// 5 to 7 and the first 4 bytes of the destination stay as they were, so whatever sits at
     /// offset 0 keeps the destination's own value.
     /// </summary>
-    internal static unsafe MixerFront.StripDataSession* AssignStripDataSession([In] MixerFront.StripDataSession* b, [In] MixerFront.StripDataSession* d)
+    internal static unsafe MixerFront.StripDataSession* AssignStripDataSession([In] MixerFront.StripDataSession* _this, [In] MixerFront.StripDataSession* _Right)
     {
-        *(byte*)((nint)b + 4) = *(byte*)((nint)d + 4);
-        *(int*)((nint)b + 8) = *(int*)((nint)d + 8);
-        *(int*)((nint)b + 12) = *(int*)((nint)d + 12);
-        *(int*)((nint)b + 16) = *(int*)((nint)d + 16);
-        return b;
+        *(byte*)((nint)_this + 4) = *(byte*)((nint)_Right + 4);
+        *(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
+        *(int*)((nint)_this + 12) = *(int*)((nint)_Right + 12);
+        *(int*)((nint)_this + 16) = *(int*)((nint)_Right + 16);
+        return _this;
     }
 
     /// <summary>
     /// Has the same layout and copy order as AssignStripDataSession; if one layout changes, the
     /// other must change with it.
     /// </summary>
-    internal static unsafe MixerFront.StripDataSessionReadOnly* AssignStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* b, [In] MixerFront.StripDataSessionReadOnly* d)
+    internal static unsafe MixerFront.StripDataSessionReadOnly* AssignStripDataSessionReadOnly([In] MixerFront.StripDataSessionReadOnly* _this, [In] MixerFront.StripDataSessionReadOnly* _Right)
     {
-        *(byte*)((nint)b + 4) = *(byte*)((nint)d + 4);
-        *(int*)((nint)b + 8) = *(int*)((nint)d + 8);
-        *(int*)((nint)b + 12) = *(int*)((nint)d + 12);
-        *(int*)((nint)b + 16) = *(int*)((nint)d + 16);
-        return b;
+        *(byte*)((nint)_this + 4) = *(byte*)((nint)_Right + 4);
+        *(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
+        *(int*)((nint)_this + 12) = *(int*)((nint)_Right + 12);
+        *(int*)((nint)_this + 16) = *(int*)((nint)_Right + 16);
+        return _this;
     }
 
-    internal static unsafe MixerFront.IStripUIDataSources* ReadUIDataSources([In] MixerFront.UIDataSourcesSession* b)
+    internal static unsafe MixerFront.IStripUIDataSources* ReadUIDataSources([In] MixerFront.UIDataSourcesSession* _this)
     {
         // The data sources pointer is the first field, at offset 0.
-        return *(MixerFront.IStripUIDataSources**)b;
+        return *(MixerFront.IStripUIDataSources**)_this;
     }
 
     [SpecialName]
-    internal static unsafe MixerFront.UIDataSourcesSession* AssignUIDataSessionRef([In] MixerFront.UIDataSourcesSession* b, [In] MixerFront.UIDataSourcesSession* rhs)
+    internal static unsafe MixerFront.UIDataSourcesSession* AssignUIDataSessionRef([In] MixerFront.UIDataSourcesSession* _this, [In] MixerFront.UIDataSourcesSession* rhs)
     {
-        return b;
+        return _this;
     }
 
     [SpecialName]
-    internal static unsafe MixerFront.StripEditSession* AssignStripEditSession([In] MixerFront.StripEditSession* b, [In] MixerFront.StripEditSession* rhs)
+    internal static unsafe MixerFront.StripEditSession* AssignStripEditSession([In] MixerFront.StripEditSession* _this, [In] MixerFront.StripEditSession* rhs)
     {
-        return b;
+        return _this;
     }
 
-    internal static unsafe int CountVectorElements([In] MixerFront.VectorWrapper* b)
+    internal static unsafe int CountVectorElements([In] MixerFront.VectorWrapper* _this)
     {
         // The vector keeps its first and last pointers at offsets 4 and 8 past its own base, which
         // starts 4 bytes into the wrapper; the byte distance is shifted right by 2 to count 4-byte
         // elements. For example, first at 0x1000 and last at 0x1010 give 16 bytes, so 4 elements.
         // An empty vector with both pointers equal gives 0.
-        return *(int*)((nint)b + 4 + 8) - *(int*)((nint)b + 4 + 4) >> 2;
+        return *(int*)((nint)_this + 4 + 8) - *(int*)((nint)_this + 4 + 4) >> 2;
     }
 
-    internal static unsafe CppRuntime.StdVectorBase* GetVectorBase([In] MixerFront.VectorWrapper* b)
+    internal static unsafe CppRuntime.StdVectorBase* GetVectorBase([In] MixerFront.VectorWrapper* _this)
     {
         // The vector base starts 4 bytes into the wrapper, which is the same offset
         // CountVectorElements reads from, so the two must change together.
-        return (CppRuntime.StdVectorBase*)((nint)b + 4);
+        return (CppRuntime.StdVectorBase*)((nint)_this + 4);
     }
 
     /// <summary>
     /// Copies only the int at offset 4 and leaves the rest of the destination as it was.
     /// </summary>
-    internal static unsafe MixerFront.StripCollectionSession* AssignStripCollectionSession([In] MixerFront.StripCollectionSession* b, [In] MixerFront.StripCollectionSession* d)
+    internal static unsafe MixerFront.StripCollectionSession* AssignStripCollectionSession([In] MixerFront.StripCollectionSession* _this, [In] MixerFront.StripCollectionSession* _Right)
     {
-        *(int*)((nint)b + 4) = *(int*)((nint)d + 4);
-        return b;
+        *(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
+        return _this;
     }
 
-    internal static unsafe MixerFront.IBuilderFactory* ReturnBuilderFactory([In] MixerFront.IBuilderFactory* b)
+    internal static unsafe MixerFront.IBuilderFactory* ReturnBuilderFactory([In] MixerFront.IBuilderFactory* _this)
     {
-        return b;
+        return _this;
     }
 
-    internal static unsafe MixerFront.IBuilderFactory* AssignBuilderFactory([In] MixerFront.IBuilderFactory* b, [In] MixerFront.IBuilderFactory* d)
+    internal static unsafe MixerFront.IBuilderFactory* AssignBuilderFactory([In] MixerFront.IBuilderFactory* _this, [In] MixerFront.IBuilderFactory* _Right)
     {
-        return b;
+        return _this;
     }
 
-    internal static unsafe MixerFront.IFormBuilder* AssignFormBuilder([In] MixerFront.IFormBuilder* b, [In] MixerFront.IFormBuilder* d)
+    internal static unsafe MixerFront.IFormBuilder* AssignFormBuilder([In] MixerFront.IFormBuilder* _this, [In] MixerFront.IFormBuilder* _Right)
     {
-        return b;
+        return _this;
     }
 
     /// <summary>
@@ -284,15 +284,15 @@ internal partial class Module1
     /// The double starts at 8, not 4, so it sits on an 8-byte boundary, which leaves bytes 4 to 7
     /// unwritten. Returns the same pointer so the call can be chained.
     /// </summary>
-    internal static unsafe MixerFront.IStripCommand* InitializeStripCommand([In] MixerFront.IStripCommand* b, [In] MixerFront.IStripCommand.CommandType ctype)
+    internal static unsafe MixerFront.IStripCommand* InitializeStripCommand([In] MixerFront.IStripCommand* _this, [In] MixerFront.IStripCommand.CommandType ctype)
     {
-        *(int*)b = (int)ctype;
-        *(double*)((nint)b + 8) = 0.0;
-        *(int*)((nint)b + 16) = 0;
-        *(int*)((nint)b + 20) = 0;
-        *(int*)((nint)b + 24) = 0;
-        *(int*)((nint)b + 28) = 0;
-        *(int*)((nint)b + 32) = 0;
-        return b;
+        *(int*)_this = (int)ctype;
+        *(double*)((nint)_this + 8) = 0.0;
+        *(int*)((nint)_this + 16) = 0;
+        *(int*)((nint)_this + 20) = 0;
+        *(int*)((nint)_this + 24) = 0;
+        *(int*)((nint)_this + 28) = 0;
+        *(int*)((nint)_this + 32) = 0;
+        return _this;
     }
 }
