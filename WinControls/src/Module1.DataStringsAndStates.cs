@@ -51,7 +51,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CommonMixerStrip** MoveCommonStripsToEnd(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)
@@ -121,7 +121,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int* CopyIntsForward(int* _First, int* _Last, int* _Dest, SlotAssigner* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)
@@ -165,7 +165,7 @@ internal partial class Module1
 
     internal static unsafe CommonMixerStrip** MoveCommonStripsForward(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* _Al)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)
@@ -217,7 +217,7 @@ internal partial class Module1
 
     internal static unsafe int* CopyIntsToEnd(int* _First, int* _Last, int* _Dest, SlotAssigner* _Al)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)
@@ -242,7 +242,7 @@ internal partial class Module1
 
     internal static unsafe CommonMixerStrip** CopyCommonStripsRange(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)
@@ -280,7 +280,7 @@ internal partial class Module1
 
     internal static unsafe int* CopyIntsRange(int* _First, int* _Last, int* _Dest, SlotAssigner* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
         nint end = byteCount + (nint)_Dest;
         if (count > 0u)

@@ -988,7 +988,7 @@ internal partial class Module1
     {
         // The handle is made with a null target first; SetHandleBoxTarget fills it in later, and
         // the same handle stays in the box until FreeHandleBox.
-        IntPtr h = (IntPtr)GCHandle.Alloc((object)null);
+        IntPtr h = (IntPtr)GCHandle.Alloc(null);
         *(int*)box = (int)h.ToPointer();
 
         return box;

@@ -607,7 +607,7 @@ internal partial class Module1
 
     internal static unsafe MixerFront.ITooltipFormatter** MoveFormatters(CppRuntime.HandleTable* table, MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Ptr)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
         nint end = bytes + (nint)_Ptr;
         if (count > 0u)
@@ -680,7 +680,7 @@ internal partial class Module1
 
     internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
         nint end = bytes + (nint)_Dest;
         if (count > 0u)
@@ -728,7 +728,7 @@ internal partial class Module1
 
     internal static unsafe MixerFront.ITooltipFormatter** UninitializedMoveFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al, CppRuntime._Undefined_move_tag moveKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
         nint end = bytes + (nint)_Dest;
         if (count > 0u)
@@ -762,7 +762,7 @@ internal partial class Module1
 
     internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersWithAllocator(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
         nint end = bytes + (nint)_Dest;
         if (count > 0u)
@@ -789,7 +789,7 @@ internal partial class Module1
 
     internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersTagged(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* allocator, CppRuntime._Scalar_ptr_iterator_tag pointerKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
     {
-        uint count = (uint)(int)((nint)_Last - (nint)_First >> 2);
+        uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
         nint end = bytes + (nint)_Dest;
         if (count > 0u)

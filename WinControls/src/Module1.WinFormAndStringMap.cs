@@ -76,7 +76,7 @@ internal partial class Module1 {
 			Rectangle bounds = ((Form)window.Target).DesktopBounds;
 			// The invariant-culture converter keeps the saved rectangle text the same whatever the
 			// user's locale, so it can be read back on any machine.
-			setting = "location = " + TypeDescriptor.GetConverter((object)bounds).ConvertToInvariantString(bounds);
+			setting = "location = " + TypeDescriptor.GetConverter(bounds).ConvertToInvariantString(bounds);
 		}
 		return setting;
 	}
