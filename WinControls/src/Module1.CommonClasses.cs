@@ -9,7 +9,7 @@ using MixerFront;
 using MixerFront.MixerMessaging;
 using WinControls;
 
-// The constructors and members of the C++ half's own classes that the code calls and does not hold.
+// The constructors and members of the C++ half's own classes.
 //
 // CommonFormBuilder (120 bytes) as this code lays it out: +0 vtable (the builder is called directly),
 // +4 the host's IMixerUICallbacks*, +8 its FormImp*, +12 the strip-type flags (bit 0 staff, 1 group,

@@ -1,4 +1,4 @@
-// The native types that the C++ half uses and that are not in the code. Each
+// The native types that the C++ half uses. Each
 // is used through pointers and fixed byte offsets only, so each is an empty struct; the enums hold the
 // values the code names.
 
