@@ -918,7 +918,7 @@ internal partial class Module1
         rootHandle = new IntPtr(0);
     }
 
-    internal static unsafe void* ReleaseBuffer(CppRuntime.BufferStorage* buffer, uint a)
+    internal static unsafe void* ReleaseBuffer(CppRuntime.BufferStorage* buffer, uint flags)
     {
         int* fields = (int*)buffer;
         uint begin = (uint)fields[1];
@@ -932,9 +932,9 @@ internal partial class Module1
         fields[2] = 0;
         fields[3] = 0;
 
-        // Bit 0 of a says the buffer object itself was allocated on the heap and must be freed
+        // Bit 0 of flags says the buffer object itself was allocated on the heap and must be freed
         // too; without it only the contents are released and the object stays valid and empty.
-        if ((a & 1u) != 0u)
+        if ((flags & 1u) != 0u)
         {
             delete((void*)buffer);
         }

@@ -429,7 +429,7 @@ internal partial class Module1 {
 		return *_Left < *_Right;
 	}
 
-	internal static unsafe void DeallocateNode(CppRuntime.StringNodeAllocator* allocator, CppRuntime.StringTree._Node* _Ptr, uint __unnamed001) {
+	internal static unsafe void DeallocateNode(CppRuntime.StringNodeAllocator* allocator, CppRuntime.StringTree._Node* _Ptr, uint count) {
 		delete(_Ptr);
 	}
 

@@ -123,7 +123,7 @@ internal partial class Module1
     /// This is the placement form: no memory is allocated, and the caller's address comes back
     /// unchanged while the size argument is ignored.
     /// </summary>
-    internal static unsafe void* @new([In] uint __unnamed000, [In] void* _Where)
+    internal static unsafe void* @new([In] uint size, [In] void* _Where)
     {
         return _Where;
     }
