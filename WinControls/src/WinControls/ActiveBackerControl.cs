@@ -61,7 +61,7 @@ namespace WinControls
         }
 
         /// <summary>
-        /// The text of a value tooltip. The formatter is the host's (DESIGN.md, Conventions 2); its
+        /// The text of a value tooltip. The formatter is the host's; its
         /// vtable has one slot, slot 0:
         ///     bool FormatTip(ITooltipFormatter* self, double dVal, char* buffer, uint* length)
         /// On entry *length is the buffer's size in characters; the formatter writes the text and

@@ -63,7 +63,7 @@ namespace WinControls
 		const int tip_capacity = 256;
 
 		// The host's IMixerUICallbacks vtable slots used here: the Notify* defaults of
-		// Module1.2.cs in their order (DESIGN.md, Conventions 2).
+		// Module1.2.cs in their order.
 		private enum CallbackSlot
 		{
 			PanChanged = 0,
