@@ -401,7 +401,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhm();
+                    this.DestroyMembers();
                 }
                 finally
                 {
@@ -412,7 +412,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhn();
+                    this.ReleaseUnmanaged();
                 }
                 finally
                 {
@@ -492,9 +492,9 @@ namespace WinControls
         /// <summary>
         /// ~MixerWindow: the keyboard hook goes with the window, then the toolbar, scroll bar and view.
         /// </summary>
-        private void dhm()
+        private void DestroyMembers()
         {
-            this.dhn();
+            this.ReleaseUnmanaged();
             if ((this.m_pTools != null))
             {
                 this.m_pTools.Dispose();
@@ -512,7 +512,7 @@ namespace WinControls
         /// <summary>
         /// !MixerWindow: only the keyboard hook is not managed.
         /// </summary>
-        private void dhn()
+        private void ReleaseUnmanaged()
         {
             if ((Module1.sb != 0))
             {

@@ -99,7 +99,7 @@ namespace WinControls
         /// ~ToolStrip: the toggles, the meter and the tooltip. The background stays: the shared backer
         /// owns it.
         /// </summary>
-        private void dhk()
+        private void DestroyMembers()
         {
             foreach (System.IDisposable member in new System.IDisposable[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip, this.m_pCPUMeter, this.m_tooltip })
             {
@@ -113,7 +113,7 @@ namespace WinControls
         /// <summary>
         /// !ToolStrip: nothing unmanaged is held (the Enabler pointers are never set).
         /// </summary>
-        private void dhl()
+        private void ReleaseUnmanaged()
         {
         }
         
@@ -183,7 +183,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhk();
+                    this.DestroyMembers();
                 }
                 finally
                 {
@@ -194,7 +194,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhl();
+                    this.ReleaseUnmanaged();
                 }
                 finally
                 {
