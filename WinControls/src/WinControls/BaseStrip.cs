@@ -221,7 +221,7 @@ namespace WinControls
                     {
                         ButtonPair pair = this.m_disabledControls[n] as ButtonPair;
                         if (((pair != null) 
-                                    && ((object)(pair.control) == abc)))
+                                    && (pair.control == abc)))
                         {
                             fFound = true;
                             this.m_disabledControls.RemoveAt(n);

@@ -413,7 +413,7 @@ namespace WinControls
 				abt = m_controls[offset] as ActiveBackerText;
 
 			if (abt != null)
-				return ((System.Windows.Forms.UserControl)abt).Text;
+				return abt.Text;
 			
 			return null;
 		}

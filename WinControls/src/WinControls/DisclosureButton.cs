@@ -184,7 +184,7 @@ namespace WinControls
             pe.Graphics.FillRectangle(br2, area);
 			pe.Graphics.FillPath(br,path);
 			
-			if (br != null) ((System.IDisposable)br).Dispose();
+			if (br != null) br.Dispose();
 			br2.Dispose();
 			path.Dispose();
 			mat.Dispose();

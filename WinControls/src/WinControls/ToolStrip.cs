@@ -150,7 +150,7 @@ namespace WinControls
             ActiveBacker pBacker = new ActiveBacker();
             string onImage;
             onImage = "ToolbarStrip_On";
-            pBacker.Create(onImage, "ToolbarStrip_Off", "ToolbarStrip_Mask", "ToolbarStrip_Disabled", "ToolbarStrip_Down", ((string)(null)), onImage, ((string)(null)));
+            pBacker.Create(onImage, "ToolbarStrip_Off", "ToolbarStrip_Mask", "ToolbarStrip_Disabled", "ToolbarStrip_Down", null, onImage, null);
             return pBacker;
         }
         
