@@ -332,11 +332,11 @@ namespace WinControls
 
             // calc angle
             // calculate pt to point difference
-            double cx = (double)m_cx;
-            float fX = (float)e.X;
+            double cx = m_cx;
+            float fX = e.X;
             double fdx = cx - fX;
-            double cy = (double)m_cy;
-            float fY = (float)e.Y;
+            double cy = m_cy;
+            float fY = e.Y;
             double fdy = cy - fY;
             double hypot = Math.Sqrt(fdy * fdy + fdx * fdx);
             // Within a tenth of a pixel of the centre the direction is undefined, and the value is
@@ -401,7 +401,7 @@ namespace WinControls
                 m_toolstring = s;
                 // The tooltip is placed 20 pixels below the cursor so the pointer does not cover
                 // it.
-                m_tooltip.Show(m_toolstring, this, e.X, ((int)e.Y) + 20);
+                m_tooltip.Show(m_toolstring, this, e.X, e.Y + 20);
             }
 
             #endregion

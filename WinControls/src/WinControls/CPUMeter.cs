@@ -57,13 +57,13 @@ namespace WinControls
                 // dSample is treated as a fraction of the height, filled from the bottom. Example:
                 // height 32 and sample 0.25 fill y 24..32.
                 RectangleF rect1 = new RectangleF(0, ((float)((this.ClientSize.Height * (1 - dSample)))), 1, ((float)((this.ClientSize.Height * dSample))));
-                RectangleF rect0 = new RectangleF(0, 0, 1, ((float)(this.ClientSize.Height)));
-                rect1.Offset(((float)(this.m_nOffset)), 0);
-                rect0.Offset(((float)(this.m_nOffset)), 0);
+                RectangleF rect0 = new RectangleF(0, 0, 1, this.ClientSize.Height);
+                rect1.Offset(this.m_nOffset, 0);
+                rect0.Offset(this.m_nOffset, 0);
                 g.FillRectangle(backColorBrush, rect0);
                 g.FillRectangle(foreColorBrush, rect1);
-                rect1.Offset(((float)(this.ClientSize.Width)), 0);
-                rect0.Offset(((float)(this.ClientSize.Width)), 0);
+                rect1.Offset(this.ClientSize.Width, 0);
+                rect0.Offset(this.ClientSize.Width, 0);
                 g.FillRectangle(backColorBrush, rect0);
                 g.FillRectangle(foreColorBrush, rect1);
                 foreColorBrush.Dispose();

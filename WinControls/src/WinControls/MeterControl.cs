@@ -69,7 +69,7 @@ namespace WinControls
 			else if (dLevel < 0)
 				dLevel = 0;
 				
-			m_dLevel = (double)dLevel;
+			m_dLevel = dLevel;
 			m_dFade = 1.0;
 			
 			FadeLEDs();

@@ -112,7 +112,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dVal = (double)value;
+				m_dVal = value;
 				RecalcThumb();
 				UpdateToolTip(null, false);
 			}
@@ -126,7 +126,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dMin = (double)value;
+				m_dMin = value;
 				RecalcThumb();
 			}
 		}
@@ -139,7 +139,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dMax = (double)value;
+				m_dMax = value;
 				RecalcThumb();
 			}
 		}
@@ -151,7 +151,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dStickPoint = (double)value;
+				m_dStickPoint = value;
 				m_bIsSticky = true;
 				RecalcStickPoint();
 			}
@@ -164,7 +164,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_nGranularity = (int)value;
+				m_nGranularity = value;
 			}
 		}
 		public Image ThumbBmp
@@ -221,7 +221,7 @@ namespace WinControls
 					// A click off the thumb centres the thumb on the cursor, so the drag offset is
 					// set to half the thumb width to keep later moves centred.
 					Point pt = new Point((int)(e.X - (m_rThumb.Width / 2.0)), e.Y);
-					m_dVal = (double)PointToValue(pt);
+					m_dVal = PointToValue(pt);
 					RecalcThumb();
 					UpdateToolTip(e, true);
 					m_szOffset = new Size((int)(m_rThumb.Width / 2.0), 0);
@@ -247,7 +247,7 @@ namespace WinControls
 					// - Min) / Granularity since the last raise; with range 0..1 and 128 steps
 					// that is about 0.0078. A granularity of zero or less suppresses continue
 					// events entirely.
-					if ((double)Math.Abs(m_dValLastRaised - m_dVal) >= ((m_dMax - m_dMin) / m_nGranularity))
+					if (Math.Abs(m_dValLastRaised - m_dVal) >= ((m_dMax - m_dMin) / m_nGranularity))
 					{
 						RaiseSlideContinue(this, new SliderEventArgs(m_nID, Value));
 						m_dValLastRaised = m_dVal;
@@ -276,7 +276,7 @@ namespace WinControls
 			m_bDragging = false;
       		// Double-click snaps to the stick point whether or not Sticky is set, and raises start
       		// and end back to back so listeners see a complete change.
-      		double dval = (double)m_dStickPoint;
+      		double dval = m_dStickPoint;
 			m_dVal = dval;
 			m_dValLastRaised = dval;
 			
@@ -425,11 +425,11 @@ namespace WinControls
 			// detent around the default.
 			if (IsLocked(p))
 			{
-				m_dVal = (double)m_dStickPoint;
+				m_dVal = m_dStickPoint;
 			}
 			else
 			{
-				m_dVal = (double)PointToValue(p);
+				m_dVal = PointToValue(p);
 			}
 			
 			RecalcThumb();

@@ -30,11 +30,11 @@ namespace WinControls
             if ((pBuilder != null))
             {
                 int nStates = Module1.GetFormFlags(pBuilder);
-                this.toggleStaffStrips.Checked = (((byte)((byte)(((byte)(nStates)) & 1))) != ((byte)(0)));
-                this.toggleGroupStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 1) & 1)) != ((byte)(0)));
-                this.toggleVSTInstrumentStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 2) & 1)) != ((byte)(0)));
-                this.toggleVSTBusStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 3) & 1)) != ((byte)(0)));
-                this.toggleMasterStrip.Checked = (((byte)((uint)(((byte)(nStates)) >> 4) & 1)) != ((byte)(0)));
+                this.toggleStaffStrips.Checked = ((nStates & 1) != 0);
+                this.toggleGroupStrips.Checked = (((nStates >> 1) & 1) != 0);
+                this.toggleVSTInstrumentStrips.Checked = (((nStates >> 2) & 1) != 0);
+                this.toggleVSTBusStrips.Checked = (((nStates >> 3) & 1) != 0);
+                this.toggleMasterStrip.Checked = (((nStates >> 4) & 1) != 0);
             }
         }
         
