@@ -349,9 +349,9 @@ namespace WinControls
 			{
 				Image pImage = ThumbBmp;
 				StateType nState = State;
-				// The hot image is used only for states other than zero, disabled and hot; if no
+				// The hot image is used only for states other than dormant, disabled and hot; if no
 				// hot image is set the normal one is kept.
-				if ((nState != 0) &&
+				if ((nState != StateType.state_dormant) &&
 					(nState != StateType.state_disabled) &&
 					(nState != StateType.state_hot))
 				{
