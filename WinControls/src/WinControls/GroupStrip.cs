@@ -62,14 +62,10 @@ namespace WinControls
     {
       // These colours fit the group mask only; the name field here is red, while on the staff
       // strip red marks solo, so colours cannot be copied between strip kinds.
-      Color color = Color.FromArgb(255, 255, 255);
-      pBacker.AttachControl(m_buttonMute, color);
-      Color color0 = Color.FromArgb(255, 0, 255);
-      pBacker.AttachControl(m_buttonSolo, color0);
-      Color color1 = Color.FromArgb(255, 0, 0);
-      pBacker.AttachControl(m_textName, color1);
-      Color color2 = Color.FromArgb(255, 255, 0);
-      pBacker.AttachControl(m_sliderFader, color2);
+      pBacker.AttachControl(m_buttonMute, Color.FromArgb(255, 255, 255));
+      pBacker.AttachControl(m_buttonSolo, Color.FromArgb(255, 0, 255));
+      pBacker.AttachControl(m_textName, Color.FromArgb(255, 0, 0));
+      pBacker.AttachControl(m_sliderFader, Color.FromArgb(255, 255, 0));
     }
     protected override ActiveBacker CreateBacker ()
     {

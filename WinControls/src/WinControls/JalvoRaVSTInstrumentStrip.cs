@@ -62,14 +62,10 @@ namespace WinControls
       base.AttachControls(pBacker);
       // These four colours match the mask colours of smart knobs 0 and 1, so the instrument mask
       // must use them for reverb and chorus, and they must not clash with the base colours.
-      Color color = Color.FromArgb(153, 153, 153);
-      pBacker.AttachControl(m_sliderReverb, color);
-      Color color0 = Color.FromArgb(51, 51, 51);
-      pBacker.AttachControl(m_sliderChorus, color0);
-      Color color1 = Color.FromArgb(204, 204, 204);
-      pBacker.AttachControl(m_textReverb, color1);
-      Color color2 = Color.FromArgb(102, 102, 102);
-      pBacker.AttachControl(m_textChorus, color2);
+      pBacker.AttachControl(m_sliderReverb, Color.FromArgb(153, 153, 153));
+      pBacker.AttachControl(m_sliderChorus, Color.FromArgb(51, 51, 51));
+      pBacker.AttachControl(m_textReverb, Color.FromArgb(204, 204, 204));
+      pBacker.AttachControl(m_textChorus, Color.FromArgb(102, 102, 102));
     }
     protected override ActiveBacker CreateBacker ()
     {

@@ -82,10 +82,8 @@ namespace WinControls
     {
       for (int i = 0; i < m_nKnobs; i = i + 1)
       {
-        Color color = SliderAttachmentColour(i);
-        pBacker.AttachControl(m_sliders[i], color);
-        Color color0 = NameAttachmentColour(i);
-        pBacker.AttachControl(m_names[i], color0);
+        pBacker.AttachControl(m_sliders[i], SliderAttachmentColour(i));
+        pBacker.AttachControl(m_names[i], NameAttachmentColour(i));
       }
     }
     protected override ActiveBacker CreateBacker ()

@@ -65,16 +65,11 @@ namespace WinControls
     {
       // Each control is bound to the region of the mask image painted in this exact colour;
       // changing a value here without repainting the mask leaves the control unplaced.
-      Color color = Color.FromArgb(0, 255, 0);
-      pBacker.AttachControl(m_buttonMute, color);
-      Color color0 = Color.FromArgb(255, 0, 0);
-      pBacker.AttachControl(m_buttonSolo, color0);
-      Color color1 = Color.FromArgb(0, 0, 255);
-      pBacker.AttachControl(m_textName, color1);
-      Color color2 = Color.FromArgb(255, 255, 0);
-      pBacker.AttachControl(m_sliderFader, color2);
-      Color color3 = Color.FromArgb(255, 0, 255);
-      pBacker.AttachControl(m_buttonDisclosure, color3);
+      pBacker.AttachControl(m_buttonMute, Color.FromArgb(0, 255, 0));
+      pBacker.AttachControl(m_buttonSolo, Color.FromArgb(255, 0, 0));
+      pBacker.AttachControl(m_textName, Color.FromArgb(0, 0, 255));
+      pBacker.AttachControl(m_sliderFader, Color.FromArgb(255, 255, 0));
+      pBacker.AttachControl(m_buttonDisclosure, Color.FromArgb(255, 0, 255));
     }
     protected override ActiveBacker CreateBacker ()
     {

@@ -133,30 +133,18 @@ namespace WinControls
       // must differ from those and from each other, or two controls will claim the same mask
       // region.
       base.AttachControls(pBacker);
-      Color color = Color.FromArgb(128, 0, 0);
-      pBacker.AttachControl(m_buttonUI, color);
-      Color color0 = Color.FromArgb(255, 255, 255);
-      pBacker.AttachControl(m_textDevice, color0);
-      Color color1 = Color.FromArgb(0, 0, 128);
-      pBacker.AttachControl(m_textSoundID, color1);
-      Color color2 = Color.FromArgb(0, 128, 0);
-      pBacker.AttachControl(m_buttonSoundID, color2);
-      Color color3 = Color.FromArgb(128, 0, 128);
-      pBacker.AttachControl(m_sliderPan, color3);
-      Color color4 = Color.FromArgb(0, 255, 255);
-      pBacker.AttachControl(m_textMIDIChannel, color4);
-      Color color5 = Color.FromArgb(255, 128, 128);
-      pBacker.AttachControl(m_buttonChannelDown, color5);
-      Color color6 = Color.FromArgb(255, 128, 0);
-      pBacker.AttachControl(m_buttonChannelUp, color6);
-      Color color7 = Color.FromArgb(255, 0, 128);
-      pBacker.AttachControl(m_buttonDevice, color7);
-      Color color8 = Color.FromArgb(153, 51, 255);
-      pBacker.AttachControl(m_buttonTest, color8);
-      Color color9 = Color.FromArgb(128, 128, 0);
-      pBacker.AttachControl(m_rotaryReverb, color9);
-      Color color10 = Color.FromArgb(0, 102, 204);
-      pBacker.AttachControl(m_rotaryChorus, color10);
+      pBacker.AttachControl(m_buttonUI, Color.FromArgb(128, 0, 0));
+      pBacker.AttachControl(m_textDevice, Color.FromArgb(255, 255, 255));
+      pBacker.AttachControl(m_textSoundID, Color.FromArgb(0, 0, 128));
+      pBacker.AttachControl(m_buttonSoundID, Color.FromArgb(0, 128, 0));
+      pBacker.AttachControl(m_sliderPan, Color.FromArgb(128, 0, 128));
+      pBacker.AttachControl(m_textMIDIChannel, Color.FromArgb(0, 255, 255));
+      pBacker.AttachControl(m_buttonChannelDown, Color.FromArgb(255, 128, 128));
+      pBacker.AttachControl(m_buttonChannelUp, Color.FromArgb(255, 128, 0));
+      pBacker.AttachControl(m_buttonDevice, Color.FromArgb(255, 0, 128));
+      pBacker.AttachControl(m_buttonTest, Color.FromArgb(153, 51, 255));
+      pBacker.AttachControl(m_rotaryReverb, Color.FromArgb(128, 128, 0));
+      pBacker.AttachControl(m_rotaryChorus, Color.FromArgb(0, 102, 204));
     }
     protected override ActiveBacker CreateBacker ()
     {

@@ -131,18 +131,12 @@ namespace WinControls
             this.m_pBmpBack = this.BackgroundImage;
             this.BackgroundImage = null;
             // The ARGB values are opaque red, blue, cyan, white, magenta and green.
-            Color staffColor = Color.FromArgb(-65536);
-            pBacker.AttachControl(this.toggleStaffStrips, staffColor);
-            Color groupColor = Color.FromArgb(-16776961);
-            pBacker.AttachControl(this.toggleGroupStrips, groupColor);
-            Color vstInstColor = Color.FromArgb(-16711681);
-            pBacker.AttachControl(this.toggleVSTInstrumentStrips, vstInstColor);
-            Color vstBusColor = Color.FromArgb(-1);
-            pBacker.AttachControl(this.toggleVSTBusStrips, vstBusColor);
-            Color masterColor = Color.FromArgb(-65281);
-            pBacker.AttachControl(this.toggleMasterStrip, masterColor);
-            Color cpuColor = Color.FromArgb(-16711936);
-            pBacker.AttachControl(this.m_pCPUMeter, cpuColor);
+            pBacker.AttachControl(this.toggleStaffStrips, Color.FromArgb(-65536));
+            pBacker.AttachControl(this.toggleGroupStrips, Color.FromArgb(-16776961));
+            pBacker.AttachControl(this.toggleVSTInstrumentStrips, Color.FromArgb(-16711681));
+            pBacker.AttachControl(this.toggleVSTBusStrips, Color.FromArgb(-1));
+            pBacker.AttachControl(this.toggleMasterStrip, Color.FromArgb(-65281));
+            pBacker.AttachControl(this.m_pCPUMeter, Color.FromArgb(-16711936));
         }
         
         protected override ActiveBacker CreateBacker()

@@ -62,14 +62,10 @@ namespace WinControls
     {
       // The disclosure button takes green here, while on the staff strip it takes magenta; each
       // mapping follows its own mask image.
-      Color color = Color.FromArgb(0, 255, 0);
-      pBacker.AttachControl(m_buttonDisclosure, color);
-      Color color0 = Color.FromArgb(0, 0, 255);
-      pBacker.AttachControl(m_textName, color0);
-      Color color1 = Color.FromArgb(255, 0, 0);
-      pBacker.AttachControl(m_buttonUI, color1);
-      Color color2 = Color.FromArgb(255, 255, 0);
-      pBacker.AttachControl(m_sliderFader, color2);
+      pBacker.AttachControl(m_buttonDisclosure, Color.FromArgb(0, 255, 0));
+      pBacker.AttachControl(m_textName, Color.FromArgb(0, 0, 255));
+      pBacker.AttachControl(m_buttonUI, Color.FromArgb(255, 0, 0));
+      pBacker.AttachControl(m_sliderFader, Color.FromArgb(255, 255, 0));
     }
     protected override ActiveBacker CreateBacker ()
     {
