@@ -50,10 +50,9 @@ namespace WinControls
 
 				// This allow control to ignore the background paint event because
 				// control want parent to paint the background on the regular basic.
-				Color m_empty = Color.Transparent;
 				// A transparent BackColor is allowed only because SupportsTransparentBackColor was
 				// set just before it; without that style the setter throws.
-				BackColor = m_empty;
+				BackColor = Color.Transparent;
 				bWillNotHandeException = true;
             }
             finally

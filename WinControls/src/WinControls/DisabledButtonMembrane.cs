@@ -21,9 +21,7 @@ namespace WinControls
                 SetStyle(ControlStyles.UserPaint, true);
                 SetStyle(ControlStyles.SupportsTransparentBackColor , true);
 
-                System.Drawing.Color
-                    bcol = System.Drawing.Color.Transparent;
-                BackColor = bcol;
+                BackColor = System.Drawing.Color.Transparent;
 
                 bSuccessful = true;
             }

@@ -172,9 +172,7 @@ namespace WinControls
 			if (g_pBmpOn == null)
 			{
 			    System.Resources.ResourceManager res = new System.Resources.ResourceManager(typeof(LevelMeter));
-				Image img3 = res.GetObject("LevelOn") as Image;
-				
-				g_pBmpOn = img3;
+				g_pBmpOn = res.GetObject("LevelOn") as Image;
 			}
 			return g_pBmpOn;
 		}

@@ -79,11 +79,8 @@ namespace WinControls
 			
 			// load in some images (use defaults, then override it)
 			System.Resources.ResourceManager res = new System.Resources.ResourceManager(typeof(WinControls.ActiveBacker));
-			Image img1 = res.GetObject("ThumbOff") as Image;
-			Image img2 = res.GetObject("ThumbOn") as Image;
-			
-			ThumbBmp = img1;
-			ThumbBmpHot = img2;
+			ThumbBmp = res.GetObject("ThumbOff") as Image;
+			ThumbBmpHot = res.GetObject("ThumbOn") as Image;
 
 			// create some tooltip shizzle
 			m_tooltip = new ToolTip();

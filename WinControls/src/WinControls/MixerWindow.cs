@@ -132,11 +132,9 @@ namespace WinControls
         
         public void FullyInvalidate()
         {
-            IntPtr hWnd = this.Handle;
-            IntPtr hRgn = IntPtr.Zero;
             // 129 = RDW_INVALIDATE | RDW_ALLCHILDREN, which repaints the window and all of its
             // children.
-            Module1.RedrawWindow(hWnd, hRgn, hRgn, 129u);
+            Module1.RedrawWindow(this.Handle, IntPtr.Zero, IntPtr.Zero, 129u);
         }
         
         /// <summary>
@@ -368,9 +366,7 @@ namespace WinControls
                 if (((this.m_pView != null) 
                             && (this.m_pView.Height > 0)))
                 {
-                    int nChassis = ((this.m_pChassis.Height > this.m_pView.Height) ? 1 : 0);
-                    this.m_scrollbar.Enabled = ((nChassis != 0) 
-                                && true);
+                    this.m_scrollbar.Enabled = (this.m_pChassis.Height > this.m_pView.Height);
                     this.m_scrollbar.Minimum = 0;
                     this.m_scrollbar.Maximum = this.m_pChassis.Height;
                     this.m_scrollbar.LargeChange = this.m_pView.Height;
@@ -388,8 +384,7 @@ namespace WinControls
                     }
                     if (bReset)
                     {
-                        int nVal = this.m_scrollbar.Value;
-                        this.m_pChassis.Top = -nVal;
+                        this.m_pChassis.Top = -this.m_scrollbar.Value;
                     }
                 }
             }

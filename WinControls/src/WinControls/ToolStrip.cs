@@ -126,8 +126,7 @@ namespace WinControls
         {
             this.SetStyle(ControlStyles.Opaque, false);
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
-            Color transArgb = Color.FromArgb(0);
-            this.BackColor = transArgb;
+            this.BackColor = Color.FromArgb(0);
             this.m_pBmpBack = this.BackgroundImage;
             this.BackgroundImage = null;
             // The ARGB values are opaque red, blue, cyan, white, magenta and green.
