@@ -209,11 +209,11 @@ namespace WinControls
         }
 
 		// Raise the event 
-		protected void raise_OnABClick(object value0, System.EventArgs value1) {
+		protected void raise_OnABClick(object sender, System.EventArgs e) {
             EventHandler<System.EventArgs> handler = this.OnABClick;
 
             if (handler != null) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 

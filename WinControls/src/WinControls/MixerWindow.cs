@@ -269,7 +269,7 @@ namespace WinControls
             this.PerformLayout();
         }
         
-        private unsafe void MixerWindow_Activated(object @object, EventArgs e)
+        private unsafe void MixerWindow_Activated(object sender, EventArgs e)
         {
             // The keyboard hook is installed only while the mixer is active, and only one at a
             // time, shared through Module1.sb.
@@ -280,7 +280,7 @@ namespace WinControls
             }
         }
         
-        private unsafe void MixerWindow_Deactivated(object @object, EventArgs e)
+        private unsafe void MixerWindow_Deactivated(object sender, EventArgs e)
         {
             if ((Module1.sb != 0))
             {
@@ -289,7 +289,7 @@ namespace WinControls
             }
         }
         
-        private void MixerWindow_HandleDestroyed(object @object, EventArgs e)
+        private void MixerWindow_HandleDestroyed(object sender, EventArgs e)
         {
             this.m_bDestroyed = true;
         }
