@@ -63,7 +63,7 @@ namespace WinControls
 		const int tip_capacity = 256;
 
 		// The host's IMixerUICallbacks vtable slots used here: the Notify* defaults of
-		// Module1.StripsAndCallbacks.cs in their order (DESIGN.md, Conventions 2).
+		// Module1.StripsAndCallbacks.cs in their order.
 		private enum CallbackSlot
 		{
 			PanChanged = 0,
@@ -413,7 +413,7 @@ namespace WinControls
 				abt = m_controls[offset] as ActiveBackerText;
 
 			if (abt != null)
-				return ((System.Windows.Forms.UserControl)abt).Text;
+				return abt.Text;
 			
 			return null;
 		}

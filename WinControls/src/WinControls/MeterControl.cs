@@ -69,7 +69,7 @@ namespace WinControls
 			else if (dLevel < 0)
 				dLevel = 0;
 				
-			m_dLevel = (double)dLevel;
+			m_dLevel = dLevel;
 			m_dFade = 1.0;
 			
 			FadeLEDs();
@@ -172,9 +172,7 @@ namespace WinControls
 			if (g_pBmpOn == null)
 			{
 			    System.Resources.ResourceManager res = new System.Resources.ResourceManager(typeof(LevelMeter));
-				Image img3 = res.GetObject("LevelOn") as Image;
-				
-				g_pBmpOn = img3;
+				g_pBmpOn = res.GetObject("LevelOn") as Image;
 			}
 			return g_pBmpOn;
 		}

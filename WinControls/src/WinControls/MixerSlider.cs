@@ -79,11 +79,8 @@ namespace WinControls
 			
 			// load in some images (use defaults, then override it)
 			System.Resources.ResourceManager res = new System.Resources.ResourceManager(typeof(WinControls.ActiveBacker));
-			Image img1 = res.GetObject("ThumbOff") as Image;
-			Image img2 = res.GetObject("ThumbOn") as Image;
-			
-			ThumbBmp = img1;
-			ThumbBmpHot = img2;
+			ThumbBmp = res.GetObject("ThumbOff") as Image;
+			ThumbBmpHot = res.GetObject("ThumbOn") as Image;
 
 			// create some tooltip shizzle
 			m_tooltip = new ToolTip();
@@ -112,7 +109,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dVal = (double)value;
+				m_dVal = value;
 				RecalcThumb();
 				UpdateToolTip(null, false);
 			}
@@ -126,7 +123,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dMin = (double)value;
+				m_dMin = value;
 				RecalcThumb();
 			}
 		}
@@ -139,7 +136,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dMax = (double)value;
+				m_dMax = value;
 				RecalcThumb();
 			}
 		}
@@ -151,7 +148,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_dStickPoint = (double)value;
+				m_dStickPoint = value;
 				m_bIsSticky = true;
 				RecalcStickPoint();
 			}
@@ -164,7 +161,7 @@ namespace WinControls
 			}
 			set
 			{
-				m_nGranularity = (int)value;
+				m_nGranularity = value;
 			}
 		}
 		public Image ThumbBmp
@@ -221,7 +218,7 @@ namespace WinControls
 					// A click off the thumb centres the thumb on the cursor, so the drag offset is
 					// set to half the thumb width to keep later moves centred.
 					Point pt = new Point((int)(e.X - (m_rThumb.Width / 2.0)), e.Y);
-					m_dVal = (double)PointToValue(pt);
+					m_dVal = PointToValue(pt);
 					RecalcThumb();
 					UpdateToolTip(e, true);
 					m_szOffset = new Size((int)(m_rThumb.Width / 2.0), 0);
@@ -247,7 +244,7 @@ namespace WinControls
 					// - Min) / Granularity since the last raise; with range 0..1 and 128 steps
 					// that is about 0.0078. A granularity of zero or less suppresses continue
 					// events entirely.
-					if ((double)Math.Abs(m_dValLastRaised - m_dVal) >= ((m_dMax - m_dMin) / m_nGranularity))
+					if (Math.Abs(m_dValLastRaised - m_dVal) >= ((m_dMax - m_dMin) / m_nGranularity))
 					{
 						RaiseSlideContinue(this, new SliderEventArgs(m_nID, Value));
 						m_dValLastRaised = m_dVal;
@@ -276,7 +273,7 @@ namespace WinControls
 			m_bDragging = false;
       		// Double-click snaps to the stick point whether or not Sticky is set, and raises start
       		// and end back to back so listeners see a complete change.
-      		double dval = (double)m_dStickPoint;
+      		double dval = m_dStickPoint;
 			m_dVal = dval;
 			m_dValLastRaised = dval;
 			
@@ -349,9 +346,9 @@ namespace WinControls
 			{
 				Image pImage = ThumbBmp;
 				StateType nState = State;
-				// The hot image is used only for states other than zero, disabled and hot; if no
+				// The hot image is used only for states other than dormant, disabled and hot; if no
 				// hot image is set the normal one is kept.
-				if ((nState != 0) &&
+				if ((nState != StateType.state_dormant) &&
 					(nState != StateType.state_disabled) &&
 					(nState != StateType.state_hot))
 				{
@@ -425,11 +422,11 @@ namespace WinControls
 			// detent around the default.
 			if (IsLocked(p))
 			{
-				m_dVal = (double)m_dStickPoint;
+				m_dVal = m_dStickPoint;
 			}
 			else
 			{
-				m_dVal = (double)PointToValue(p);
+				m_dVal = PointToValue(p);
 			}
 			
 			RecalcThumb();

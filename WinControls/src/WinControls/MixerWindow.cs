@@ -132,11 +132,9 @@ namespace WinControls
         
         public void FullyInvalidate()
         {
-            IntPtr hWnd = this.Handle;
-            IntPtr hRgn = IntPtr.Zero;
             // 129 = RDW_INVALIDATE | RDW_ALLCHILDREN, which repaints the window and all of its
             // children.
-            Module1.RedrawWindow(hWnd, hRgn, hRgn, 129u);
+            Module1.RedrawWindow(this.Handle, IntPtr.Zero, IntPtr.Zero, 129u);
         }
         
         /// <summary>
@@ -271,7 +269,7 @@ namespace WinControls
             this.PerformLayout();
         }
         
-        private unsafe void MixerWindow_Activated(object @object, EventArgs e)
+        private unsafe void MixerWindow_Activated(object sender, EventArgs e)
         {
             // The keyboard hook is installed only while the mixer is active, and only one at a
             // time, shared through Module1.keyboardHook.
@@ -282,7 +280,7 @@ namespace WinControls
             }
         }
         
-        private unsafe void MixerWindow_Deactivated(object @object, EventArgs e)
+        private unsafe void MixerWindow_Deactivated(object sender, EventArgs e)
         {
             if ((Module1.keyboardHook != 0))
             {
@@ -291,7 +289,7 @@ namespace WinControls
             }
         }
         
-        private void MixerWindow_HandleDestroyed(object @object, EventArgs e)
+        private void MixerWindow_HandleDestroyed(object sender, EventArgs e)
         {
             this.m_bDestroyed = true;
         }
@@ -368,9 +366,7 @@ namespace WinControls
                 if (((this.m_pView != null) 
                             && (this.m_pView.Height > 0)))
                 {
-                    int nChassis = ((this.m_pChassis.Height > this.m_pView.Height) ? 1 : 0);
-                    this.m_scrollbar.Enabled = ((nChassis != 0) 
-                                && true);
+                    this.m_scrollbar.Enabled = (this.m_pChassis.Height > this.m_pView.Height);
                     this.m_scrollbar.Minimum = 0;
                     this.m_scrollbar.Maximum = this.m_pChassis.Height;
                     this.m_scrollbar.LargeChange = this.m_pView.Height;
@@ -388,8 +384,7 @@ namespace WinControls
                     }
                     if (bReset)
                     {
-                        int nVal = this.m_scrollbar.Value;
-                        this.m_pChassis.Top = -nVal;
+                        this.m_pChassis.Top = -this.m_scrollbar.Value;
                     }
                 }
             }
@@ -401,7 +396,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhm();
+                    this.DestroyMembers();
                 }
                 finally
                 {
@@ -412,7 +407,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhn();
+                    this.ReleaseUnmanaged();
                 }
                 finally
                 {
@@ -492,9 +487,9 @@ namespace WinControls
         /// <summary>
         /// ~MixerWindow: the keyboard hook goes with the window, then the toolbar, scroll bar and view.
         /// </summary>
-        private void dhm()
+        private void DestroyMembers()
         {
-            this.dhn();
+            this.ReleaseUnmanaged();
             if ((this.m_pTools != null))
             {
                 this.m_pTools.Dispose();
@@ -512,7 +507,7 @@ namespace WinControls
         /// <summary>
         /// !MixerWindow: only the keyboard hook is not managed.
         /// </summary>
-        private void dhn()
+        private void ReleaseUnmanaged()
         {
             if ((Module1.keyboardHook != 0))
             {

@@ -30,11 +30,11 @@ namespace WinControls
             if ((pBuilder != null))
             {
                 int nStates = Module1.GetFormFlags(pBuilder);
-                this.toggleStaffStrips.Checked = (((byte)((byte)(((byte)(nStates)) & 1))) != ((byte)(0)));
-                this.toggleGroupStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 1) & 1)) != ((byte)(0)));
-                this.toggleVSTInstrumentStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 2) & 1)) != ((byte)(0)));
-                this.toggleVSTBusStrips.Checked = (((byte)((uint)(((byte)(nStates)) >> 3) & 1)) != ((byte)(0)));
-                this.toggleMasterStrip.Checked = (((byte)((uint)(((byte)(nStates)) >> 4) & 1)) != ((byte)(0)));
+                this.toggleStaffStrips.Checked = ((nStates & 1) != 0);
+                this.toggleGroupStrips.Checked = (((nStates >> 1) & 1) != 0);
+                this.toggleVSTInstrumentStrips.Checked = (((nStates >> 2) & 1) != 0);
+                this.toggleVSTBusStrips.Checked = (((nStates >> 3) & 1) != 0);
+                this.toggleMasterStrip.Checked = (((nStates >> 4) & 1) != 0);
             }
         }
         
@@ -99,7 +99,7 @@ namespace WinControls
         /// ~ToolStrip: the toggles, the meter and the tooltip. The background stays: the shared backer
         /// owns it.
         /// </summary>
-        private void dhk()
+        private void DestroyMembers()
         {
             foreach (System.IDisposable member in new System.IDisposable[] { this.toggleStaffStrips, this.toggleGroupStrips, this.toggleVSTInstrumentStrips, this.toggleVSTBusStrips, this.toggleMasterStrip, this.m_pCPUMeter, this.m_tooltip })
             {
@@ -113,7 +113,7 @@ namespace WinControls
         /// <summary>
         /// !ToolStrip: nothing unmanaged is held (the Enabler pointers are never set).
         /// </summary>
-        private void dhl()
+        private void ReleaseUnmanaged()
         {
         }
         
@@ -126,23 +126,16 @@ namespace WinControls
         {
             this.SetStyle(ControlStyles.Opaque, false);
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
-            Color transArgb = Color.FromArgb(0);
-            this.BackColor = transArgb;
+            this.BackColor = Color.FromArgb(0);
             this.m_pBmpBack = this.BackgroundImage;
             this.BackgroundImage = null;
             // The ARGB values are opaque red, blue, cyan, white, magenta and green.
-            Color staffColor = Color.FromArgb(-65536);
-            pBacker.AttachControl(this.toggleStaffStrips, staffColor);
-            Color groupColor = Color.FromArgb(-16776961);
-            pBacker.AttachControl(this.toggleGroupStrips, groupColor);
-            Color vstInstColor = Color.FromArgb(-16711681);
-            pBacker.AttachControl(this.toggleVSTInstrumentStrips, vstInstColor);
-            Color vstBusColor = Color.FromArgb(-1);
-            pBacker.AttachControl(this.toggleVSTBusStrips, vstBusColor);
-            Color masterColor = Color.FromArgb(-65281);
-            pBacker.AttachControl(this.toggleMasterStrip, masterColor);
-            Color cpuColor = Color.FromArgb(-16711936);
-            pBacker.AttachControl(this.m_pCPUMeter, cpuColor);
+            pBacker.AttachControl(this.toggleStaffStrips, Color.FromArgb(-65536));
+            pBacker.AttachControl(this.toggleGroupStrips, Color.FromArgb(-16776961));
+            pBacker.AttachControl(this.toggleVSTInstrumentStrips, Color.FromArgb(-16711681));
+            pBacker.AttachControl(this.toggleVSTBusStrips, Color.FromArgb(-1));
+            pBacker.AttachControl(this.toggleMasterStrip, Color.FromArgb(-65281));
+            pBacker.AttachControl(this.m_pCPUMeter, Color.FromArgb(-16711936));
         }
         
         protected override ActiveBacker CreateBacker()
@@ -150,7 +143,7 @@ namespace WinControls
             ActiveBacker pBacker = new ActiveBacker();
             string onImage;
             onImage = "ToolbarStrip_On";
-            pBacker.Create(onImage, "ToolbarStrip_Off", "ToolbarStrip_Mask", "ToolbarStrip_Disabled", "ToolbarStrip_Down", ((string)(null)), onImage, ((string)(null)));
+            pBacker.Create(onImage, "ToolbarStrip_Off", "ToolbarStrip_Mask", "ToolbarStrip_Disabled", "ToolbarStrip_Down", null, onImage, null);
             return pBacker;
         }
         
@@ -183,7 +176,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhk();
+                    this.DestroyMembers();
                 }
                 finally
                 {
@@ -194,7 +187,7 @@ namespace WinControls
             {
                 try
                 {
-                    this.dhl();
+                    this.ReleaseUnmanaged();
                 }
                 finally
                 {
