@@ -1371,21 +1371,21 @@ namespace IdeasOrganiser_Win {
 				if (graphics != null)
 				{
 					System.IntPtr hDC = graphics.GetHdc();
-					// 88 and 90 are the GDI LOGPIXELSX and LOGPIXELSY indices, the horizontal and
-					// vertical DPI of the screen.
-					int deviceCaps = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 88);
-					int deviceCapsY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 90);
+					// The GDI LOGPIXELSX and LOGPIXELSY indices give the horizontal and vertical DPI
+					// of the screen.
+					int dpiX = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSX);
+					int dpiY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSY);
 					// The HDC is released before any drawing so the screen DC is not held.
 					graphics.ReleaseHdc(hDC);
 					graphics.Dispose();
-					if ((deviceCaps != 96) || (deviceCapsY != 96))
+					if ((dpiX != 96) || (dpiY != 96))
 					{
-						double xscale = ((double) deviceCaps) / 96.0;
-						double yscale = ((double) deviceCapsY) / 96.0;
-						int X = (int) Math.Round((double) (bitmap.Width * xscale));
-						int Y = (int) Math.Round((double) (bitmap.Height * yscale));
+						double xscale = ((double) dpiX) / 96.0;
+						double yscale = ((double) dpiY) / 96.0;
+						int scaledWidth = (int) Math.Round((double) (bitmap.Width * xscale));
+						int scaledHeight = (int) Math.Round((double) (bitmap.Height * yscale));
 						// An indexed format, which Graphics cannot draw into, becomes 32-bit ARGB.
-						Bitmap bitmap2 = new Bitmap(X, Y, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
+						Bitmap bitmap2 = new Bitmap(scaledWidth, scaledHeight, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
 						Graphics graphics2 = Graphics.FromImage(bitmap2);
 						graphics2.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 						// The source rectangle is drawn at its own size under a scale transform,
