@@ -247,7 +247,7 @@ namespace IdeasOrganiser_Win {
     /// </summary>
     public void SetOpacity( int alpha )
     {
-      double    op    = (double) alpha / 255.0;
+      double    op    = alpha / 255.0;
       if ( op < 0.0 )
       {
         op    = 0.0;
@@ -1380,10 +1380,10 @@ namespace IdeasOrganiser_Win {
 					graphics.Dispose();
 					if ((dpiX != 96) || (dpiY != 96))
 					{
-						double xscale = ((double) dpiX) / 96.0;
-						double yscale = ((double) dpiY) / 96.0;
-						int scaledWidth = (int) Math.Round((double) (bitmap.Width * xscale));
-						int scaledHeight = (int) Math.Round((double) (bitmap.Height * yscale));
+						double xscale = dpiX / 96.0;
+						double yscale = dpiY / 96.0;
+						int scaledWidth = (int) Math.Round(bitmap.Width * xscale);
+						int scaledHeight = (int) Math.Round(bitmap.Height * yscale);
 						// An indexed format, which Graphics cannot draw into, becomes 32-bit ARGB.
 						Bitmap bitmap2 = new Bitmap(scaledWidth, scaledHeight, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
 						Graphics graphics2 = Graphics.FromImage(bitmap2);
@@ -1735,7 +1735,7 @@ namespace IdeasOrganiser_Win {
       {
         get
         {
-          return new System.IntPtr( (void *) m_hWnd );
+          return new System.IntPtr( m_hWnd );
         }
       }
     }
