@@ -1212,22 +1212,22 @@ namespace IdeasOrganiser_Win {
       // Centres the preview in the scrolling panel. Worked example: a panel 300 wide with an image
       // 200 wide gives x = 50. When the image is taller than the panel, the vertical scroll
       // position is chosen from the stave extents instead.
-      int     xPos        = previewPictureBox.Width;
-      int     height      = previewPictureBox.Height;
+      int     imageWidth  = previewPictureBox.Width;
+      int     imageHeight = previewPictureBox.Height;
       
       Size    panelSize   = splitContainer.Panel2.ClientSize;
-      int     width       = panelSize.Width;
+      int     panelWidth  = panelSize.Width;
       int     panelHeight = panelSize.Height;
       
       // An image wider than the panel is pinned to the left edge and the panel scrolls
       // horizontally.
-      int     x           = (width - xPos) / 2;
+      int     x           = (panelWidth - imageWidth) / 2;
       if ( x < 0 )
       {
         x     = 0;
       }
       
-      int     y           = (panelHeight - height) / 2;
+      int     y           = (panelHeight - imageHeight) / 2;
       int     scrollPos   = 0;
       if ( y < 0 )
       {
@@ -1237,8 +1237,8 @@ namespace IdeasOrganiser_Win {
         // The stave extents are turned from stave units into pixel rows measured down from the top
         // of the bitmap, each padded by 128 units. The division relies on the scale set in
         // RefreshIdeaPreview.
-        int     topPos  = height - (int) ((topSu + 128) / m_SusPerPixelVert);
-        int     botPos  = height - (int) ((m_BottomStaveYSu - 128) / m_SusPerPixelVert);
+        int     topPos  = imageHeight - (int) ((topSu + 128) / m_SusPerPixelVert);
+        int     botPos  = imageHeight - (int) ((m_BottomStaveYSu - 128) / m_SusPerPixelVert);
         
         // If the padded staves fit in the panel, the view is centred on their midpoint. Otherwise
         // it is aligned near the top stave, falling back to the top stave's row.
@@ -1248,7 +1248,7 @@ namespace IdeasOrganiser_Win {
         }
         else
         {
-          scrollPos   = - panelHeight / 2 - (int) (topSu / m_SusPerPixelVert) + height;
+          scrollPos   = - panelHeight / 2 - (int) (topSu / m_SusPerPixelVert) + imageHeight;
           if ( scrollPos < 0 || botPos > scrollPos + panelHeight )
           {
             scrollPos   = topPos;
