@@ -309,8 +309,7 @@ namespace IdeasOrganiser_Win {
         previewPictureBox.Width       = bitmap.Width;
         previewPictureBox.Height      = bitmap.Height;
         
-        Size   size    = new Size( bitmap.Width, bitmap.Height );
-        splitContainer.Panel2.AutoScrollMinSize = size;
+        splitContainer.Panel2.AutoScrollMinSize = new Size( bitmap.Width, bitmap.Height );
         
         CentrePreviewImageInScrollingPanel();
       }
@@ -1233,11 +1232,10 @@ namespace IdeasOrganiser_Win {
       {
         y     = 0;
         
-        int     topSu   = m_TopStaveYSu;
         // The stave extents are turned from stave units into pixel rows measured down from the top
         // of the bitmap, each padded by 128 units. The division relies on the scale set in
         // RefreshIdeaPreview.
-        int     topPos  = imageHeight - (int) ((topSu + 128) / m_SusPerPixelVert);
+        int     topPos  = imageHeight - (int) ((m_TopStaveYSu + 128) / m_SusPerPixelVert);
         int     botPos  = imageHeight - (int) ((m_BottomStaveYSu - 128) / m_SusPerPixelVert);
         
         // If the padded staves fit in the panel, the view is centred on their midpoint. Otherwise
@@ -1248,7 +1246,7 @@ namespace IdeasOrganiser_Win {
         }
         else
         {
-          scrollPos   = - panelHeight / 2 - (int) (topSu / m_SusPerPixelVert) + imageHeight;
+          scrollPos   = - panelHeight / 2 - (int) (m_TopStaveYSu / m_SusPerPixelVert) + imageHeight;
           if ( scrollPos < 0 || botPos > scrollPos + panelHeight )
           {
             scrollPos   = topPos;
@@ -1302,8 +1300,7 @@ namespace IdeasOrganiser_Win {
           
       // The id cell may hold any type, so it is parsed through its string form. Text that is not a
       // number throws here.
-      int cellValue  = System.Convert.ToInt32( gridCell.Value.ToString() );
-      return         cellValue;
+      return System.Convert.ToInt32( gridCell.Value.ToString() );
     }
     
     /// <summary>
@@ -1417,9 +1414,7 @@ namespace IdeasOrganiser_Win {
       button.overImage        = CreateBitmapFromResource(overBitmap);
       button.Location         = buttonPos;
       
-      Size                                        size    = GetBitmapSize(offBitmap);
-      
-      button.Size             = size;
+      button.Size             = GetBitmapSize(offBitmap);
       button.Anchor           = placeholder.Anchor;
       
       // The placeholder is removed from Controls but its reference is kept, since its Anchor has
