@@ -1452,9 +1452,8 @@ namespace IdeasOrganiser_Win {
       pasteButton             = InitialiseButton( pastePlaceholder, "IdeasWindow_Paste_Off", "IdeasWindow_Paste_On", "IdeasWindow_Paste_Disabled", "IdeasWindow_Paste_Over" );
       pasteButton.Click       += new System.EventHandler( this.pasteButton_Click );
       
-      String                                    gap2     = "IdeasWindow_Button_Gap";
       // Only this gap has a different hover image.
-      gap2Button              = InitialiseButton( gap2DummyPlaceholder, gap2, gap2, gap2, "IdeasWindow_Button_Over" );
+      gap2Button              = InitialiseButton( gap2DummyPlaceholder, gap, gap, gap, "IdeasWindow_Button_Over" );
       
       editButton              = InitialiseButton( editPlaceholder, "IdeasWindow_Edit_Off", "IdeasWindow_Edit_On", "IdeasWindow_Edit_Disabled", "IdeasWindow_Edit_Over" );
       editButton.Click        += new System.EventHandler( this.editButton_Click );
@@ -1471,8 +1470,7 @@ namespace IdeasOrganiser_Win {
       deleteButton            = InitialiseButton( deletePlaceholder, "IdeasWindow_Delete_Off", "IdeasWindow_Delete_On", "IdeasWindow_Delete_Disabled", "IdeasWindow_Delete_Over" );
       deleteButton.Click      += new System.EventHandler( this.deleteButton_Click );
       
-      String                                      gap3    = "IdeasWindow_Button_Gap";
-      gap3Button              = InitialiseButton( gap3DummyPlaceholder, gap3, gap3, gap3, gap3 );
+      gap3Button              = InitialiseButton( gap3DummyPlaceholder, gap, gap, gap, gap );
       
       importButton            = InitialiseButton( importPlaceholder, "IdeasWindow_Import_Off", "IdeasWindow_Import_On", "IdeasWindow_Import_Disabled", "IdeasWindow_Import_Over" );
       importButton.Click      += new System.EventHandler( this.importButton_Click );
@@ -1480,8 +1478,7 @@ namespace IdeasOrganiser_Win {
       exportButton            = InitialiseButton( exportPlaceholder, "IdeasWindow_Export_Off", "IdeasWindow_Export_On", "IdeasWindow_Export_Disabled", "IdeasWindow_Export_Over" );
       exportButton.Click      += new System.EventHandler( this.exportButton_Click );
       
-      String                                      gap4    = "IdeasWindow_Button_Gap";
-      gap4Button              = InitialiseButton( gap4DummyPlaceholder, gap4, gap4, gap4, gap4 );
+      gap4Button              = InitialiseButton( gap4DummyPlaceholder, gap, gap, gap, gap );
       
       compactViewButton       = InitialiseButton( compactViewPlaceholder, "IdeasWindow_CompactView_Off", "IdeasWindow_CompactView_On", "IdeasWindow_CompactView_Disabled", "IdeasWindow_CompactView_Over" );
       compactViewButton.Click += new System.EventHandler( this.compactViewButton_Click ); 
