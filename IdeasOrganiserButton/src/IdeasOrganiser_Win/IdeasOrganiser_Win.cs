@@ -247,7 +247,7 @@ namespace IdeasOrganiser_Win {
     /// </summary>
     public void SetOpacity( int alpha )
     {
-      double    op    = (double) alpha / 255.0;
+      double    op    = alpha / 255.0;
       if ( op < 0.0 )
       {
         op    = 0.0;
@@ -309,8 +309,7 @@ namespace IdeasOrganiser_Win {
         previewPictureBox.Width       = bitmap.Width;
         previewPictureBox.Height      = bitmap.Height;
         
-        Size   size    = new Size( bitmap.Width, bitmap.Height );
-        splitContainer.Panel2.AutoScrollMinSize = size;
+        splitContainer.Panel2.AutoScrollMinSize = new Size( bitmap.Width, bitmap.Height );
         
         CentrePreviewImageInScrollingPanel();
       }
@@ -1212,33 +1211,32 @@ namespace IdeasOrganiser_Win {
       // Centres the preview in the scrolling panel. Worked example: a panel 300 wide with an image
       // 200 wide gives x = 50. When the image is taller than the panel, the vertical scroll
       // position is chosen from the stave extents instead.
-      int     xPos        = previewPictureBox.Width;
-      int     height      = previewPictureBox.Height;
+      int     imageWidth  = previewPictureBox.Width;
+      int     imageHeight = previewPictureBox.Height;
       
       Size    panelSize   = splitContainer.Panel2.ClientSize;
-      int     width       = panelSize.Width;
+      int     panelWidth  = panelSize.Width;
       int     panelHeight = panelSize.Height;
       
       // An image wider than the panel is pinned to the left edge and the panel scrolls
       // horizontally.
-      int     x           = (width - xPos) / 2;
+      int     x           = (panelWidth - imageWidth) / 2;
       if ( x < 0 )
       {
         x     = 0;
       }
       
-      int     y           = (panelHeight - height) / 2;
+      int     y           = (panelHeight - imageHeight) / 2;
       int     scrollPos   = 0;
       if ( y < 0 )
       {
         y     = 0;
         
-        int     topSu   = m_TopStaveYSu;
         // The stave extents are turned from stave units into pixel rows measured down from the top
         // of the bitmap, each padded by 128 units. The division relies on the scale set in
         // RefreshIdeaPreview.
-        int     topPos  = height - (int) ((topSu + 128) / m_SusPerPixelVert);
-        int     botPos  = height - (int) ((m_BottomStaveYSu - 128) / m_SusPerPixelVert);
+        int     topPos  = imageHeight - (int) ((m_TopStaveYSu + 128) / m_SusPerPixelVert);
+        int     botPos  = imageHeight - (int) ((m_BottomStaveYSu - 128) / m_SusPerPixelVert);
         
         // If the padded staves fit in the panel, the view is centred on their midpoint. Otherwise
         // it is aligned near the top stave, falling back to the top stave's row.
@@ -1248,7 +1246,7 @@ namespace IdeasOrganiser_Win {
         }
         else
         {
-          scrollPos   = - panelHeight / 2 - (int) (topSu / m_SusPerPixelVert) + height;
+          scrollPos   = - panelHeight / 2 - (int) (m_TopStaveYSu / m_SusPerPixelVert) + imageHeight;
           if ( scrollPos < 0 || botPos > scrollPos + panelHeight )
           {
             scrollPos   = topPos;
@@ -1302,8 +1300,7 @@ namespace IdeasOrganiser_Win {
           
       // The id cell may hold any type, so it is parsed through its string form. Text that is not a
       // number throws here.
-      int cellValue  = System.Convert.ToInt32( gridCell.Value.ToString() );
-      return         cellValue;
+      return System.Convert.ToInt32( gridCell.Value.ToString() );
     }
     
     /// <summary>
@@ -1371,21 +1368,21 @@ namespace IdeasOrganiser_Win {
 				if (graphics != null)
 				{
 					System.IntPtr hDC = graphics.GetHdc();
-					// 88 and 90 are the GDI LOGPIXELSX and LOGPIXELSY indices, the horizontal and
-					// vertical DPI of the screen.
-					int deviceCaps = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 88);
-					int deviceCapsY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 90);
+					// The GDI LOGPIXELSX and LOGPIXELSY indices give the horizontal and vertical DPI
+					// of the screen.
+					int dpiX = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSX);
+					int dpiY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSY);
 					// The HDC is released before any drawing so the screen DC is not held.
 					graphics.ReleaseHdc(hDC);
 					graphics.Dispose();
-					if ((deviceCaps != 96) || (deviceCapsY != 96))
+					if ((dpiX != 96) || (dpiY != 96))
 					{
-						double xscale = ((double) deviceCaps) / 96.0;
-						double yscale = ((double) deviceCapsY) / 96.0;
-						int X = (int) Math.Round((double) (bitmap.Width * xscale));
-						int Y = (int) Math.Round((double) (bitmap.Height * yscale));
+						double xscale = dpiX / 96.0;
+						double yscale = dpiY / 96.0;
+						int scaledWidth = (int) Math.Round(bitmap.Width * xscale);
+						int scaledHeight = (int) Math.Round(bitmap.Height * yscale);
 						// An indexed format, which Graphics cannot draw into, becomes 32-bit ARGB.
-						Bitmap bitmap2 = new Bitmap(X, Y, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
+						Bitmap bitmap2 = new Bitmap(scaledWidth, scaledHeight, ((bitmap.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : bitmap.PixelFormat);
 						Graphics graphics2 = Graphics.FromImage(bitmap2);
 						graphics2.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 						// The source rectangle is drawn at its own size under a scale transform,
@@ -1417,9 +1414,7 @@ namespace IdeasOrganiser_Win {
       button.overImage        = CreateBitmapFromResource(overBitmap);
       button.Location         = buttonPos;
       
-      Size                                        size    = GetBitmapSize(offBitmap);
-      
-      button.Size             = size;
+      button.Size             = GetBitmapSize(offBitmap);
       button.Anchor           = placeholder.Anchor;
       
       // The placeholder is removed from Controls but its reference is kept, since its Anchor has
@@ -1457,9 +1452,8 @@ namespace IdeasOrganiser_Win {
       pasteButton             = InitialiseButton( pastePlaceholder, "IdeasWindow_Paste_Off", "IdeasWindow_Paste_On", "IdeasWindow_Paste_Disabled", "IdeasWindow_Paste_Over" );
       pasteButton.Click       += new System.EventHandler( this.pasteButton_Click );
       
-      String                                    gap2     = "IdeasWindow_Button_Gap";
       // Only this gap has a different hover image.
-      gap2Button              = InitialiseButton( gap2DummyPlaceholder, gap2, gap2, gap2, "IdeasWindow_Button_Over" );
+      gap2Button              = InitialiseButton( gap2DummyPlaceholder, gap, gap, gap, "IdeasWindow_Button_Over" );
       
       editButton              = InitialiseButton( editPlaceholder, "IdeasWindow_Edit_Off", "IdeasWindow_Edit_On", "IdeasWindow_Edit_Disabled", "IdeasWindow_Edit_Over" );
       editButton.Click        += new System.EventHandler( this.editButton_Click );
@@ -1476,8 +1470,7 @@ namespace IdeasOrganiser_Win {
       deleteButton            = InitialiseButton( deletePlaceholder, "IdeasWindow_Delete_Off", "IdeasWindow_Delete_On", "IdeasWindow_Delete_Disabled", "IdeasWindow_Delete_Over" );
       deleteButton.Click      += new System.EventHandler( this.deleteButton_Click );
       
-      String                                      gap3    = "IdeasWindow_Button_Gap";
-      gap3Button              = InitialiseButton( gap3DummyPlaceholder, gap3, gap3, gap3, gap3 );
+      gap3Button              = InitialiseButton( gap3DummyPlaceholder, gap, gap, gap, gap );
       
       importButton            = InitialiseButton( importPlaceholder, "IdeasWindow_Import_Off", "IdeasWindow_Import_On", "IdeasWindow_Import_Disabled", "IdeasWindow_Import_Over" );
       importButton.Click      += new System.EventHandler( this.importButton_Click );
@@ -1485,8 +1478,7 @@ namespace IdeasOrganiser_Win {
       exportButton            = InitialiseButton( exportPlaceholder, "IdeasWindow_Export_Off", "IdeasWindow_Export_On", "IdeasWindow_Export_Disabled", "IdeasWindow_Export_Over" );
       exportButton.Click      += new System.EventHandler( this.exportButton_Click );
       
-      String                                      gap4    = "IdeasWindow_Button_Gap";
-      gap4Button              = InitialiseButton( gap4DummyPlaceholder, gap4, gap4, gap4, gap4 );
+      gap4Button              = InitialiseButton( gap4DummyPlaceholder, gap, gap, gap, gap );
       
       compactViewButton       = InitialiseButton( compactViewPlaceholder, "IdeasWindow_CompactView_Off", "IdeasWindow_CompactView_On", "IdeasWindow_CompactView_Disabled", "IdeasWindow_CompactView_Over" );
       compactViewButton.Click += new System.EventHandler( this.compactViewButton_Click ); 
@@ -1735,7 +1727,7 @@ namespace IdeasOrganiser_Win {
       {
         get
         {
-          return new System.IntPtr( (void *) m_hWnd );
+          return new System.IntPtr( m_hWnd );
         }
       }
     }
