@@ -1368,10 +1368,10 @@ namespace IdeasOrganiser_Win {
 				if (graphics != null)
 				{
 					System.IntPtr hDC = graphics.GetHdc();
-					// The GDI LOGPIXELSX and LOGPIXELSY indices give the horizontal and vertical DPI
-					// of the screen.
-					int dpiX = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSX);
-					int dpiY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), Stubs.Gdi32.LOGPIXELSY);
+					// 88 and 90 are the GDI LOGPIXELSX and LOGPIXELSY indices, the horizontal and
+					// vertical DPI of the screen.
+					int dpiX = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 88);
+					int dpiY = Module1.GetDeviceCaps((HDC__ *)hDC.ToPointer(), 90);
 					// The HDC is released before any drawing so the screen DC is not held.
 					graphics.ReleaseHdc(hDC);
 					graphics.Dispose();
