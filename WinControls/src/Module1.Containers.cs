@@ -7,11 +7,11 @@ internal partial class Module1
 {
     // Module statics that their atexit resets clear (ClearFirstRoot, ClearSecondRoot, ResetNativeHandle,
     // ClearRootHandle).
-    internal static IntPtr ado;
+    internal static IntPtr firstRoot;
 
-    internal static IntPtr aei;
+    internal static IntPtr secondRoot;
 
-    internal static IntPtr afz;
+    internal static IntPtr nativeHandle;
 
     internal static IntPtr rootHandle;
 

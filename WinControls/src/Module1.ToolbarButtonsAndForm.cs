@@ -420,7 +420,7 @@ internal partial class Module1
 
 	internal static void ClearFirstRoot()
 	{
-		Module1.ado = new IntPtr(0);
+		Module1.firstRoot = new IntPtr(0);
 	}
 
 	internal unsafe static CppRuntime.ToolbarButtonIterator* GetBegin([In] CppRuntime.ToolbarButtonVector* _this, [In] CppRuntime.ToolbarButtonIterator* iterator)
@@ -765,7 +765,7 @@ internal partial class Module1
 
 	internal static void ClearSecondRoot()
 	{
-		Module1.aei = new IntPtr(0);
+		Module1.secondRoot = new IntPtr(0);
 	}
 
 	/// <summary>

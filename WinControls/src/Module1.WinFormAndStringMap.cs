@@ -736,7 +736,7 @@ internal partial class Module1 {
 	}
 
 	internal static void ResetNativeHandle() {
-		afz = new IntPtr(0);
+		nativeHandle = new IntPtr(0);
 	}
 
 	/// <summary>

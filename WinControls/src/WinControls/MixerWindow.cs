@@ -275,8 +275,7 @@ namespace WinControls
             // time, shared through Module1.keyboardHook.
             if ((Module1.keyboardHook == 0))
             {
-                IntPtr gi = IntPtr.Zero;
-                Module1.keyboardHook = Module1.SetWindowsHookExW(2, this.m_pKeyboardHookProcedure, gi, AppDomain.GetCurrentThreadId());
+                Module1.keyboardHook = Module1.SetWindowsHookExW(2, this.m_pKeyboardHookProcedure, IntPtr.Zero, AppDomain.GetCurrentThreadId());
             }
         }
         
