@@ -67,22 +67,22 @@ internal partial class Module1
         return (IMixerStrip**)AllocateArray(count, 4u);
     }
 
-    internal static unsafe EnableState* AllocateEnableStates(SlotReferencer* allocator, uint count)
+    internal static unsafe EnableState* AllocateEnableStates(EnableStateAllocator* allocator, uint count)
     {
         return (EnableState*)AllocateArray(count, 16u);
     }
 
-    internal static unsafe ITooltipFormatter** AllocateFormatters(SlotTransfer* allocator, uint count)
+    internal static unsafe ITooltipFormatter** AllocateFormatters(FormatterAllocator* allocator, uint count)
     {
         return (ITooltipFormatter**)AllocateArray(count, 4u);
     }
 
-    internal static unsafe uint* AllocateUInts(SlotDuplicator* allocator, uint count)
+    internal static unsafe uint* AllocateUInts(UIntAllocator* allocator, uint count)
     {
         return (uint*)AllocateArray(count, 4u);
     }
 
-    internal static unsafe HandleSlot* AllocateHandleSlots(DataBlock* allocator, uint count)
+    internal static unsafe HandleSlot* AllocateHandleSlots(HandleSlotAllocator* allocator, uint count)
     {
         return (HandleSlot*)AllocateArray(count, 4u);
     }
@@ -242,12 +242,12 @@ internal partial class Module1
                 {
                     capacity = _Newsize;
                 }
-                ITooltipFormatter** block = AllocateFormatters((SlotTransfer*)table, capacity);
+                ITooltipFormatter** block = AllocateFormatters((FormatterAllocator*)table, capacity);
                 ITooltipFormatter** end = FillFormatters(table, MoveFormatters(table, first, last, block), count, &_Val);
                 if (first != null)
                 {
                     DestroyFormatterRange(table, first, last);
-                    DeallocateFormatters((SlotTransfer*)table, first, oldCapacity);
+                    DeallocateFormatters((FormatterAllocator*)table, first, oldCapacity);
                 }
                 *(int*)((nint)table + 4) = (int)block;
                 *(int*)((nint)table + 8) = (int)end;

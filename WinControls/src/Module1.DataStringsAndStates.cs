@@ -49,7 +49,7 @@ internal partial class Module1
     /// Forward copy into _Dest; returns one past the last written slot, _Dest + count * 4 bytes. An
     /// empty range still returns _Dest.
     /// </summary>
-    internal static unsafe CommonMixerStrip** MoveCommonStripsToEnd(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
+    internal static unsafe CommonMixerStrip** MoveCommonStripsToEnd(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, CommonStripAllocator* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -119,7 +119,7 @@ internal partial class Module1
     /// Same forward copy for ints; the end pointer is returned so callers can chain further
     /// inserts.
     /// </summary>
-    internal static unsafe int* CopyIntsForward(int* _First, int* _Last, int* _Dest, SlotAssigner* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
+    internal static unsafe int* CopyIntsForward(int* _First, int* _Last, int* _Dest, IntAllocator* _Al, _Undefined_move_tag moveTag, _Range_checked_iterator_tag checkedTag)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -163,7 +163,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe CommonMixerStrip** MoveCommonStripsForward(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* _Al)
+    internal static unsafe CommonMixerStrip** MoveCommonStripsForward(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, CommonStripAllocator* _Al)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -215,7 +215,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int* CopyIntsToEnd(int* _First, int* _Last, int* _Dest, SlotAssigner* _Al)
+    internal static unsafe int* CopyIntsToEnd(int* _First, int* _Last, int* _Dest, IntAllocator* _Al)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -240,7 +240,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe CommonMixerStrip** CopyCommonStripsRange(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, SlotSwapper* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
+    internal static unsafe CommonMixerStrip** CopyCommonStripsRange(CommonMixerStrip** _First, CommonMixerStrip** _Last, CommonMixerStrip** _Dest, CommonStripAllocator* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -278,7 +278,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int* CopyIntsRange(int* _First, int* _Last, int* _Dest, SlotAssigner* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
+    internal static unsafe int* CopyIntsRange(int* _First, int* _Last, int* _Dest, IntAllocator* allocator, _Scalar_ptr_iterator_tag pointerTag, _Range_checked_iterator_tag checkedTag)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int byteCount = (int)count * 4;
@@ -548,7 +548,7 @@ internal partial class Module1
         uint first = (uint)(*(int*)((nint)vector + 4));
         if (first != 0u)
         {
-            DestroyElementRangeTagged((EnableState*)first, (EnableState*)(*(int*)((nint)vector + 8)), (SlotReferencer*)vector, default(_Nonscalar_ptr_iterator_tag));
+            DestroyElementRangeTagged((EnableState*)first, (EnableState*)(*(int*)((nint)vector + 8)), (EnableStateAllocator*)vector, default(_Nonscalar_ptr_iterator_tag));
             delete((void*)(*(int*)((nint)vector + 4)));
         }
         *(int*)((nint)vector + 4) = 0;
@@ -583,7 +583,7 @@ internal partial class Module1
         // alone.
         if ((last - *(int*)((nint)vector + 4) & -16) != 0)
         {
-            DestroyElementRangeTagged((EnableState*)(last - 16), (EnableState*)last, (SlotReferencer*)vector, default(_Nonscalar_ptr_iterator_tag));
+            DestroyElementRangeTagged((EnableState*)(last - 16), (EnableState*)last, (EnableStateAllocator*)vector, default(_Nonscalar_ptr_iterator_tag));
             *(int*)((nint)vector + 8) = *(int*)((nint)vector + 8) + -16;
         }
     }
@@ -660,7 +660,7 @@ internal partial class Module1
         {
             ThrowEnableStateLengthError();
         }
-        EnableState* block = AllocateEnableStates((SlotReferencer*)vector, _Capacity);
+        EnableState* block = AllocateEnableStates((EnableStateAllocator*)vector, _Capacity);
         *(int*)((nint)vector + 4) = (int)block;
         *(int*)((nint)vector + 8) = (int)block;
         *(int*)((nint)vector + 12) = (int)((int)_Capacity * 16 + (nint)block);
@@ -669,7 +669,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyElements(ElementVector* vector, EnableState* _First, EnableState* _Last)
     {
-        DestroyElementRangeTagged(_First, _Last, (SlotReferencer*)vector, default(_Nonscalar_ptr_iterator_tag));
+        DestroyElementRangeTagged(_First, _Last, (EnableStateAllocator*)vector, default(_Nonscalar_ptr_iterator_tag));
     }
 
     internal static unsafe void ClearAndFree(ElementVector* vector)
@@ -677,7 +677,7 @@ internal partial class Module1
         uint first = (uint)(*(int*)((nint)vector + 4));
         if (first != 0u)
         {
-            DestroyElementRangeTagged((EnableState*)first, (EnableState*)(*(int*)((nint)vector + 8)), (SlotReferencer*)vector, default(_Nonscalar_ptr_iterator_tag));
+            DestroyElementRangeTagged((EnableState*)first, (EnableState*)(*(int*)((nint)vector + 8)), (EnableStateAllocator*)vector, default(_Nonscalar_ptr_iterator_tag));
             delete((void*)(*(int*)((nint)vector + 4)));
         }
         *(int*)((nint)vector + 4) = 0;
@@ -685,7 +685,7 @@ internal partial class Module1
         *(int*)((nint)vector + 12) = 0;
     }
 
-    internal static unsafe AllocatorBase2* PassThroughAllocator(AllocatorBase2* allocator, SlotReferencer* _Al)
+    internal static unsafe AllocatorBase2* PassThroughAllocator(AllocatorBase2* allocator, EnableStateAllocator* _Al)
     {
         return allocator;
     }
@@ -694,17 +694,17 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe SlotReferencer* GetAllocator(SlotReferencer* allocator)
+    internal static unsafe EnableStateAllocator* GetAllocator(EnableStateAllocator* allocator)
     {
         return allocator;
     }
 
-    internal static unsafe SlotReferencer* AssignAllocator(SlotReferencer* allocator, SlotReferencer* other)
+    internal static unsafe EnableStateAllocator* AssignAllocator(EnableStateAllocator* allocator, EnableStateAllocator* other)
     {
         return allocator;
     }
 
-    internal static unsafe SlotTransfer* AssignProxyAllocator(SlotTransfer* allocator, SlotTransfer* other)
+    internal static unsafe FormatterAllocator* AssignProxyAllocator(FormatterAllocator* allocator, FormatterAllocator* other)
     {
         return allocator;
     }
@@ -748,12 +748,12 @@ internal partial class Module1
         return 268435455u;
     }
 
-    internal static unsafe IteratorSentinel* PassThroughSentinel(IteratorSentinel* sentinel, SlotReferencer* allocator)
+    internal static unsafe IteratorSentinel* PassThroughSentinel(IteratorSentinel* sentinel, EnableStateAllocator* allocator)
     {
         return sentinel;
     }
 
-    internal static unsafe void DeallocateBlock(SlotReferencer* allocator, EnableState* _Ptr, uint count)
+    internal static unsafe void DeallocateBlock(EnableStateAllocator* allocator, EnableState* _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
@@ -786,7 +786,7 @@ internal partial class Module1
         return *(int*)cursor - *(int*)_Right >> 4;
     }
 
-    internal static unsafe uint MaxAllocatorSize(SlotReferencer* allocator)
+    internal static unsafe uint MaxAllocatorSize(EnableStateAllocator* allocator)
     {
         return 268435455u;
     }
@@ -829,7 +829,7 @@ internal partial class Module1
         return target;
     }
 
-    internal static unsafe void DestroyElementRange(EnableState* _First, EnableState* _Last, SlotReferencer* _Al)
+    internal static unsafe void DestroyElementRange(EnableState* _First, EnableState* _Last, EnableStateAllocator* _Al)
     {
         DestroyElementRangeTagged(_First, _Last, _Al, default(_Nonscalar_ptr_iterator_tag));
     }
@@ -896,7 +896,7 @@ internal partial class Module1
     /// Frees the storage each 16-byte record owns at +4, then zeroes +4, +8 and +12, so freeing the
     /// same range again does nothing.
     /// </summary>
-    internal static unsafe void DestroyElementRangeTagged(EnableState* _First, EnableState* _Last, SlotReferencer* _Al, _Nonscalar_ptr_iterator_tag pointerTag)
+    internal static unsafe void DestroyElementRangeTagged(EnableState* _First, EnableState* _Last, EnableStateAllocator* _Al, _Nonscalar_ptr_iterator_tag pointerTag)
     {
         if ((nint)_First != (nint)_Last)
         {
@@ -958,7 +958,7 @@ internal partial class Module1
     /// Copy-constructs a record in place when _Ptr is not null. If InitStateVector throws, the finally block
     /// calls delete on _Ptr; on success nothing is freed.
     /// </summary>
-    internal static unsafe void ConstructStateAt(SlotReferencer* allocator, EnableState* _Ptr, EnableState* _Val)
+    internal static unsafe void ConstructStateAt(EnableStateAllocator* allocator, EnableState* _Ptr, EnableState* _Val)
     {
         bool constructed = false;
         try
@@ -982,7 +982,7 @@ internal partial class Module1
     /// Frees one record's owned storage and zeroes its three fields; the record memory itself
     /// stays.
     /// </summary>
-    internal static unsafe void DestroyStateAt(SlotReferencer* allocator, EnableState* _Ptr)
+    internal static unsafe void DestroyStateAt(EnableStateAllocator* allocator, EnableState* _Ptr)
     {
         EnableState* storage = (EnableState*)((nint)_Ptr + 4);
         uint block = (uint)(*(int*)storage);

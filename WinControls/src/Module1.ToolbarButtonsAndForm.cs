@@ -31,14 +31,14 @@ internal partial class Module1
 		return new CppRuntime._Scalar_ptr_iterator_tag();
 	}
 
-	internal unsafe static void DestroyRange([In] uint* _First, [In] uint* _Last, [In] CppRuntime.SlotDuplicator* _Al, [In] CppRuntime._Scalar_ptr_iterator_tag scalarTag)
+	internal unsafe static void DestroyRange([In] uint* _First, [In] uint* _Last, [In] CppRuntime.UIntAllocator* _Al, [In] CppRuntime._Scalar_ptr_iterator_tag scalarTag)
 	{
 	}
 
 	/// <summary>
 	/// Writes *_Val into _Count consecutive elements; a count of 0 writes nothing.
 	/// </summary>
-	internal unsafe static void FillN([In] uint* _First, [In] uint _Count, [In] uint* _Val, [In] CppRuntime.SlotDuplicator* _Al, CppRuntime._Scalar_ptr_iterator_tag scalarTag, CppRuntime._Range_checked_iterator_tag checkedTag)
+	internal unsafe static void FillN([In] uint* _First, [In] uint _Count, [In] uint* _Val, [In] CppRuntime.UIntAllocator* _Al, CppRuntime._Scalar_ptr_iterator_tag scalarTag, CppRuntime._Range_checked_iterator_tag checkedTag)
 	{
 		uint* ptr = _First;
 		for (uint remaining = _Count; remaining != 0U; remaining -= 1U)
@@ -52,7 +52,7 @@ internal partial class Module1
 	/// Copies the range to the front of _Dest and returns one past the last written element, e.g. 5
 	/// elements at 200 return 220.
 	/// </summary>
-	internal unsafe static uint* UninitializedCopy([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.SlotDuplicator* _Al)
+	internal unsafe static uint* UninitializedCopy([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.UIntAllocator* _Al)
 	{
 		uint count = (uint)(_Last - _First);
 		int byteCount = (int)count * 4;
@@ -113,7 +113,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static uint* UninitializedMove([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.SlotDuplicator* _Al, [In] CppRuntime._Undefined_move_tag moveTag, [In] CppRuntime._Range_checked_iterator_tag checkedTag)
+	internal unsafe static uint* UninitializedMove([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.UIntAllocator* _Al, [In] CppRuntime._Undefined_move_tag moveTag, [In] CppRuntime._Range_checked_iterator_tag checkedTag)
 	{
 		uint count = (uint)(_Last - _First);
 		int byteCount = (int)count * 4;
@@ -152,7 +152,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static uint* UninitializedMove([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.SlotDuplicator* _Al)
+	internal unsafe static uint* UninitializedMove([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.UIntAllocator* _Al)
 	{
 		uint count = (uint)(_Last - _First);
 		int byteCount = (int)count * 4;
@@ -178,7 +178,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static uint* UninitializedCopy([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.SlotDuplicator* _Al, [In] CppRuntime._Scalar_ptr_iterator_tag scalarTag, [In] CppRuntime._Range_checked_iterator_tag checkedTag)
+	internal unsafe static uint* UninitializedCopy([In] uint* _First, [In] uint* _Last, uint* _Dest, [In] CppRuntime.UIntAllocator* _Al, [In] CppRuntime._Scalar_ptr_iterator_tag scalarTag, [In] CppRuntime._Range_checked_iterator_tag checkedTag)
 	{
 		uint count = (uint)(_Last - _First);
 		int byteCount = (int)count * 4;
@@ -255,7 +255,7 @@ internal partial class Module1
 		{
 			Module1.ThrowToolbarButtonLengthError();
 		}
-		HandleSlot* ptr = Module1.AllocateHandleSlots((CppRuntime.DataBlock*)_this, _Capacity);
+		HandleSlot* ptr = Module1.AllocateHandleSlots((CppRuntime.HandleSlotAllocator*)_this, _Capacity);
 		*(int*)((byte*)_this + 4) = (int)ptr;
 		*(int*)((byte*)_this + 8) = (int)ptr;
 		*(int*)((byte*)_this + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -288,7 +288,7 @@ internal partial class Module1
 		*(int*)((byte*)_this + 12) = 0;
 	}
 
-	internal unsafe static CppRuntime.VectorProxy* InitProxy([In] CppRuntime.VectorProxy* _this, [In] CppRuntime.DataBlock* _Al)
+	internal unsafe static CppRuntime.VectorProxy* InitProxy([In] CppRuntime.VectorProxy* _this, [In] CppRuntime.HandleSlotAllocator* _Al)
 	{
 		return _this;
 	}
@@ -297,7 +297,7 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static CppRuntime.DataBlock* InitDataBlock([In] CppRuntime.DataBlock* _this)
+	internal unsafe static CppRuntime.HandleSlotAllocator* InitHandleSlotAllocator([In] CppRuntime.HandleSlotAllocator* _this)
 	{
 		return _this;
 	}
@@ -324,22 +324,22 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static CppRuntime.StorageBase* InitStorage([In] CppRuntime.StorageBase* _this, [In] CppRuntime.DataBlock* _Al)
+	internal unsafe static CppRuntime.StorageBase* InitStorage([In] CppRuntime.StorageBase* _this, [In] CppRuntime.HandleSlotAllocator* _Al)
 	{
 		return _this;
 	}
 
-	internal unsafe static void DeallocateSlots([In] CppRuntime.DataBlock* _this, HandleSlot* _Ptr, uint count)
+	internal unsafe static void DeallocateSlots([In] CppRuntime.HandleSlotAllocator* _this, HandleSlot* _Ptr, uint count)
 	{
 		Module1.delete((void*)_Ptr);
 	}
 
-	internal unsafe static uint GetMaxSize([In] CppRuntime.DataBlock* _this)
+	internal unsafe static uint GetMaxSize([In] CppRuntime.HandleSlotAllocator* _this)
 	{
 		return 1073741823U;
 	}
 
-	internal unsafe static void DestroySlots([In] HandleSlot* _First, [In] HandleSlot* _Last, [In] CppRuntime.DataBlock* _Al)
+	internal unsafe static void DestroySlots([In] HandleSlot* _First, [In] HandleSlot* _Last, [In] CppRuntime.HandleSlotAllocator* _Al)
 	{
 		HandleSlot* ptr = _First;
 		if (_First != _Last)
@@ -361,7 +361,7 @@ internal partial class Module1
 		return new CppRuntime._Nonscalar_ptr_iterator_tag();
 	}
 
-	internal unsafe static void DestroySlots([In] HandleSlot* _First, [In] HandleSlot* _Last, [In] CppRuntime.DataBlock* _Al, [In] CppRuntime._Nonscalar_ptr_iterator_tag nonscalarTag)
+	internal unsafe static void DestroySlots([In] HandleSlot* _First, [In] HandleSlot* _Last, [In] CppRuntime.HandleSlotAllocator* _Al, [In] CppRuntime._Nonscalar_ptr_iterator_tag nonscalarTag)
 	{
 		if (_First != _Last)
 		{
@@ -377,7 +377,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void DestroySlot([In] CppRuntime.DataBlock* _this, [In] HandleSlot* _Ptr)
+	internal unsafe static void DestroySlot([In] CppRuntime.HandleSlotAllocator* _this, [In] HandleSlot* _Ptr)
 	{
 		IntPtr value = new IntPtr(*(int*)_Ptr);
 		GCHandle gchandle = (GCHandle)value;
@@ -629,7 +629,7 @@ internal partial class Module1
 	/// Builds a fresh handle in raw memory at _Ptr; a null _Ptr builds nothing but still counts as
 	/// done.
 	/// </summary>
-	internal unsafe static void ConstructSlot([In] CppRuntime.DataBlock* _this, HandleSlot* _Ptr, [In] HandleSlot* _Val)
+	internal unsafe static void ConstructSlot([In] CppRuntime.HandleSlotAllocator* _this, HandleSlot* _Ptr, [In] HandleSlot* _Val)
 	{
 		void* place = (void*)_Ptr;
 		HandleSlot* ptr = _Ptr;

@@ -439,7 +439,7 @@ internal partial class Module1
         // The table starts empty: begin and end both point at the new storage, and the
         // end-of-storage word is storage + capacity * 4. A capacity of 10 at 0x3000 gives
         // end-of-storage 0x3028.
-        MixerFront.ITooltipFormatter** storage = AllocateFormatters((CppRuntime.SlotTransfer*)table, _Capacity);
+        MixerFront.ITooltipFormatter** storage = AllocateFormatters((CppRuntime.FormatterAllocator*)table, _Capacity);
         *(int*)((nint)table + 4) = (int)storage;
         *(int*)((nint)table + 8) = (int)storage;
         *(int*)((nint)table + 12) = (int)((int)_Capacity * 4 + (nint)storage);
@@ -458,7 +458,7 @@ internal partial class Module1
         *(int*)((nint)table + 12) = 0;
     }
 
-    internal static unsafe CppRuntime.TooltipFormatterAllocatorRef* InitFormatterAllocatorRef(CppRuntime.TooltipFormatterAllocatorRef* allocatorRef, CppRuntime.SlotTransfer* _Al)
+    internal static unsafe CppRuntime.TooltipFormatterAllocatorRef* InitFormatterAllocatorRef(CppRuntime.TooltipFormatterAllocatorRef* allocatorRef, CppRuntime.FormatterAllocator* _Al)
     {
         return allocatorRef;
     }
@@ -467,9 +467,9 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CppRuntime.SlotTransfer* InitSlotTransfer(CppRuntime.SlotTransfer* transfer)
+    internal static unsafe CppRuntime.FormatterAllocator* InitFormatterAllocator(CppRuntime.FormatterAllocator* allocator)
     {
-        return transfer;
+        return allocator;
     }
 
     internal static unsafe CppRuntime.TooltipFormatterPointer* HandleTableBegin(CppRuntime.HandleTable* table, CppRuntime.TooltipFormatterPointer* result)
@@ -497,12 +497,12 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CppRuntime.TooltipFormatterBase* InitFormatterBase(CppRuntime.TooltipFormatterBase* formatterBase, CppRuntime.SlotTransfer* transfer)
+    internal static unsafe CppRuntime.TooltipFormatterBase* InitFormatterBase(CppRuntime.TooltipFormatterBase* formatterBase, CppRuntime.FormatterAllocator* allocator)
     {
         return formatterBase;
     }
 
-    internal static unsafe void DeallocateFormatters(CppRuntime.SlotTransfer* transfer, MixerFront.ITooltipFormatter** _Ptr, uint count)
+    internal static unsafe void DeallocateFormatters(CppRuntime.FormatterAllocator* allocator, MixerFront.ITooltipFormatter** _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
@@ -543,7 +543,7 @@ internal partial class Module1
     /// <summary>
     /// Kept equal to HandleTableMaxSize, so both report the same largest count.
     /// </summary>
-    internal static unsafe uint SlotTransferMaxSize(CppRuntime.SlotTransfer* transfer)
+    internal static unsafe uint FormatterAllocatorMaxSize(CppRuntime.FormatterAllocator* allocator)
     {
         return 1073741823u;
     }
@@ -601,7 +601,7 @@ internal partial class Module1
         return (MixerFront.ITooltipFormatter**)end;
     }
 
-    internal static unsafe void DestroyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, CppRuntime.SlotTransfer* _Al)
+    internal static unsafe void DestroyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, CppRuntime.FormatterAllocator* _Al)
     {
     }
 
@@ -640,7 +640,7 @@ internal partial class Module1
         return start;
     }
 
-    internal static unsafe void FillFormattersN(MixerFront.ITooltipFormatter** _First, uint _Count, MixerFront.ITooltipFormatter** _Val, CppRuntime.SlotTransfer* _Al)
+    internal static unsafe void FillFormattersN(MixerFront.ITooltipFormatter** _First, uint _Count, MixerFront.ITooltipFormatter** _Val, CppRuntime.FormatterAllocator* _Al)
     {
         MixerFront.ITooltipFormatter** current = _First;
         for (uint remaining = _Count; remaining > 0u; remaining--)
@@ -674,11 +674,11 @@ internal partial class Module1
         return (MixerFront.ITooltipFormatter**)end;
     }
 
-    internal static unsafe void DestroyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, CppRuntime.SlotTransfer* _Al, CppRuntime._Scalar_ptr_iterator_tag pointerKind)
+    internal static unsafe void DestroyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, CppRuntime.FormatterAllocator* _Al, CppRuntime._Scalar_ptr_iterator_tag pointerKind)
     {
     }
 
-    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al)
+    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.FormatterAllocator* _Al)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
@@ -716,7 +716,7 @@ internal partial class Module1
         return start;
     }
 
-    internal static unsafe void UninitializedFillFormattersTagged(MixerFront.ITooltipFormatter** _First, uint _Count, MixerFront.ITooltipFormatter** _Val, CppRuntime.SlotTransfer* allocator, CppRuntime._Scalar_ptr_iterator_tag pointerKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
+    internal static unsafe void UninitializedFillFormattersTagged(MixerFront.ITooltipFormatter** _First, uint _Count, MixerFront.ITooltipFormatter** _Val, CppRuntime.FormatterAllocator* allocator, CppRuntime._Scalar_ptr_iterator_tag pointerKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
     {
         MixerFront.ITooltipFormatter** current = _First;
         for (uint remaining = _Count; remaining > 0u; remaining--)
@@ -726,7 +726,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe MixerFront.ITooltipFormatter** UninitializedMoveFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al, CppRuntime._Undefined_move_tag moveKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
+    internal static unsafe MixerFront.ITooltipFormatter** UninitializedMoveFormatters(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.FormatterAllocator* _Al, CppRuntime._Undefined_move_tag moveKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
@@ -760,7 +760,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersWithAllocator(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* _Al)
+    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersWithAllocator(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.FormatterAllocator* _Al)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;
@@ -787,7 +787,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersTagged(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.SlotTransfer* allocator, CppRuntime._Scalar_ptr_iterator_tag pointerKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
+    internal static unsafe MixerFront.ITooltipFormatter** UninitializedCopyFormattersTagged(MixerFront.ITooltipFormatter** _First, MixerFront.ITooltipFormatter** _Last, MixerFront.ITooltipFormatter** _Dest, CppRuntime.FormatterAllocator* allocator, CppRuntime._Scalar_ptr_iterator_tag pointerKind, CppRuntime._Range_checked_iterator_tag rangeCheck)
     {
         uint count = (uint)((nint)_Last - (nint)_First >> 2);
         int bytes = (int)count * 4;

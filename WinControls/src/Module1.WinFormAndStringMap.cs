@@ -341,7 +341,7 @@ internal partial class Module1 {
 		if (1073741823u < _Capacity) {
 			ThrowUIntLengthError();
 		}
-		uint* first = AllocateUInts((CppRuntime.SlotDuplicator*)vector, _Capacity);
+		uint* first = AllocateUInts((CppRuntime.UIntAllocator*)vector, _Capacity);
 		*(int*)((byte*)vector + 4) = (int)first;
 		*(int*)((byte*)vector + 8) = (int)first;
 		*(int*)((byte*)vector + 12) = (int)_Capacity * 4 + (int)first;
@@ -358,14 +358,14 @@ internal partial class Module1 {
 		*(int*)((byte*)vector + 12) = 0;
 	}
 
-	internal static unsafe CppRuntime.UIntVectorVal* Construct(CppRuntime.UIntVectorVal* self, CppRuntime.SlotDuplicator* _Al) {
+	internal static unsafe CppRuntime.UIntVectorVal* Construct(CppRuntime.UIntVectorVal* self, CppRuntime.UIntAllocator* _Al) {
 		return self;
 	}
 
 	internal static unsafe void DestroyAllocator(CppRuntime.UIntAllocatorRebind* allocator) {
 	}
 
-	internal static unsafe CppRuntime.SlotDuplicator* Construct(CppRuntime.SlotDuplicator* self) {
+	internal static unsafe CppRuntime.UIntAllocator* Construct(CppRuntime.UIntAllocator* self) {
 		return self;
 	}
 
@@ -472,7 +472,7 @@ internal partial class Module1 {
 		return pair;
 	}
 
-	internal static unsafe CppRuntime.UIntAllocatorRebind* Construct(CppRuntime.UIntAllocatorRebind* self, CppRuntime.SlotDuplicator* other) {
+	internal static unsafe CppRuntime.UIntAllocatorRebind* Construct(CppRuntime.UIntAllocatorRebind* self, CppRuntime.UIntAllocator* other) {
 		return self;
 	}
 

@@ -87,11 +87,11 @@ namespace CppRuntime
     public struct ObserverListIterators { }
     public struct ObserverPointer { }
     public struct random_access_iterator_tag { }
-    public struct SlotAssigner { }
-    public struct SlotDuplicator { }
-    public struct SlotReferencer { }
-    public struct SlotSwapper { }
-    public struct SlotTransfer { }
+    public struct IntAllocator { }
+    public struct UIntAllocator { }
+    public struct EnableStateAllocator { }
+    public struct CommonStripAllocator { }
+    public struct FormatterAllocator { }
     public struct StateIterator { }
     public struct StdVectorBase { }
     public struct StorageBase { }

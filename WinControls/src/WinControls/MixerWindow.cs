@@ -624,10 +624,10 @@ namespace CppRuntime
         }
     }
     
-    internal struct DataBlock
+    internal struct HandleSlotAllocator
     {
         [SpecialName()]
-        public unsafe static void AssignFrom(DataBlock* target, DataBlock* source)
+        public unsafe static void AssignFrom(HandleSlotAllocator* target, HandleSlotAllocator* source)
         {
         }
     }
