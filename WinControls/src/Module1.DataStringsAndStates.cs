@@ -598,7 +598,7 @@ internal partial class Module1
         return *(int*)cursor != *(int*)_Right;
     }
 
-    internal static unsafe void DestroyAllocator(AllocatorBase2* allocator)
+    internal static unsafe void DestroyAllocator(EnableStateAllocatorBase* allocator)
     {
     }
 
@@ -685,7 +685,7 @@ internal partial class Module1
         *(int*)((nint)vector + 12) = 0;
     }
 
-    internal static unsafe AllocatorBase2* PassThroughAllocator(AllocatorBase2* allocator, EnableStateAllocator* _Al)
+    internal static unsafe EnableStateAllocatorBase* PassThroughAllocator(EnableStateAllocatorBase* allocator, EnableStateAllocator* _Al)
     {
         return allocator;
     }

@@ -49,7 +49,7 @@ namespace CppRuntime
     public struct _Range_checked_iterator_tag { }
     public struct _Scalar_ptr_iterator_tag { }
     public struct _Undefined_move_tag { }
-    public struct AllocatorBase2 { }
+    public struct EnableStateAllocatorBase { }
     public struct AllocatorRebind { }
     public struct AllocatorTag { }
     public struct BroadcasterIteratorA { }
